@@ -29,6 +29,14 @@ namespace Zenletia.Support {
 			}
 		}
 
+		/// <summary>
+		/// Adds the engine's Debug log as an output, once; the program's start calls it.
+		/// </summary>
+		public static void AddDebugLog () {
+			if (!logs.Exists (log => log is DebugLog))
+				logs.Add (new DebugLog ());
+		}
+
 		private static void PrintLog (LogType logType, params string[] args) {
 			if (!IsEnable)
 				return;
@@ -68,7 +76,7 @@ namespace Zenletia.Support {
 		}
 
 		private static void AppendStackTrace (LogType logType, StringBuilder s) {
-			if (!IsEnable && logType == LogType.Error) {
+			if (IsEnable && logType == LogType.Error) {
 				s.AppendFormat ("\n\n{0}", StackTraceUtility.ExtractStackTrace ());
 			}
 		}

@@ -3,7 +3,7 @@ namespace Zenletia.Model {
 	/// Layout values per language, in pixels; only the Japanese spacing varies.
 	/// </summary>
 	public class StageReadyItem {
-		public int goodsType { get; set; }
+		public GoodsType goodsType { get; set; }
 		public string atlasName { get; set; }
 		public string smallIcon { get; set; }
 		public string largeIcon { get; set; }

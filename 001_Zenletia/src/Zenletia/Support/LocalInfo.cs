@@ -119,7 +119,7 @@ namespace Zenletia.Support
 
         public void SavePlatformValue(string platformValue)
         {
-            PlayerPrefs.SetString("platform", PlatformValue);
+            PlayerPrefs.SetString("platform", platformValue);
         }
 
         public string GetPlatformValue()

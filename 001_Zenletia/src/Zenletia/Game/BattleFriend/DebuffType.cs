@@ -1,0 +1,9 @@
+namespace Zenletia.Game.BattleFriend
+{
+	/// <summary>
+	/// Debuff kinds, filled by name from JSON strings (JsonAliasMapper); no member is named yet.
+	/// </summary>
+	public enum DebuffType
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// A friend's adventure-mode profile (GameFriendProfile); no member is read yet.
+    /// </summary>
+    public class AdventureModeProfile
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// Ban details of the signed-in user (Result.banUserInfo); no member is read yet.
+    /// </summary>
+    public class BannedUser
+    {
+    }
+}

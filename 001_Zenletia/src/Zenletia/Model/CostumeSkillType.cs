@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// Costume skill kinds, filled by name from JSON strings (JsonAliasMapper); no member is named yet.
+    /// </summary>
+    public enum CostumeSkillType
+    {
+    }
+}

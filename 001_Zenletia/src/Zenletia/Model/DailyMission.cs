@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// One daily mission (Result); no member is read yet.
+    /// </summary>
+    public class DailyMission
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// Wake-up state of a dormant friend (GameFriend, Result); no member is read yet.
+    /// </summary>
+    public class DormantWakeUpInfo
+    {
+    }
+}

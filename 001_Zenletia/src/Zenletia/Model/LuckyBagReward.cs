@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// Contents of a lucky bag (Result.luckyBagMap); no member is read yet.
+    /// </summary>
+    public class LuckyBagReward
+    {
+    }
+}

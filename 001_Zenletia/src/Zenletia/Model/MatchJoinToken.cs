@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// Token for joining a match (Result); no member is read yet.
+    /// </summary>
+    public class MatchJoinToken
+    {
+    }
+}

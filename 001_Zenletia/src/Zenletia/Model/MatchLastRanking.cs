@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// One entry of the last match's top ranking (Result, SharedData); no member is read yet.
+    /// </summary>
+    public class MatchLastRanking
+    {
+    }
+}

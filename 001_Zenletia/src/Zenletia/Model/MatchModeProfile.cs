@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// A friend's match-mode profile (GameFriendProfile); no member is read yet.
+    /// </summary>
+    public class MatchModeProfile
+    {
+    }
+}

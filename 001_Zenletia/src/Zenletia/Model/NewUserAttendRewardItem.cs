@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// One day's new-user attendance reward (Result); no member is read yet.
+    /// </summary>
+    public class NewUserAttendRewardItem
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// How a pet can be obtained (Pet.acqusitions, PetMeta.acqusitions); no member is named yet.
+    /// </summary>
+    public enum PET_ACQUSITION
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// Notice display type of a world promotion (WorldPromotionInfo); no member is named yet.
+    /// </summary>
+    public enum PromotionType
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// Outcome of one purchase (Result, CoinManager.BuyProduct's callback); no member is read yet.
+    /// </summary>
+    public class PurchaseResult
+    {
+    }
+}

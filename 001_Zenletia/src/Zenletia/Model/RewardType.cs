@@ -1,0 +1,18 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// Kind of a quest-world reward (QuestWorld.rewardType). The names are ItemJson keys; a name
+    /// shared with GoodsType keeps GoodsType's number.
+    /// </summary>
+    public enum RewardType
+    {
+        // QuestWorldManager:588,607 and StageInfoLayer:395 test rewardType == 6 for the pet.
+        PET = 6,
+        PREMIUM_PET_SPIN_COUPON = 21,
+        MYSTERIOUS_RANDOMBOX = 100,
+        QWORLD_RANDOMBOX = 101,
+        HIDDEN_RANDOMBOX = 102,
+        QUEST_REWARD_BOX4 = 103,
+        QUEST_REWARD_BOX5 = 104,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// Star ranking page answered by ISNSFriend.RequestStarRanking; no member is read yet.
+    /// </summary>
+    public class StarRankingInfo
+    {
+    }
+}

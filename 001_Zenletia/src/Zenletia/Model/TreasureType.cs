@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// Treasure kinds, filled by name from JSON strings (JsonAliasMapper); no member is named yet.
+    /// </summary>
+    public enum TreasureType
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// One weekly match reward (Result.matchRewards); no member is read yet.
+    /// </summary>
+    public class WeeklyRewardItem
+    {
+    }
+}

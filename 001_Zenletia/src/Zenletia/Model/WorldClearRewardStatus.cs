@@ -1,0 +1,12 @@
+namespace Zenletia.Model
+{
+    /// <summary>
+    /// State of one grade of a world's star-collection reward, sent as a number.
+    /// </summary>
+    public enum WorldClearRewardStatus
+    {
+        // 0, unnamed, is "not reached": the else branches of StarCollectionRewardLayer:568,672,759.
+        REWARD_EXISTS = 1,
+        REWARDED = 2,
+    }
+}
