@@ -647,7 +647,7 @@ public class IntroObject : MonoBehaviour
         }
 
         // Texture
-        if (ZenleTiaUtils.GetCollaboEventAvailable() == ZenleTiaUtils.EventState.NOT_OVER)
+        if (ZenleTiaUtils.GetCollaboEventAvailable() == ZenleTiaUtils.CollaboEventAvailable.NONE)
         {
             Texture bgTex1 = AssetBundleManager.instance.LoadFrom<Texture>("intro", "li_bg_backimage");
             if (bgTex1 != null)

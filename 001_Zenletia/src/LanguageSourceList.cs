@@ -159,7 +159,7 @@ public class LanguageSourceList : MonoBehaviour
 
 	private void ApplySceneLanguage()
 	{
-		var scene = SceneManager.GetActiveScene();
+		var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
 		string sceneName = scene.name;
 		// When no entry names the active scene, the default info is used.
 		LanguageInfo targetInfo = sceneLanguageInfos.Find(s => s.sceneName.Equals(sceneName));

@@ -59,6 +59,11 @@ public class SceneManager : MonoBehaviour
         ALL
     }
 
+    public static class DISABLE_TOUCH_SCREEN_LAYER_INDEX
+    {
+        public const int LAYER = 10;
+    }
+
     private enum FADE_MODE
     {
         IN,
@@ -319,7 +324,7 @@ public class SceneManager : MonoBehaviour
                     // Skips the resume refresh while a purchase or SNS login is in flight, since
                     // returning from either pauses the app. Battle is reloaded instead of sent to
                     // Intro; see the comment below.
-                    if (!this.isProcessIAP && SingletonGameobject<SNS>.instance.SnsState != SNS_.SnsState.Logining)
+                    if (!this.isProcessIAP && SingletonGameobject<SNS>.instance.SnsState != Zenletia.Support.SNS_.SnsState.Logining)
                     {
                         if (this.GetActiveUnitySceneName() == "World")
                         {
@@ -395,12 +400,12 @@ public class SceneManager : MonoBehaviour
         return layerManager != null ? layerManager.GetComponent<DialogueWindowBase>() : null;
     }
 
-    public Zenletia.Support.LayerManager ShowPopup(PopupLayer.PopupType popupType, SceneManager.HidePrevLayerType hidePrevLayerType, string msg, UIWidget.Pivot pivot, Action okCallback, Action cancelCallback)
+    public Zenletia.Support.LayerManager ShowPopup(PopupLayer.PopupType popupType, SceneManager.HidePrevLayerType hidePrevLayerType, string msg, UIWidget.Pivot pivot = UIWidget.Pivot.Center, Action okCallback = null, Action cancelCallback = null)
     {
         return this.ShowLayer("PopupLayer", hidePrevLayerType, new object[] { msg, popupType, okCallback, cancelCallback, pivot });
     }
 
-    public Zenletia.Support.LayerManager ShowLayer(string name, SceneManager.HidePrevLayerType hidePrevLayerType, object[] param)
+    public Zenletia.Support.LayerManager ShowLayer(string name, SceneManager.HidePrevLayerType hidePrevLayerType, params object[] param)
     {
         if (DebugLock.instance != null && DebugLock.instance.IsLayerLock(name))
         {
@@ -594,7 +599,7 @@ public class SceneManager : MonoBehaviour
         return layerManagerHistories.Count - 1;
     }
 
-    public void HideLayer(Action action)
+    public void HideLayer(Action action = null)
     {
         if (this.onPlayAnim == false)
         {
@@ -848,7 +853,7 @@ public class SceneManager : MonoBehaviour
         return null;
     }
 
-    public void GoToScene(string sceneName, System.Action<System.Action> preloadApi)
+    public void GoToScene(string sceneName, System.Action<System.Action> preloadApi = null)
     {
         // The history is cleared without releasing the layers, since the scene is about to unload.
         // Touch is blocked and the fade-out starts; OnGUI performs the actual load.

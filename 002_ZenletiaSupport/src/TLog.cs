@@ -110,7 +110,7 @@ namespace Zenletia.Support {
 			PrintLogFormat (LogType.Error, format, args);
 		}
 
-		public static void LogException (string content, string stackTrace) {
+		public static void LogException (string content, string stackTrace = null) {
 			// Joins message and stack trace with a blank line, e.g. "Boom\n\nat Foo()".
 			PrintLogFormat (LogType.Exception, "{0}\n\n{1}", content, stackTrace);
 		}

@@ -28,6 +28,51 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
+		Color[] m_Pixels = new Color[0];
+
+		Texture2D() { }
+
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
+
+		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+		{
+			this.width = width;
+			this.height = height;
+			m_Pixels = new Color[width * height];
+		}
+
+		public void SetPixel(int x, int y, Color color) { SetPixels(x, y, 1, 1, new[] { color }); }
+
+		public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
+
+		/// <summary>The block of pixels, row by row from the bottom; outside the texture reads clear.</summary>
+		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+		{
+			Color[] block = new Color[blockWidth * blockHeight];
+			for (int j = 0; j < blockHeight; j++)
+				for (int i = 0; i < blockWidth; i++)
+					if (Inside(x + i, y + j)) block[j * blockWidth + i] = m_Pixels[(y + j) * width + x + i];
+			return block;
+		}
+
+		public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
+
+		/// <summary>Pixels that fall outside the texture are left out.</summary>
+		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+		{
+			for (int j = 0; j < blockHeight; j++)
+				for (int i = 0; i < blockWidth; i++)
+					if (Inside(x + i, y + j)) m_Pixels[(y + j) * width + x + i] = colors[j * blockWidth + i];
+		}
+
+		public void SetPixels32(Color32[] colors)
+		{
+			for (int i = 0; i < m_Pixels.Length && i < colors.Length; i++) m_Pixels[i] = colors[i];
+		}
+
+		bool Inside(int x, int y) { return x >= 0 && y >= 0 && x < width && y < height; }
+
+		public void Apply() { }
 	}
 
 	public class AudioClip : Object { }
@@ -121,7 +166,7 @@ namespace UnityEngine
 		public Object LoadAsset(string name, Type type)
 		{
 			string file = FileOf(name);
-			if (file == null) return null;
+			if (file == null) return AssetFile.Blank(name, type);
 			string key = type.FullName + ":" + file;
 			if (!m_Cache.TryGetValue(key, out Object found))
 				m_Cache[key] = found = AssetFile.Read(Path.GetFileNameWithoutExtension(file), Path.GetExtension(file), m_Files[file](), type, LoadAsset);

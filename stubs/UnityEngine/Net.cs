@@ -39,7 +39,7 @@ namespace UnityEngine
 		/// <summary>The downloaded image as a blank texture named after the url (there is no renderer).</summary>
 		public Texture2D texture
 		{
-			get { return bytes == null ? null : new Texture2D { name = url }; }
+			get { return bytes == null ? null : new Texture2D(0, 0) { name = url }; }
 		}
 
 		public void Dispose() { }

@@ -4,7 +4,7 @@
 //   UNITY_DATA_PATH         the game's Assets folder (default: Assets beside the program)
 //   UNITY_PLATFORM          RuntimePlatform name (default Android)
 //   UNITY_SYSTEM_LANGUAGE   SystemLanguage name (default English)
-//   UNITY_SCREEN            WIDTHxHEIGHT (default 1280x720)
+//   UNITY_SCREEN            WIDTHxHEIGHT (default 720x1280)
 //   UNITY_DEVICE_ID         SystemInfo.deviceUniqueIdentifier (default stand-in-device)
 //   UNITY_DEBUG_BUILD       1 for a development build (Debug.isDebugBuild; default 0)
 using System;
@@ -55,7 +55,7 @@ namespace UnityEngine
 			dataPath = Setting("UNITY_DATA_PATH", Path.Combine(AppContext.BaseDirectory, "Assets"));
 			platform = Enum.Parse<RuntimePlatform>(Setting("UNITY_PLATFORM", "Android"));
 			systemLanguage = Enum.Parse<SystemLanguage>(Setting("UNITY_SYSTEM_LANGUAGE", "English"));
-			string[] screen = Setting("UNITY_SCREEN", "1280x720").Split('x');
+			string[] screen = Setting("UNITY_SCREEN", "720x1280").Split('x');
 			Screen.width = int.Parse(screen[0]);
 			Screen.height = int.Parse(screen[1]);
 			SystemInfo.deviceUniqueIdentifier = Setting("UNITY_DEVICE_ID", "stand-in-device");

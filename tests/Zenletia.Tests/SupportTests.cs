@@ -24,6 +24,21 @@ namespace Zenletia.Tests
 		}
 
 		[Fact]
+		public void ShortKeyJsonMapsIntoResult()
+		{
+			Result result = JsonAliasMapper.ToObject<Result>(
+				"{\"user\":{\"awd\":3,\"asg\":42},\"currentMillis\":12345,\"petPremiumSummonType\":\"premium\",\"petSuperPremiumSummonType\":\"no-such\",\"giftShopRemainSec\":5}");
+
+			Assert.Equal(3, result.user.activeWorld);
+			Assert.Equal(42, result.user.activeStage);
+			Assert.Equal(12345L, result.currentMillis);
+			Assert.Equal(PetSummonType.PREMIUM, result.petPremiumSummonType);
+			Assert.Equal(default(PetSummonType), result.petSuperPremiumSummonType);
+			Assert.Equal(5, result.giftShopRemainSec);
+			Assert.Equal(new System.DateTime(10000000), JsonAliasMapper.longToDateTime(10000000));
+		}
+
+		[Fact]
 		public void LocalInfoKeepsItsDataAcrossARestart()
 		{
 			using (Host host = new Host())

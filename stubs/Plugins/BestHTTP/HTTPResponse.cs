@@ -32,7 +32,7 @@ namespace BestHTTP
 			{
 				if (m_Texture == null && m_Data != null && m_Data.Length > 0)
 				{
-					m_Texture = new Texture2D { name = m_Uri.ToString() };
+					m_Texture = new Texture2D(0, 0) { name = m_Uri.ToString() };
 					ReadSize(m_Data, m_Texture);
 				}
 				return m_Texture;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Zenletia.Model
 {
     /// <summary>
@@ -5,6 +7,13 @@ namespace Zenletia.Model
     /// </summary>
     public class Treasure
     {
+        public string treasureId { get; set; }
+
         public int grade { get; set; }
+
+        /// <summary>
+        /// What the treasure gives, one entry a level.
+        /// </summary>
+        public List<TreasureEffect> effects { get; set; }
     }
 }

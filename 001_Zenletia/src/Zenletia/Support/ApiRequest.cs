@@ -80,7 +80,7 @@ namespace Zenletia.Support
 			Uri uri = new Uri(new Uri(string.IsNullOrEmpty(baseUrl) ? DEFAULT_SERVER_URL : baseUrl), path);
 			TLog.Log("ApiRequest> " + uri);
 
-			HTTPRequest request = new HTTPRequest(uri, HTTPMethods.Post, (req, res) =>
+			HTTPRequest request = new HTTPRequest(uri, HTTPMethods.Post, true, false, (req, res) =>
 			{
 				Result result = null;
 				ApiErrorType error = ApiErrorType.NETWORK_ERROR;

@@ -93,7 +93,7 @@ namespace Zenletia.World
                 return;
             }
 
-            if (_m.goodsType != GOODSTYPE.UNDEFINED)
+            if (_m.goodsType != GoodsType.UNDEFINED)
             {
                 ZenleTiaUtils.SetGoodsLargeIcon(_sp_product, _m.goodsType);
                 _sp_product.MakePixelPerfect();

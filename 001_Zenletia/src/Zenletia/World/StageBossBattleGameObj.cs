@@ -383,7 +383,7 @@ namespace Zenletia.World
 		{
 			if (ZenleTiaUtils.IsQuestWorld())
 			{
-				if (QuestWorldManager.instance.questWorld.rewardType == (int)REWARD_TYPE.Exchange)
+				if (QuestWorldManager.instance.questWorld.rewardType == (int)RewardType.Exchange)
 				{
 					this.tutuSpeechText.text = I2.Loc.ScriptLocalization.Get("Text.StageBossBattle.QuestWorld.Speech1");
 				}

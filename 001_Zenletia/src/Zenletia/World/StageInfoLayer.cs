@@ -225,7 +225,7 @@ namespace Zenletia.World
             else
             {
                 bossStageRoof.SetActive(false);
-                miniMap.SetActive(true);
+                this.miniMap.SetActive(true);
                 bossStage.SetActive(false);
 
                 StageMinimapCreator stageMapCreater = new StageMinimapCreator();

@@ -280,7 +280,7 @@ namespace Zenletia.World {
           lastWorld = CreateStageObject( STAGE_PREFAB_TYPE.LAST_WORLD, this.transform );
           lastWorld.transform.FindChild( "LastStage/Button" ).GetComponent<UIButtonMessage>().target = WorldInitializer.instance.gameObject;
         }
-        lastWorld.transform.localPosition = new Vector3( 0, worldInfo.gatePosition.y + 395, 0 );
+        lastWorld.transform.localPosition = new Vector3( 0, (float)(worldInfo.gatePosition.y + 395), 0 );
         lastWorld.SetActive( true );
         // lastWorldBg cannot be null here, because the first block has already created it for the
         // last area.

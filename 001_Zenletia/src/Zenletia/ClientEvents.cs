@@ -1,4 +1,6 @@
-namespace Zenletia.Support
+using Zenletia.Support;
+
+namespace Zenletia.Common
 {
 	/// <summary>
 	/// Boot milestones for the analytics log.

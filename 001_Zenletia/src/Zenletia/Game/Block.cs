@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Zenletia.Game {
+	/// <summary>
+	/// One block of the puzzle board. The board is not part of this port; here a block is only a
+	/// target that effects fly to.
+	/// </summary>
+	public class Block : MonoBehaviour {
+	}
+}

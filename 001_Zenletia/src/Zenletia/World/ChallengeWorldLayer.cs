@@ -1,0 +1,12 @@
+using Zenletia.Support;
+
+namespace Zenletia.World
+{
+    /// <summary>
+    /// The challenge stage list, whose rows are GridItemForChallengeWorld. Nothing beyond the layer
+    /// base is called yet.
+    /// </summary>
+    public class ChallengeWorldLayer : LayerManager
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Zenletia.Support;
+
+namespace Zenletia.World
+{
+    /// <summary>
+    /// How a costume is upgraded. Nothing beyond the layer base is called yet.
+    /// </summary>
+    public class CostumeHowToUpgradeLayer : LayerManager
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Zenletia.Support;
+
+namespace Zenletia.World
+{
+    /// <summary>
+    /// The costume login bonus. Nothing beyond the layer base is called yet.
+    /// </summary>
+    public class CostumeLoginBonusLayer : LayerManager
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Zenletia.Support;
+
+namespace Zenletia.World
+{
+    /// <summary>
+    /// The costume shop. Nothing beyond the layer base is called yet.
+    /// </summary>
+    public class CostumeShopLayer : LayerManager
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Zenletia.Support;
+
+namespace Zenletia.World
+{
+    /// <summary>
+    /// The costume spin. Nothing beyond the layer base is called yet.
+    /// </summary>
+    public class CostumeSpinLayer : LayerManager
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Zenletia.Support;
+
+namespace Zenletia.World
+{
+    /// <summary>
+    /// The contents of a lucky bag. Nothing beyond the layer base is called yet.
+    /// </summary>
+    public class LuckyBagDetailLayer : LayerManager
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Zenletia.Support;
+
+namespace Zenletia.World
+{
+    /// <summary>
+    /// The result of a lucky bag. Nothing beyond the layer base is called yet.
+    /// </summary>
+    public class LuckyBagResultLayer : LayerManager
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Zenletia.Support;
+
+namespace Zenletia.World
+{
+    /// <summary>
+    /// The details of a pet. Nothing beyond the layer base is called yet.
+    /// </summary>
+    public class PetInfoLayer : LayerManager
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Zenletia.Support;
+
+namespace Zenletia.World
+{
+    /// <summary>
+    /// The pet slots for a battle (the prefab "PetEquipForBattleLayer"). Nothing beyond the layer
+    /// base is called yet.
+    /// </summary>
+    public class PetSlotsForEquip : LayerManager
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Zenletia.Support;
+
+namespace Zenletia.World
+{
+    /// <summary>
+    /// The coin and diamond shop (opened with a Model.ProductGroup). Nothing beyond the layer base
+    /// is called yet.
+    /// </summary>
+    public class ShopLayer : LayerManager
+    {
+    }
+}

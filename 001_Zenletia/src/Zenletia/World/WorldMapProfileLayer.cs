@@ -1,0 +1,12 @@
+using Zenletia.Support;
+
+namespace Zenletia.World
+{
+    /// <summary>
+    /// A friend's profile on the world map (opened with the friend's mid). Nothing beyond the layer
+    /// base is called yet.
+    /// </summary>
+    public class WorldMapProfileLayer : LayerManager
+    {
+    }
+}
