@@ -21,6 +21,7 @@ public class AssetBundleManager : SingletonGameobject<AssetBundleManager>
 	public event Action<string> onUnloadAssetBundleFile;
 
 	private Dictionary<string, AssetBundle> loadedBundles = new Dictionary<string, AssetBundle>();
+	private Dictionary<string, AssetBundleInfo> bundleInfos = new Dictionary<string, AssetBundleInfo>();
 	private HashSet<string> cancelledAsyncLoads = new HashSet<string>();
 
 	private void Awake()
@@ -47,7 +48,9 @@ public class AssetBundleManager : SingletonGameobject<AssetBundleManager>
 		{
 			return bundle;
 		}
-		string path = IsDownloaded(bundleName) ? Path.Combine(DownloadFolder, bundleName) : Path.Combine(Application.dataPath, "Bundles", bundleName);
+		AssetBundleInfo info;
+		bool current = !bundleInfos.TryGetValue(bundleName, out info) || PlayerPrefs.GetString(HASH_KEY + info.bundleName) == info.hash;
+		string path = IsDownloaded(bundleName) && current ? Path.Combine(DownloadFolder, bundleName) : Path.Combine(Application.dataPath, "Bundles", bundleName);
 		bundle = AssetBundle.LoadFromFile(path);
 		if (bundle != null)
 		{
@@ -112,12 +115,16 @@ public class AssetBundleManager : SingletonGameobject<AssetBundleManager>
 	}
 
 	/// <summary>
-	/// The listed bundles are up to date: the ones loaded so far are dropped, so each is read again
-	/// from its current copy.
+	/// Takes the server's list as the current bundles: a downloaded copy of a listed bundle is read
+	/// only while it was downloaded for the listed hash.
 	/// </summary>
 	public void SetAssetBundleInfos()
 	{
-		UnloadBundles(GetLoadedAssetBundleNames());
+		bundleInfos.Clear();
+		foreach (AssetBundleInfo info in SharedData.instance.assetBundleInfos ?? new List<AssetBundleInfo>())
+		{
+			bundleInfos[info.bundleName.ToLowerInvariant()] = info;
+		}
 	}
 
 	/// <summary>

@@ -81,7 +81,11 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
-		internal static void Reset() { s_Cache.Clear(); }
+		internal static void Reset()
+		{
+			s_Cache.Clear();
+			AssetBundle.s_Loaded.Clear();
+		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -94,7 +98,7 @@ namespace UnityEngine
 			{
 				string full = Path.Combine(Application.dataPath, "Resources", path.Replace('\\', '/'));
 				string dir = Path.GetDirectoryName(full), file = Path.GetFileName(full);
-				string match = Directory.Exists(dir) ? Directory.GetFiles(dir, file + ".*").FirstOrDefault() : null;
+				string match = Directory.Exists(dir) ? AssetFile.Pick(Directory.GetFiles(dir, file + ".*"), type) : null;
 				found = match != null
 					? AssetFile.Read(Path.GetFileNameWithoutExtension(match), Path.GetExtension(match), File.ReadAllBytes(match), type,
 						(n, t) => Load(Path.Combine(Path.GetDirectoryName(path) ?? "", n), t))
@@ -109,7 +113,7 @@ namespace UnityEngine
 
 	public class AssetBundle : Object
 	{
-		static readonly Dictionary<string, AssetBundle> s_Loaded = new Dictionary<string, AssetBundle>();
+		internal static readonly Dictionary<string, AssetBundle> s_Loaded = new Dictionary<string, AssetBundle>();
 		Dictionary<string, Func<byte[]>> m_Files;
 		readonly Dictionary<string, Object> m_Cache = new Dictionary<string, Object>();
 		string m_Path;
@@ -149,13 +153,13 @@ namespace UnityEngine
 			return bundle;
 		}
 
-		string FileOf(string assetName)
+		string FileOf(string assetName, Type type)
 		{
 			string n = Path.GetFileNameWithoutExtension(assetName.Replace('\\', '/').Split('/').Last());
-			return m_Files.Keys.FirstOrDefault(k => string.Equals(Path.GetFileNameWithoutExtension(k), n, StringComparison.OrdinalIgnoreCase));
+			return AssetFile.Pick(m_Files.Keys.Where(k => string.Equals(Path.GetFileNameWithoutExtension(k), n, StringComparison.OrdinalIgnoreCase)), type);
 		}
 
-		public bool Contains(string name) { return FileOf(name) != null; }
+		public bool Contains(string name) { return FileOf(name, typeof(Object)) != null; }
 
 		public string[] GetAllAssetNames() { return m_Files.Keys.Select(k => k.ToLowerInvariant()).ToArray(); }
 
@@ -165,7 +169,7 @@ namespace UnityEngine
 
 		public Object LoadAsset(string name, Type type)
 		{
-			string file = FileOf(name);
+			string file = FileOf(name, type);
 			if (file == null) return AssetFile.Blank(name, type);
 			string key = type.FullName + ":" + file;
 			if (!m_Cache.TryGetValue(key, out Object found))
@@ -182,6 +186,13 @@ namespace UnityEngine
 
 	static class AssetFile
 	{
+		/// <summary>Of the files with the asked name, a view for a GameObject or component, else a data file.</summary>
+		internal static string Pick(IEnumerable<string> files, Type type)
+		{
+			bool view = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+			return files.FirstOrDefault(f => type == typeof(Object) || (Path.GetExtension(f) == ".prefab") == view);
+		}
+
 		/// <summary><paramref name="sibling"/> loads another file of the same folder or bundle by name.</summary>
 		internal static Object Read(string name, string extension, byte[] data, Type type, Func<string, Type, Object> sibling)
 		{
@@ -212,10 +223,30 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
+		/// <summary>The loaded assemblies and, loaded now, the ones they reference (the game's and plug-ins').</summary>
+		static IEnumerable<Assembly> Assemblies()
+		{
+			Dictionary<string, Assembly> seen = new Dictionary<string, Assembly>();
+			Queue<Assembly> todo = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+			while (todo.Count > 0)
+			{
+				Assembly a = todo.Dequeue();
+				if (seen.ContainsKey(a.FullName)) continue;
+				seen[a.FullName] = a;
+				foreach (AssemblyName r in a.GetReferencedAssemblies())
+				{
+					if (seen.ContainsKey(r.FullName) || r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft")) continue;
+					try { todo.Enqueue(Assembly.Load(r)); }
+					catch (Exception) { }
+				}
+			}
+			return seen.Values;
+		}
+
 		static Type ComponentType(string name)
 		{
 			if (s_Types.TryGetValue(name, out Type found)) return found;
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			foreach (Assembly a in Assemblies())
 			{
 				Type[] types;
 				try { types = a.GetTypes(); }

@@ -63,11 +63,24 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 		}
 
+		/// <summary>
+		/// How many times faster than real time the game time of Run may pass, so that the game's own
+		/// threads keep up with the frames as they do in Unity.
+		/// </summary>
+		public static float MaxSpeed = 10;
+
 		/// <summary>Runs frames of <paramref name="frame"/> seconds until <paramref name="seconds"/> of game time pass.</summary>
 		public static void Run(float seconds, float frame = 1f / 30f)
 		{
-			float end = Time.time + seconds - frame / 2;
-			do Step(frame); while (Time.time < end);
+			float start = Time.time, end = Time.time + seconds - frame / 2;
+			System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
+			do
+			{
+				Step(frame);
+				double ahead = (Time.time - start) / MaxSpeed - real.Elapsed.TotalSeconds;
+				if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
+			}
+			while (Time.time < end);
 		}
 
 		/// <summary>One frame of the player loop.</summary>

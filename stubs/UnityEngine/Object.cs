@@ -213,21 +213,31 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		/// <summary>An absolute ("/UI Root/A") or relative ("UI Root/A") path from an active root, or a name.</summary>
+		/// <summary>An active object by name, or by a path ("UI Root/A", "/UI Root/A") through active objects from a root.</summary>
 		public static GameObject Find(string name)
 		{
-			string path = name.TrimStart('/');
-			int slash = path.IndexOf('/');
-			string first = slash < 0 ? path : path.Substring(0, slash);
+			string[] parts = name.TrimStart('/').Split('/');
 			foreach (GameObject go in Engine.LiveObjects())
 			{
 				if (!go.activeInHierarchy) continue;
-				if (slash < 0 && go.name == path && (!name.StartsWith("/") || go.m_Transform.m_Parent == null)) return go;
-				if (slash >= 0 && go.m_Transform.m_Parent == null && go.name == first)
+				if (parts.Length == 1 && go.name == parts[0] && (!name.StartsWith("/") || go.m_Transform.m_Parent == null)) return go;
+				if (parts.Length > 1 && go.m_Transform.m_Parent == null)
 				{
-					Transform t = go.m_Transform.Find(path.Substring(slash + 1));
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+					GameObject found = FindActive(go, parts, 0);
+					if (found != null) return found;
 				}
+			}
+			return null;
+		}
+
+		static GameObject FindActive(GameObject go, string[] parts, int index)
+		{
+			if (go.name != parts[index] || !go.activeInHierarchy) return null;
+			if (index == parts.Length - 1) return go;
+			foreach (Transform child in go.m_Transform.m_Children.ToArray())
+			{
+				GameObject found = FindActive(child.gameObject, parts, index + 1);
+				if (found != null) return found;
 			}
 			return null;
 		}
