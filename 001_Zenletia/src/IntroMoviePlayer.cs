@@ -89,7 +89,7 @@ public class IntroMoviePlayer : MonoBehaviour
 	void OnPlayAnimationSound(int index)
 	{
 		// Cue indices are 1-based: cue 1 plays soundEffects[0].
-		if (index >= 1 && index < soundEffects.Length)
+		if (index >= 1 && index <= soundEffects.Length)
 		{
 			if (soundEffects[index - 1] == null) { return; }
 			SoundManager.instance.PlayAudioClip(soundEffects[index - 1]);

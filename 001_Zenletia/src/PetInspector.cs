@@ -479,7 +479,7 @@ public class PetInspector{
 			return -1;
 		}
 		
-		Pet pet = instance.GetPetInfo(nPetCode);
+		Pet pet = instance.GetPetInfo(nPetCode, false);
 		if(pet == null){
 			return -1;
 		}

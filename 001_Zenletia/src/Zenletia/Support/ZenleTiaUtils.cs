@@ -66,6 +66,7 @@ namespace Zenletia.Support
                     callback(res.DataAsTexture2D);
                     return;
                 });
+            request.Send();
         }
 
         /// <summary>
