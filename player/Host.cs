@@ -25,6 +25,8 @@ namespace Zenletia.Player
 			{ "Intro", new[] { "UI Root" } },
 			{ "Loading", new[] { "UiRootCreator" } },
 			{ "World", new[] { "UI Root" } },
+			{ "Ingame", new[] { "UI Root" } },
+			{ "QuestWorld", new[] { "UiRootCreator" } },
 		};
 
 		public const float Frame = 1f / 30f;
@@ -140,10 +142,16 @@ namespace Zenletia.Player
 			Engine.Step(Frame);
 		}
 
-		/// <summary>SendMessage by name, as an animation event or a caller outside the game would.</summary>
+		/// <summary>
+		/// SendMessage by name, as an animation event or a caller outside the game would; to a method
+		/// that takes an AnimationEvent the argument goes as its stringParameter.
+		/// </summary>
 		public void Send(string path, string method, string arg = null)
 		{
-			Find(path).SendMessage(method, Parse(arg));
+			GameObject go = Find(path);
+			bool animationEvent = go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+				.Any(m => m.Name == method && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(AnimationEvent)));
+			go.SendMessage(method, animationEvent ? new AnimationEvent { stringParameter = arg } : Parse(arg));
 			Engine.Step(Frame);
 		}
 
