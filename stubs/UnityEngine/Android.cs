@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (not Unity's code): the Java bridge (AndroidJavaClass, AndroidJavaObject,
 // AndroidJNI) for a device that is not there. Every call, constructors included, does nothing and
 // returns the default value of its type (null, 0, false, IntPtr.Zero); none throws, so the game's
-// static constructors that touch Java (AndroidHttpResponseCache) still run on a desktop.
+// static constructors that touch Java (AndroidHttpResponseCache) still run on a desktop. A static call
+// that returns nothing (an order to the device, e.g. setting an alarm) is written to the Debug log.
 using System;
 
 namespace UnityEngine
@@ -40,9 +41,14 @@ namespace UnityEngine
 	/// <summary>A Java class; its static calls answer the default value.</summary>
 	public class AndroidJavaClass : AndroidJavaObject
 	{
-		public AndroidJavaClass(string className) : base(className) { }
+		readonly string m_ClassName;
 
-		public void CallStatic(string methodName, params object[] args) { }
+		public AndroidJavaClass(string className) : base(className) { m_ClassName = className; }
+
+		public void CallStatic(string methodName, params object[] args)
+		{
+			Debug.Log("Java> " + m_ClassName + "." + methodName + "(" + string.Join(", ", args) + ")");
+		}
 
 		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
 

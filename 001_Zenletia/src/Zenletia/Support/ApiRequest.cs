@@ -127,8 +127,8 @@ namespace Zenletia.Support
 		}
 
 		/// <summary>
-		/// What every answer hands on before the caller sees it: the user, and the pet catalogue with
-		/// its spin settings.
+		/// What every answer hands on before the caller sees it: the user, the pet catalogue with
+		/// its spin settings, and the server's local pushes (the list index is the alarm id).
 		/// </summary>
 		private static void Receive(Result result)
 		{
@@ -150,6 +150,13 @@ namespace Zenletia.Support
 			if (result.treasureBook != null && TreasureInspector.instance != null)
 			{
 				TreasureInspector.instance.treasureBookList = result.treasureBook;
+			}
+			if (result.localPushes != null)
+			{
+				for (int i = 0; i < result.localPushes.Count; i++)
+				{
+					LocalPushManager.AddLocalNotification(i, result.localPushes[i].title, result.localPushes[i].body, result.localPushes[i].sendAt);
+				}
 			}
 		}
 	}

@@ -81,9 +81,9 @@ namespace Zenletia.Support
 
             string todaySendedPushCount = PlayerPrefs.GetString(TODAY_SENDED_PUSH_COUNT, today + "_0");
             string[] pushCount = todaySendedPushCount.Split(new string[] { "_" }, StringSplitOptions.None);
-            int sendCount = Convert.ToInt32(pushCount[1]);
+            int sendCount = pushCount[0].Equals(today) ? Convert.ToInt32(pushCount[1]) : 0;
 
-            if (pushCount[0].Equals(today) && sendCount == PUSH_MAX_COUNT)
+            if (sendCount >= PUSH_MAX_COUNT)
             {
                 return;
             }
