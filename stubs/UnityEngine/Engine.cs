@@ -93,6 +93,7 @@ namespace UnityEngine
 			Time.Advance(dt);
 			DrainQueue();
 
+			RunStarts();
 			s_FixedTime += Time.deltaTime;
 			while (s_FixedTime >= Time.fixedDeltaTime)
 			{
@@ -101,7 +102,6 @@ namespace UnityEngine
 				RunCoroutines(typeof(WaitForFixedUpdate));
 			}
 
-			RunStarts();
 			Broadcast("Update", true);
 			RunInvokes();
 			RunCoroutines(null);

@@ -147,18 +147,18 @@ namespace Zenletia.Tests
 				go.AddComponent<LanguageSourceInitializer>();
 				go.SetActive(true);
 
-				// Physics steps of 0.02 s; the first frame starts the behaviours, their FixedUpdate comes from the next.
-				int steps = -1;
+				// Frames of one physics step (0.02 s) each; the behaviours start in the first.
+				int steps = 0;
 				Func<int, string> showing = until =>
 				{
 					for (; steps < until; steps++) Engine.Step(0.02f);
 					return (a.activeSelf ? "A" : "") + (b.activeSelf ? "B" : "");
 				};
 				Assert.Equal(new[] { "", "A", "A", "B", "A" }, new[] { showing(3), showing(4), showing(7), showing(8), showing(12) });
-				showing(24);
+				showing(25);
 				Color half = material.GetColor("_TintColor");
 				Assert.Equal(new[] { 1, 0.5f, 0, 0.5f }, new[] { half.r, half.g, half.b, (float)Math.Round(half.a, 3) });
-				showing(75);
+				showing(76);
 				Assert.InRange(material.GetColor("_TintColor").a, 0, 0.05f);
 				Assert.DoesNotContain(host.Log, l => l.StartsWith("Exception"));
 			}

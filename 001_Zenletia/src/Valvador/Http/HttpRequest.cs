@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
-using UnityEngine;
 
 namespace Valvador.Http
 {
@@ -360,13 +359,8 @@ namespace Valvador.Http
             }
         }
 
-        // On a pool thread: the rest, and InternalAbort, runs on the player loop.
+        // On a pool thread, like the callbacks of the request's own worker thread.
         void OnTimer(object unused)
-        {
-            Engine.Post(CheckTimeout);
-        }
-
-        void CheckTimeout()
         {
             lock (sync)
             {
