@@ -126,21 +126,19 @@ public class SharedData : SingletonGameobject<SharedData>
 	}
 
 	/// <summary>
-	/// Clears what one play of a stage leaves behind: the retry and next-stage flags, the equipped
-	/// start items and the result rewards.
+	/// Clears what one play of a stage leaves behind: the retry flag, the equipped start items and
+	/// the result rewards. The next-stage flags and the arrival reward stay: the quest map that
+	/// calls this still walks the bear with them.
 	/// </summary>
 	public void ResetIngameInfo()
 	{
 		isRetry = false;
-		isPlayNextStage = false;
 		gameStart_EasyItemEquipped = false;
 		gameStart_Plus3SecItemEquipped = false;
 		gameStart_AutoHintItemEquipped = false;
 		masterGift = null;
-		stageArriveReward = null;
 		specialGift = null;
 		isOpenGate = false;
-		isOpenNextStage = false;
 		lastObtainedTreasureID = null;
 	}
 

@@ -291,7 +291,7 @@ namespace Zenletia.Quest {
       // 보스 스테이지 체크
       } else {
 
-        // Zero-based index of the stage just played. After a full clear it is the last stage
+        // Number of the stage just played. After a full clear it is the last stage
         // itself. Example: 5 grades, not cleared, gives 5 (stage 5), and the server stage id is
         // 10005.
         int currentStage = activeStageNum-1;
@@ -307,7 +307,7 @@ namespace Zenletia.Quest {
         }
 
         // 보스 스테이지 데이터가 들어와있는 경우
-        StageGate stageGate = stages[activeStageNum-1].GetComponent<StageGate>();
+        StageGate stageGate = stages[currentStage-1].GetComponent<StageGate>();
 
         if ( SharedData.instance.bossStages.ContainsKey((currentStage+10000).ToString()) ) {
           // Touch stays off until the boss battle object calls back, and only then does the normal
