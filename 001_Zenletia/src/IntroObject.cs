@@ -285,7 +285,7 @@ public class IntroObject : MonoBehaviour
     }
 
     private void RegisterPush() {
-        GameServerLogin();
+        PushService.instance.RegisterPush(success => GameServerLogin());
     }
 
     private void CheckServiceStatus()

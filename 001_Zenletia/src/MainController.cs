@@ -20,6 +20,14 @@ public class MainController : SingletonGameobject<MainController>
 		UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
 	}
 
+	/// <summary>
+	/// Each scene takes its language source (one dropped with its bundle comes back here).
+	/// </summary>
+	private void OnLevelWasLoaded(int level)
+	{
+		LanguageSourceList.Instance.LevelWasLoaded(level);
+	}
+
 	public void ReloadScene()
 	{
 		LoadScene(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);

@@ -650,6 +650,7 @@ namespace Zenletia.Support
 
 			if (rs != null)
 			{
+				try {
 				if (rs.FileDownloadType == DownloadType.DOWNLOAD)
 				{
 					// The local name comes from the last path segment of the URL, not from
@@ -703,6 +704,7 @@ namespace Zenletia.Support
 						}
 					}
 				}
+				} catch (Exception e) { rs.internalException = e; }
 			}
 		}
 
