@@ -273,7 +273,7 @@ public class EquipItemButton : MonoBehaviour
             if (isBonus)
             {
                 // 最もBONUSの数値が大きいもので決定する
-                if (product.bonusRate > rate)
+                if (type != PRODUCT_PROMOTION_TYPE.BONUS || product.bonusRate > rate)
                 {
                     rate = product.bonusRate;
                 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Zenletia.Model;
 using Zenletia.Support;
+using Zenletia.World;
 
 /// <summary>
 /// The side menu of the world and quest world maps (the child "Menu" of the UI Root). It registers
@@ -55,6 +56,32 @@ public class Menu : MonoBehaviour
             badge.SetActive(true);
             badge.GetComponentInChildren<UILabel>().text = info.rate + "%";
         }
+    }
+
+    /// <summary>
+    /// Opens the world picker list (the prefab "WorldNavigateLayer" of the "world" bundle), a row
+    /// "WorldNavigateItem" a world; a second tap closes it.
+    /// </summary>
+    private void OnClickWorldNavigate()
+    {
+        if (worldNavigateLayer != null)
+        {
+            Destroy(worldNavigateLayer);
+            worldNavigateLayer = null;
+            return;
+        }
+        worldNavigateLayer = NGUITools.AddChild(gameObject, AssetBundleManager.instance.LoadFrom<GameObject>("world", "WorldNavigateLayer"));
+        UIGrid grid = worldNavigateLayer.GetComponentInChildren<UIGrid>();
+        GameObject row = AssetBundleManager.instance.LoadFrom<GameObject>("world", "WorldNavigateItem");
+        List<WorldNavigateInfo> infos = WorldInitializer.instance.GetWorldNavigateInfos();
+        for (int i = 0; i < infos.Count; i++)
+        {
+            WorldNavigateItem item = NGUITools.AddChild(grid.gameObject, row).GetComponent<WorldNavigateItem>();
+            item.init(i);
+            item.SetData(infos[i]);
+            item.UpdateData();
+        }
+        grid.Reposition();
     }
 
     /// <summary>

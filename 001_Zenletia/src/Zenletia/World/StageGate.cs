@@ -109,6 +109,19 @@ namespace Zenletia.World
         }
 
         /// <summary>
+        /// A tap on the slot (the world map's button message): an open or cleared stage shows its
+        /// info, as a challenge stage's row does (GridItemForChallengeWorld.Challenge).
+        /// </summary>
+        private void OnClickStage()
+        {
+            if (openType != STAGE_OPEN_TYPE.CLOSED)
+            {
+                SharedData.instance.stage = stageNum;
+                SceneManager.instance.ShowLayer("StageInfo_Layer", SceneManager.HidePrevLayerType.NONE);
+            }
+        }
+
+        /// <summary>
         /// Lights the first grade stars (the children of the grade marker) and darkens the rest.
         /// </summary>
         public void SetGrade(int grade)

@@ -278,6 +278,10 @@ namespace Zenletia.World
                     SharedData.instance.plus3SecItem30MinFreePass = result.plus3SecItem30MinFreePass;
                     SharedData.instance.autoHintItem30MinFreePass = result.autoHintItem30MinFreePass;
                     SharedData.instance.SetTimer30MinFreePass();
+                    if (null != result.challengeWorldEvent)
+                    {
+                        Model.LeftChallengeTime.instance.StartTimer((int)result.challengeWorldEvent.remainSeconds);
+                    }
                     
                     SharedData.instance.bonusStage = result.bonusStage;
                     // bonusStageEvent is written onto the bonusStage object that was just

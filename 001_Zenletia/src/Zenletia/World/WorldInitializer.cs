@@ -102,6 +102,7 @@ namespace Zenletia.World
                 SetWorldState(result);
                 menu.SetPosition(result);
                 CreateWorldItems();
+                ShowClearResult();
             }, (ApiErrorType errorType) =>
             {
                 SharedData.instance.skipIntroAnimation = true;
@@ -155,6 +156,56 @@ namespace Zenletia.World
                 worldItem.Init(worldInfo, true);
                 worldItems.Add(worldItem);
             }
+        }
+
+        /// <summary>
+        /// Back from a clear (ResultManager): the gate it made openable lights up, and a reward for
+        /// arriving at the next stage shows over the map, as on the quest map
+        /// (QuestWorldManager.MoveBearNextStage), followed by that stage's info when the player
+        /// chose to play on.
+        /// </summary>
+        private void ShowClearResult()
+        {
+            if (SharedData.instance.isOpenGate)
+            {
+                SharedData.instance.isOpenGate = false;
+                StartCoroutine(FindWorldItemWithGate(LocalInfo.instance.User.activeWorld).EnableGate());
+            }
+            if (SharedData.instance.stageArriveReward != null && SharedData.instance.stageArriveReward.goodsType != GoodsType.NONE)
+            {
+                SharedData.instance.stage = LocalInfo.instance.User.activeStage;
+                SharedData.instance.openNextStageInfoLayer = SharedData.instance.isPlayNextStage;
+                SharedData.instance.isPlayNextStage = false;
+                SceneManager.instance.ShowLayer("StageArriveLayer", SceneManager.HidePrevLayerType.ALL);
+            }
+        }
+
+        /// <summary>
+        /// Each world's progress for the world picker (Menu): the grades of its cleared stages
+        /// added up, and the friends standing on its stages.
+        /// </summary>
+        public List<WorldNavigateInfo> GetWorldNavigateInfos()
+        {
+            List<WorldNavigateInfo> infos = new List<WorldNavigateInfo>();
+            foreach (WorldInfo worldInfo in worldInfos)
+            {
+                WorldNavigateInfo info = new WorldNavigateInfo { worldNum = worldInfo.num, gameFriends = new List<GameFriend>() };
+                foreach (Stage stage in worldInfo.stages)
+                {
+                    int grade;
+                    List<GameFriend> friends;
+                    if (stageClearGradeDic.TryGetValue(stage.num, out grade))
+                    {
+                        info.gatheredStars += grade;
+                    }
+                    if (friendsLocationDic.TryGetValue(stage.num.ToString(), out friends))
+                    {
+                        info.gameFriends.AddRange(friends);
+                    }
+                }
+                infos.Add(info);
+            }
+            return infos;
         }
 
         /// <summary>
