@@ -11,7 +11,7 @@ namespace Zenletia.Tests
 {
 	public class WorldTests
 	{
-		const string Map = "{\"result\": {\"clearGrades\": [3, 2, 0, 0, 0, 1], \"friendsLocations\": {\"2\": [{\"pictureUrl\": \"\"}], \"7\": [{}, {}]}, \"stageSpecialGifts\": [{\"stageNum\": 4}], \"masterLocations\": [3], \"stageArriveRewards\": [{\"stageNum\": 4}, {\"stageNum\": 8}], \"bossStages\": {\"2\": \"1\", \"6\": \"1\"}, \"rewardExistWorlds\": [1]}}";
+		const string Map = "{\"result\": {\"clearGrades\": [3, 2, 0, 0, 0, 1], \"friendsLocations\": {\"2\": [{\"pictureUrl\": \"\"}], \"7\": [{}, {}]}, \"stageSpecialGifts\": [{\"stageNum\": 4, \"goodsType\": 2, \"amount\": 5}], \"masterLocations\": [3], \"stageArriveRewards\": [{\"stageNum\": 4}, {\"stageNum\": 8}], \"bossStages\": {\"2\": \"1\", \"6\": \"1\"}, \"rewardExistWorlds\": [1]}}";
 		const string Stage = "{\"result\": {\"stageStatus\": {\"clearGrade\": 2, \"bestRanking\": {\"score\": 98000, \"gameFriend\": {\"displayName\": \"Top\", \"pictureUrl\": \"NOT_FRIEND\"}}, \"friendRankings\": [{\"rank\": 1, \"gameFriend\": {\"mid\": \"f1\", \"displayName\": \"Ann\"}}, {\"rank\": 2, \"gameFriend\": {\"mid\": \"f2\", \"displayName\": \"Bob\"}}, {\"rank\": 3, \"gameFriend\": {\"mid\": \"f3\"}}, {\"rank\": 7, \"score\": 12000, \"mine\": true, \"gameFriend\": {\"mid\": \"me\", \"displayName\": \"Me\"}}]}, \"playMap\": {\"time\": 125, \"condition\": \"Clear all\", \"map\": [[[1, 0], [9001, 1]]]}, \"productsMap\": {\"EASY\": [{\"bundleGoodsType\": 10}], \"PLUS_3_SEC\": [{}], \"AUTO_HINT\": [{\"discountRate\": 30}, {\"bonusAmount\": 2, \"bonusRate\": 10}]}, \"plus3SecItem30MinFreePass\": 100, \"challengeWorldEvent\": {\"remainSeconds\": 90000}, \"bonusStage\": {}}}";
 		const string Gate = "{\"result\": {\"gateKeys\": [{\"sender\": {}}, {\"sender\": {}}], \"product\": {\"purchaseMethod\": 0, \"salePrice\": 300}}}";
 
@@ -51,6 +51,8 @@ namespace Zenletia.Tests
 				Assert.True(On(second, "Gate/LockDisable") && On(second, "Clouds/1"));
 				Assert.False(On(first, "Clouds"));
 				Assert.True(On(last, "LastWorldBg") && !On(last, "LastWorld"));
+				Assert.Equal("WorldBg_2-2_Img", second.Find("Bg2").GetComponent<UITexture>().mainTexture.name);
+				Assert.Equal("WorldBg_4-1_Img", last.Find("LastWorldBg").GetComponent<UITexture>().mainTexture.name);
 
 				WorldInitializer.instance.GateOpen(1);
 				host.Wait(0.1f);
@@ -207,8 +209,12 @@ namespace Zenletia.Tests
 				Assert.Equal("600", Text(host, "UI Root/Menu/Left/Coin/Label"));
 				Assert.Null(SharedData.instance.stageArriveReward);
 				Assert.Null(GameObject.Find("UI Root/Layers/StageArriveLayer"));
-				Assert.NotNull(GameObject.Find("UI Root/Layers/StageInfo_Layer(Clone)"));
 				Assert.Equal(4, SharedData.instance.stage);
+				host.Wait(1);
+				Assert.Equal("5", Text(host, "UI Root/Layers/StageInfo_Layer(Clone)/Child/Top/Reward/Right/Amount"));
+				host.Click("UI Root/Layers/StageInfo_Layer(Clone)/Child/Close");
+				host.Wait(1);
+				Assert.Null(GameObject.Find("UI Root/Layers/StageInfo_Layer(Clone)"));
 			}
 		}
 
