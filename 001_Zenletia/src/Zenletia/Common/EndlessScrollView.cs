@@ -6,15 +6,15 @@ namespace Zenletia.Common
 {
     /// <summary>
     /// A scroll view that lists the entries of List: Refresh makes one row for each entry from the
-    /// row template (a GridItemBase kept inactive), hands the row its index and entry, and lays the
-    /// rows out with the grid.
+    /// row template (kept inactive), hands a row that is a GridItemBase its index and entry, and
+    /// lays the rows out with the grid.
     /// </summary>
     public class EndlessScrollView : UIScrollView
     {
-        public GridItemBase itemTemplate;
+        public GameObject itemTemplate;
         public UIGrid grid;
 
-        private List<GridItemBase> items = new List<GridItemBase>();
+        private List<GameObject> items = new List<GameObject>();
 
         /// <summary>
         /// The entries to list; null lists nothing.
@@ -28,7 +28,7 @@ namespace Zenletia.Common
         {
             for (int i = 0; i < items.Count; i++)
             {
-                NGUITools.Destroy(items[i].gameObject);
+                NGUITools.Destroy(items[i]);
             }
             items.Clear();
 
@@ -36,13 +36,16 @@ namespace Zenletia.Common
             {
                 for (int i = 0; i < List.Count; i++)
                 {
-                    GameObject row = NGUITools.AddChild(grid.gameObject, itemTemplate.gameObject);
+                    GameObject row = NGUITools.AddChild(grid.gameObject, itemTemplate);
                     row.SetActive(true);
                     GridItemBase item = row.GetComponent<GridItemBase>();
-                    item.init(i);
-                    item.SetData(List[i]);
-                    item.UpdateData();
-                    items.Add(item);
+                    if (item != null)
+                    {
+                        item.init(i);
+                        item.SetData(List[i]);
+                        item.UpdateData();
+                    }
+                    items.Add(row);
                 }
             }
 

@@ -127,9 +127,7 @@ namespace Zenletia.Notice
                         Texture2D defaultBanner = AssetBundleManager.instance.LoadFrom<Texture2D>("notice", ZenleTiaUtils.GetLocalizeTextureName(resourceName));
                         if (defaultBanner != null)
                         {
-                            // Add throws on a duplicate key; a second failure of the same type
-                            // would hit this.
-                            eventBanners.Add(url, defaultBanner);
+                            eventBanners[resourceName] = defaultBanner;
                         }
                     }
 

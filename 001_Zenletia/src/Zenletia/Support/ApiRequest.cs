@@ -39,7 +39,7 @@ namespace Zenletia.Support
 		public static ApiRequest QuestWorld() { return new ApiRequest("api/quest/world", null); }
 		public static ApiRequest TreasureBook() { return new ApiRequest("api/treasure/book", null); }
 		public static ApiRequest Shop(string action, Hashtable parameters) { return new ApiRequest("api/shop/" + action, parameters); }
-		public static ApiRequest Explore(string action, Hashtable parameters) { return new ApiRequest("api/explore" + (action == null ? "" : "/" + action), parameters); }
+		public static ApiRequest Explore(string action, Hashtable parameters) { return new ApiRequest("api/explore" + (string.IsNullOrEmpty(action) ? "" : "/" + action), parameters); }
 		public static ApiRequest WorldRewardView(Hashtable parameters) { return new ApiRequest("api/world/reward/view", parameters); }
 		public static ApiRequest WorldRewardRecv(Hashtable parameters) { return new ApiRequest("api/world/reward/recv", parameters); }
 		public static ApiRequest ZenleTiaBonusPack() { return new ApiRequest("api/bonuspack", null); }
@@ -127,8 +127,8 @@ namespace Zenletia.Support
 		}
 
 		/// <summary>
-		/// What every answer hands on before the caller sees it: the user, and the pet catalogue with
-		/// its spin settings.
+		/// What every answer hands on before the caller sees it: the user, the pet catalogue with its
+		/// spin settings, a pending on-time event reward and the last battle season's ranking.
 		/// </summary>
 		private static void Receive(Result result)
 		{
@@ -146,6 +146,19 @@ namespace Zenletia.Support
 				PetInspector.instance.petSuperPremiumSummonType = result.petSuperPremiumSummonType;
 				PetInspector.instance.displayBonusPlatinumPetNums = result.displayBonusPlatinumPetNums;
 				PetInspector.instance.bonusPlatinumPetNums = result.bonusPlatinumPetNums;
+			}
+			if (result.ontimeEvent != null)
+			{
+				SharedData.instance.ontimeEvent = result.ontimeEvent;
+			}
+			if (result.ontimeEvent2 != null)
+			{
+				SharedData.instance.ontimeEvent2 = result.ontimeEvent2;
+			}
+			if (result.lastMatchRanking != null)
+			{
+				SharedData.instance.lastMatchRanking = result.lastMatchRanking;
+				SharedData.instance.lastMatchTopRankings = result.lastMatchTopRankings;
 			}
 			if (result.treasureBook != null && TreasureInspector.instance != null)
 			{
