@@ -1,10 +1,10 @@
-using Zenletia.Support;
+using Zenletia.Game;
 
 /// <summary>
-/// The boss stage bonus after a clear (opened with the BossStageReward). Nothing beyond the layer
-/// base is called yet; the bonus itself shows in IngameChestBossBonusRewardLayer and
-/// IngameChestBossBonusPieceLayer.
+/// The boss stage bonus after a clear (opened with the BossStageReward); its own screen is not
+/// part of this port, so it is a plain step of the result sequence. The bonus itself shows in
+/// IngameChestBossBonusRewardLayer and IngameChestBossBonusPieceLayer.
 /// </summary>
-public class IngameChestBossBonusLayer : LayerManager
+public class IngameChestBossBonusLayer : ResultStepLayer
 {
 }

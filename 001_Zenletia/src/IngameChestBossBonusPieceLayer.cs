@@ -54,6 +54,7 @@ public class IngameChestBossBonusPieceLayer : LayerManager
         {
             yield return null;
         }
+        CreateTreasureChest(treasurePieceResult.boxType);
         //宝石情報をセットする
         CreateStone(treasurePieceResult.treasureId);
         
@@ -432,10 +433,8 @@ public class IngameChestBossBonusPieceLayer : LayerManager
                     // The bar drains one step per fragment. For count 10, the third fragment
                     // leaves (10-3)*0.1 = 0.7.
                     progressbar.value = (count - gemCount) * (1f /count);
-                    // The shown piece count scales fragments to pieces. The division is integer
-                    // division, so with 25 pieces and count 10 each fragment stands for 2, and the
-                    // label does not reach 0 exactly.
-                    gemPieceCount.text = string.Format("{0}/{1}", treasurePieceResult.oldLevelMaxPiece - Mathf.CeilToInt(gemCount * (treasurePieceResult.oldLevelMaxPiece / count)), treasurePieceResult.oldLevelMaxPiece);
+                    // The shown piece count scales fragments to pieces.
+                    gemPieceCount.text = string.Format("{0}/{1}", treasurePieceResult.oldLevelMaxPiece - Mathf.CeilToInt(gemCount * (treasurePieceResult.oldLevelMaxPiece / (float)count)), treasurePieceResult.oldLevelMaxPiece);
                     progressbar.ForceUpdate();
 
                     // goGems is only set after the 0.5 s Invoke, so this check can pass on later

@@ -8,7 +8,8 @@ namespace Zenletia.Game {
 	/// The play of one stage, on the Ingame "GameManager" object beside TimeManager and
 	/// ResultManager. It starts the play after the start-of-level effect, keeps the figures the
 	/// save sends, pauses and resumes, and when the play is cleared or failed shows the result
-	/// animation and starts the result. The puzzle board itself is not part of this port.
+	/// animation. The puzzle board itself, which also starts the result (ResultManager.Init), is
+	/// not part of this port.
 	/// </summary>
 	public class GameManager : MonoBehaviour {
 
@@ -130,13 +131,11 @@ namespace Zenletia.Game {
 		}
 
 		/// <summary>
-		/// The play is over: board input stops, the result animation plays and the result is
-		/// saved and shown.
+		/// The play is over: board input stops and the result animation plays.
 		/// </summary>
 		void EndPlay() {
 			DisableTouch();
 			resultAnimation.SetActive(true);
-			GetComponent<ResultManager>().Init();
 		}
 	}
 }

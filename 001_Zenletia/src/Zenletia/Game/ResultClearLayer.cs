@@ -205,7 +205,7 @@ namespace Zenletia.Game
 						quest.transform.FindChild ("Time/Text").GetComponent<UILabel> ().text = string.Format (ScriptLocalization.Get ("Text.QuestWorld.LeftTime2"), remainedHours, remainedMinutes);
 					}
 
-					if (QuestWorldManager.instance.questWorld.rewardType == (int)GoodsType.PET)
+					if (QuestWorldManager.instance.questWorld.rewardType == (int)RewardType.PET)
 					{
 						quest.transform.FindChild("Comment/Text").GetComponent<UILabel>().text = string.Format(ScriptLocalization.Get("Text.QuestWorld.BossComment3"), ScriptLocalization.Get("Text.Word.Pet"));
 					}
@@ -354,8 +354,6 @@ namespace Zenletia.Game
 
 			// ボスステージ報酬
 			if (result.bossStageReward != null && result.bossStageReward.rewardAmount > 0) {
-				// waiting is cleared only by OnCompleteBonusAnimation, so if the bonus tween never
-				// calls it, this loop never exits.
 				waiting = true;
 			
 				bossBonus.SetActive (true);
@@ -783,6 +781,7 @@ namespace Zenletia.Game
 			foreach (UITweener tween in tweens)
 			{
 				tween.ResetToBeginning();
+				EventDelegate.Set(tween.onFinished, OnCompleteBonusAnimation);
 				tween.PlayForward();
 			}
 		}

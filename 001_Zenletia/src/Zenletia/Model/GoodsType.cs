@@ -13,7 +13,6 @@ namespace Zenletia.Model
         DIAMOND = 2,
         HEART = 3,
         SPADE = 4,
-        // ResultClearLayer:208 compares it with QuestWorld.rewardType, where a pet is 6.
         PET = 6,
         // ResultClearLayer:82 lists 6, 7, 8, 9, 21, 39 and 64 as the coupon types.
         TIME_EXTENDER_10_COUPON = 7,

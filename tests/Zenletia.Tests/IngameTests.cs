@@ -1,0 +1,374 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+using Zenletia.Game;
+using Zenletia.Model;
+using Zenletia.Player;
+using Zenletia.Quest;
+using Zenletia.Support;
+
+namespace Zenletia.Tests
+{
+	public class IngameTests
+	{
+		const string Layers = "UI Root/Layers/";
+
+		static string ActiveScene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
+
+		/// <summary>A host in the state a guest login leaves.</summary>
+		static Host LoggedIn(ServerData server)
+		{
+			Host host = new Host(server.Folder);
+			MainController.instance.Initialize();
+			LanguageSourceList.Instance.Refresh();
+			LocalInfo.instance.SetUser(JsonAliasMapper.ToObject<ApiResponse>(ServerData.Login).result.user);
+			GameCenterManager.Create();
+			return host;
+		}
+
+		static string Text(Host host, string path) { return host.Find(path).GetComponent<UILabel>().text; }
+
+		static bool Active(string path) { return GameObject.Find(path) != null; }
+
+		static void EndPlayAndStartResult(Host host)
+		{
+			host.Send("UI Root/GameManager", "Clear");
+			host.Send("UI Root/GameManager", "Init");
+			host.Wait(3);
+		}
+
+		[Fact]
+		public void TheResultSavesThePlayShowsItsLayersInTurnAndGoesBackToTheMap()
+		{
+			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World).Write("api/game/save.json",
+				"{\"result\": {\"gameResult\": {\"cleared\": true, \"clearGrade\": 1, \"firstClear\": true, \"rankUp\": true, \"companion\": {\"mid\": \"f1\"}," +
+				" \"treasurePieceResult\": {\"treasureId\": \"t1\", \"rewardPet\": -1, \"rewardGood\": {\"goodsType\": 1, \"amount\": 9}}, \"bossStageReward\": {\"reward\": 1, \"rewardAmount\": 5}}}}"))
+			using (Host host = LoggedIn(server))
+			{
+				host.LoadScene("Ingame");
+				SharedData.instance.stage = 7;
+				SharedData.instance.gameKey = "key-1";
+				GameManager game = host.Find("UI Root/GameManager").GetComponent<GameManager>();
+				game.removedBlockCount = 12;
+				game.missionComboCount = 2;
+				EndPlayAndStartResult(host);
+
+				foreach (string close in new[] { "IngameChestPieceLayer(Clone)/Close", "IngameChestRewardLayer(Clone)/Close", "IngameChestBossBonusLayer/Close",
+					"ResultClearLayer(Clone)/Top/Bottom/Next", "ResultRankUpLayer(Clone)/Close", "ResultFriendLayer(Clone)/Close" })
+				{
+					Assert.Equal(1, host.Find("UI Root/Layers").transform.childCount);
+					host.Click(Layers + close);
+					host.Wait(1);
+				}
+				host.Wait(5);
+
+				Assert.Equal("World", ActiveScene);
+				JsonElement save = JsonDocument.Parse(host.Server.Requests.Single(r => r.Path == "api/game/save").Body).RootElement;
+				string digest = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes("7:true:60:0:false:false:2:12:0:false:false:0:0"))).ToLowerInvariant();
+				Assert.Equal(digest, save.GetProperty("checksum").GetString());
+				Assert.Equal("key-1", save.GetProperty("gamekey").GetString());
+				Assert.Equal(12, save.GetProperty("clearedBlockPairCount").GetInt32());
+				Assert.Equal(7, SharedData.instance.lastPlayedStage);
+				Assert.Equal(7, SharedData.instance.goToCurrnentStage);
+				Assert.True(SharedData.instance.isPlayNextStage);
+				Assert.Equal("t1", SharedData.instance.lastObtainedTreasureID);
+				Assert.DoesNotContain(host.Log, l => l.StartsWith("Exception"));
+			}
+		}
+
+		[Fact]
+		public void AFailedSaveIsKeptAndLeavesAFailWaitsForTheEndOfPlayAndTestModeReadsTheCannedAnswer()
+		{
+			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
+			using (Host host = LoggedIn(server))
+			{
+				host.LoadScene("Ingame");
+				EndPlayAndStartResult(host);
+				host.Wait(5);
+				Assert.Equal("World", ActiveScene);
+				Assert.True(PlayerPrefs.HasKey("RecentResult"));
+
+				server.Write("api/game/save.json", "{\"result\": {\"itemSuggestTerm\": 2, \"gameResult\": {\"cleared\": false}}}");
+				host.LoadScene("Ingame");
+				host.Send("UI Root/GameManager", "Init");
+				host.Wait(30);
+				Assert.Equal(0, host.Find("UI Root/Layers").transform.childCount);
+				host.Wait(33);
+				Assert.True(Active("UI Root/ResultAnimation/Fail"));
+				Assert.False(PlayerPrefs.HasKey("RecentResult"));
+				host.Click(Layers + "ResultFailLayer(Clone)/Close");
+				host.Wait(5);
+				Assert.Equal("World", ActiveScene);
+
+				int requests = host.Server.Requests.Count;
+				SharedData.instance.isGameTestMode = true;
+				host.LoadScene("Ingame");
+				EndPlayAndStartResult(host);
+				host.Wait(8);
+				Assert.Equal("15,000", Text(host, Layers + "ResultClearLayer(Clone)/Top/Body/Score"));
+				Assert.Equal(requests, host.Server.Requests.Count);
+			}
+		}
+
+		[Fact]
+		public void TheClearScreenCountsScoreCoinsAndEachBonusThenShowsTheMedalAndRanking()
+		{
+			using (ServerData server = new ServerData().Write("api/game/save.json",
+				"{\"result\": {\"gameResult\": {\"cleared\": true, \"firstClear\": true, \"clearGrade\": 3, \"score\": 15000, \"petScore\": 1000, \"treasureScore\": 500," +
+				" \"clearCoin\": 120, \"petCoin\": 30, \"treasureCoin\": 10, \"costumeCoin\": 5, \"medalPoint\": 3, \"bossStageReward\": {\"rewardAmount\": 50}," +
+				" \"specialGift\": {\"goodsType\": 2, \"amount\": 5}, \"friendRankings\": [{\"rank\": 1, \"score\": 15000, \"gameFriend\": {\"displayName\": \"Ann\"}}]}}}"))
+			using (Host host = LoggedIn(server))
+			{
+				host.LoadScene("Ingame");
+				EndPlayAndStartResult(host);
+				const string top = Layers + "ResultClearLayer(Clone)/Top/";
+				Assert.True(Active(top + "Bottom/Next"));
+				Assert.Equal("cl_pan_ani_04", host.Find(top + "Body/Panda").GetComponent<UISprite>().spriteName);
+				host.Wait(12);
+
+				Assert.True(Active(top + "Body/Stars/3"));
+				Assert.Equal("15,000", Text(host, top + "Body/Score"));
+				Assert.Equal("215", Text(host, top + "Body/Coin"));
+				Assert.Equal("5", Text(host, top + "Body/Diamond/Amount"));
+				Assert.Equal("icon_diamond_s", host.Find(top + "Body/Diamond/Icon").GetComponent<UISprite>().spriteName);
+				Assert.Equal("3", Text(host, top + "Body/Medal/Body/Amount"));
+				Assert.True(Active(top + "Body/Medal/Body/Effect"));
+				Assert.Equal("1st", Text(host, top + "Body/Ranking/Friends/1/Rank"));
+				Assert.False(Active(top + "Body/Bonus"));
+
+				host.Send(top + "Body/Panda", "OnCompleteAnimation");
+				host.Wait(0.1f);
+				Assert.NotEqual("cl_pan_ani_04", host.Find(top + "Body/Panda").GetComponent<UISprite>().spriteName);
+				Assert.False(Active(top + "Body/PandaParticle"));
+				host.Wait(1);
+				Assert.Equal("cl_pan_ani_04", host.Find(top + "Body/Panda").GetComponent<UISprite>().spriteName);
+				Assert.DoesNotContain(host.Log, l => l.StartsWith("Exception"));
+			}
+		}
+
+		[Fact]
+		public void TheClearScreenOfABonusOrQuestStageShowsItsOwnFiguresAndAHeartGiftAddsTheEventHearts()
+		{
+			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
+			using (Host host = LoggedIn(server))
+			{
+				const string top = Layers + "ResultClearLayer(Clone)/Top/";
+				Action<GameResult> show = result =>
+				{
+					host.LoadScene("Ingame");
+					host.Find("UI Root/GameManager").GetComponent<ResultManager>().result = result;
+					host.Find("UI Root/GameManager").GetComponent<GameManager>().removedBlockCount = 40;
+					host.Layer("ResultClearLayer");
+					host.Wait(10);
+				};
+
+				SharedData.instance.bonusStage = new BonusStage { bonusStagePlayable = true };
+				show(new GameResult { firstClear = true, clearCoin = 100, clearGradeCoin = 20, petCoin = 3, specialGift = new StageSpecialGift { goodsType = GoodsType.COIN, amount = 7 } });
+				Assert.True(Active(top + "Bottom/Home"));
+				Assert.False(Active(top + "Bottom/Next"));
+				Assert.Equal("40", Text(host, top + "Body/BonusWorld/Block"));
+				Assert.Equal("130", Text(host, top + "Body/BonusWorld/Coin"));
+
+				SharedData.instance.bonusStage = null;
+				SharedData.instance.stage = 10003;
+				SharedData.instance.questWorldRemainSeconds = 90061;
+				GameObject questWorldScene = new GameObject();
+				questWorldScene.SetActive(false);
+				QuestWorldManager.instance = questWorldScene.AddComponent<QuestWorldManager>();
+				QuestWorldManager.instance.questWorld = new QuestWorld { rewardType = (int)RewardType.PET };
+				show(new GameResult { clearCoin = 1, specialGift = new StageSpecialGift { goodsType = GoodsType.HEART, amount = 2 },
+					firstClearEventRewards = new List<Goods> { new Goods { goodsType = GoodsType.HEART, amount = 3 }, new Goods { goodsType = GoodsType.COIN, amount = 9 } } });
+				Assert.True(Active(top + "Bottom/Retry"));
+				Assert.Equal("3", Text(host, top + "Body/StageNum/Num"));
+				Assert.Equal("1 days 1 hours left", Text(host, top + "Body/Quest/Time/Text"));
+				Assert.Equal("Beat the boss for a pet!", Text(host, top + "Body/Quest/Comment/Text"));
+				Assert.Equal("5", Text(host, top + "Body/Diamond/Amount"));
+				Assert.Equal("1", Text(host, top + "Body/Coin"));
+			}
+		}
+
+		[Fact]
+		public void BossBonusRewardAndPieceLayersShowTheirItemsAndTheLevelUpThenMoveTheResultOn()
+		{
+			using (ServerData server = new ServerData().Write("api/game/save.json",
+				"{\"result\": {\"treasureBook\": [{\"treasureId\": \"t1\", \"grade\": 2}], \"gameResult\": {\"cleared\": true, \"bossStageReward\": {\"reward2\": 3, \"rewardAmount2\": 2, \"eventReward\": 2, \"eventRewardAmount\": 4," +
+				" \"bossTreasurePieceResult\": {\"treasureId\": \"t1\", \"boxType\": \"SILVER\", \"levelUpgrade\": true, \"level\": 3, \"nextLevel\": 4, \"nextRemainPiece\": 12, \"oldLevelMaxPiece\": 25}}}}}"))
+			using (Host host = LoggedIn(server))
+			{
+				host.LoadScene("Ingame");
+				EndPlayAndStartResult(host);
+				host.Wait(1);
+				const string reward = Layers + "IngameChestBossBonusRewardLayer(Clone)/";
+				Assert.Equal("You got Heart x2", Text(host, reward + "ResultItem/Description"));
+				Assert.Equal("icon_heart_l", host.Find(reward + "ResultItem/Item").GetComponent<UISprite>().spriteName);
+				Assert.True(Active(reward + "Spark"));
+				host.Click(reward + "Close");
+				host.Wait(1);
+
+				const string piece = Layers + "IngameChestBossBonusPieceLayer(Clone)/Center/";
+				Assert.True(Active(piece + "AnimationRoot/Statue/ShakeParent/ChestPivot/TreasureChest(Clone)/SILVER"));
+				Assert.False(Active(piece + "AnimationRoot/ResultGemStone/Texts/RemainInfo/text"));
+				host.Send(piece + "AnimationRoot", "AnimationTrigger", "ShowComplete");
+				host.Wait(5.5f);
+				Assert.False(Active(piece + "AnimationRoot/Arrow"));
+				host.Send(piece + "AnimationRoot", "AnimationTrigger", "OpenArms");
+				host.Wait(1);
+				host.Send(piece + "AnimationRoot", "AnimationTrigger", "DropStoneComplete");
+				Assert.Equal("25/25", host.Find(piece + "AnimationRoot").transform.parent.Find("GemPanel/Progressbar/label").GetComponent<UILabel>().text);
+				host.Click(piece + "AnimationRoot/Close");
+				host.Wait(1.5f);
+				Assert.Equal("Text.Ingame.Treasure.UPGRADE.Title", host.Find(piece + "GemPanel/Text").GetComponent<I2.Loc.Localize>().Term);
+				Assert.Equal("Lv.2", Text(host, piece + "GemPanel/Progressbar/unlocked/level_new/label"));
+				host.Send(piece + "GemPanel", "AnimationTrigger", "CreateRotationGemStone");
+				host.Wait(4);
+				Assert.Equal("0/25", Text(host, piece + "GemPanel/Progressbar/label"));
+				Assert.Equal(0f, host.Find(piece + "GemPanel/Progressbar").GetComponent<UIProgressBar>().value);
+				host.Send(piece + "GemPanel", "AnimationTrigger", "ShowNextLevel");
+				Assert.Equal("0/12", Text(host, piece + "GemPanel/Progressbar/label"));
+				Assert.Equal("Lv.4", Text(host, piece + "GemPanel/Progressbar/unlocked/level_next"));
+				host.Click(piece + "GemPanel/Close");
+				host.Wait(1);
+
+				Assert.Equal("You got Gem x4", Text(host, reward + "ResultItem/Description"));
+				host.Click(reward + "Close");
+				host.Wait(1);
+				Assert.True(Active(Layers + "ResultClearLayer(Clone)"));
+				Assert.DoesNotContain(host.Log, l => l.StartsWith("Exception"));
+			}
+		}
+
+		[Fact]
+		public void APieceThatOnlyAddsTellsTheRemainingPiecesForItsLevel()
+		{
+			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
+			using (Host host = LoggedIn(server))
+			{
+				host.LoadScene("Ingame");
+				TreasureInspector.instance.treasureBookList = new[] { new Treasure { treasureId = "t1", grade = 1 } };
+				foreach (var level in new[] { Tuple.Create(0, "6 more pieces to unlock"), Tuple.Create(8, "6 more pieces to level up"), Tuple.Create(9, "6 pieces kept") })
+				{
+					LayerManager layer = SceneManager.instance.ShowLayer("IngameChestBossBonusPieceLayer", SceneManager.HidePrevLayerType.NONE,
+						new TreasurePieceResult { treasureId = "t1", level = level.Item1, nextRemainPiece = 6, oldLevelMaxPiece = 10 });
+					host.Wait(0.2f);
+					Assert.Equal(level.Item2, layer.transform.Find("Center/AnimationRoot/ResultGemStone/Texts/RemainInfo/text").GetComponent<UILabel>().text);
+				}
+			}
+		}
+
+		[Fact]
+		public void TheFreezeClockCountsDownAddingEachSecondThenBreaksAndPlayResumes()
+		{
+			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
+			using (Host host = LoggedIn(server))
+			{
+				LocalInfo.instance.User.gameFreezerPurchased = true;
+				host.LoadScene("Ingame");
+				TimeManager time = host.Find("UI Root/GameManager").GetComponent<TimeManager>();
+				host.Wait(60.5f);
+				Assert.True(time.IsFreezed());
+				Assert.Equal("5", Text(host, "UI Root/FreezedClock/Clock/Time"));
+				time.ExtendTime(10);
+				host.Wait(3);
+				Assert.Equal("2", Text(host, "UI Root/FreezedClock/Clock/Time"));
+				Assert.Equal(1f, host.Find("UI Root/FreezedClock/Gauge").GetComponent<UISlider>().value);
+				host.Wait(3.1f);
+				Assert.True(time.IsPlay());
+				Assert.Equal("4", time.remainSeconds);
+				Assert.True(Active("UI Root/FreezedClock/BreakGauge"));
+				Assert.False(Active("UI Root/FreezedClock/Clock"));
+				host.Wait(4);
+				Assert.True(time.IsFail());
+				Assert.True(Active("UI Root/ResultAnimation/Fail"));
+			}
+		}
+
+		[Fact]
+		public void FirecrackersFlyFromAlternatingCornersOutOfAPoolAndTheBalloonNamesTheBoostersBeforePlay()
+		{
+			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
+			using (Host host = LoggedIn(server))
+			{
+				SharedData.instance.gameStart_EasyItemEquipped = true;
+				SharedData.instance.gameStart_AutoHintItemEquipped = true;
+				host.LoadScene("Ingame");
+				TimeManager time = host.Find("UI Root/GameManager").GetComponent<TimeManager>();
+				const string balloon = "UI Root/Effect/EasyModeEffect(Clone)/animationRoot/balloon/Item/";
+				Assert.True(Active(balloon + "Icon/1") && Active(balloon + "Icon/3") && !Active(balloon + "Icon/2"));
+				Assert.Equal(340, host.Find(balloon + "Background").GetComponent<UISprite>().width);
+				host.Wait(2);
+				Assert.True(time.IsTransition());
+				host.Send("UI Root/Effect/EasyModeEffect(Clone)/animationRoot", "AnimationTrigger", "complete");
+				Assert.True(time.IsPlay());
+				host.Wait(1.1f);
+				Assert.False(Active("UI Root/Effect/EasyModeEffect(Clone)"));
+				Assert.False(BoardController.instance.HasChildController<EasyModeEffectController>());
+
+				Transform grid = host.Find("UI Root/BlockGrid").transform;
+				Assert.Equal(8, grid.childCount);
+				List<Block> targets = Enumerable.Range(0, 3).Select(i => NGUITools.AddChild(grid.gameObject).AddComponent<Block>()).ToList();
+				Assert.True(FirecrackerController.instance.Fire(grid.gameObject, targets));
+				List<Firecracker> shot = new List<Firecracker>();
+				List<int> sides = new List<int>();
+				for (int frame = 0; frame < 12; frame++)
+				{
+					host.Wait(Host.Frame);
+					foreach (Firecracker f in grid.GetComponentsInChildren<Firecracker>().Except(shot).ToList())
+					{
+						shot.Add(f);
+						sides.Add(Math.Sign(f.transform.localPosition.x));
+					}
+				}
+				Assert.Equal(new[] { -1, 1, -1 }, sides);
+
+				host.Find("UI Root/GameManager").GetComponent<GameManager>().Pause();
+				Assert.False(FirecrackerController.instance.Fire(grid.gameObject, targets));
+			}
+		}
+
+		[Fact]
+		public void TheBattleGuidePagesThroughNinePagesLockedAtFirstAndTheTutorialBoardFlipsAndMatchesWithAGuideLine()
+		{
+			// The player's scene table does not name the Tutorial scene yet.
+			Host.Scenes["Tutorial"] = new[] { "UI Root" };
+			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
+			using (Host host = LoggedIn(server))
+			{
+				host.LoadScene("Ingame");
+				host.Layer("BattleReadyLayer");
+				const string guide = Layers + "BattleReadyLayer/Tutorial";
+				Assert.False(Active(guide + "/Top/Close"));
+				Assert.Equal(1, PlayerPrefs.GetInt("Battle.Tutorial"));
+				for (int page = 2; page <= 9; page++) host.Click(guide + "/Bottom/Next");
+				Assert.Equal("Text.Tutorial.Battle.9", Text(host, guide + "/Contents/Message"));
+				Assert.Equal("Text.Button.Ok", Text(host, guide + "/Bottom/Next/Text"));
+				Assert.False(Active(guide + "/Bottom/Back"));
+				host.Click(guide + "/Bottom/Next");
+				Assert.False(Active(guide));
+				host.Click(Layers + "BattleReadyLayer/Help");
+				Assert.True(Active(guide + "/Top/Close"));
+				Assert.Equal("Text.Tutorial.Battle.1", Text(host, guide + "/Contents/Message"));
+
+				host.LoadScene("Tutorial");
+				host.Wait(0.5f);
+				Assert.Equal("oj_blockImage_2", host.Find("UI Root/Board/B/Image").GetComponent<UISprite>().spriteName);
+				host.Click("UI Root/Board/A");
+				host.Click("UI Root/Board/B");
+				host.Click("UI Root/Board/C");
+				Assert.Null(GameObject.Find("Line"));
+				host.Click("UI Root/Board/A");
+				host.Wait(0.15f);
+				Assert.NotNull(GameObject.Find("Line"));
+				host.Wait(1);
+				Assert.Null(GameObject.Find("Line"));
+				Assert.False(host.Find("UI Root/Board/A/Image").GetComponent<UISprite>().enabled);
+				Assert.False(host.Find("UI Root/Board/C/Image").GetComponent<UISprite>().enabled);
+				Assert.True(host.Find("UI Root/Board/B/Image").GetComponent<UISprite>().enabled);
+			}
+		}
+	}
+}
