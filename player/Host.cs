@@ -27,6 +27,7 @@ namespace Zenletia.Player
 			{ "World", new[] { "UI Root" } },
 			{ "Ingame", new[] { "UI Root" } },
 			{ "QuestWorld", new[] { "UiRootCreator" } },
+			{ "Tutorial", new[] { "UI Root" } },
 		};
 
 		public const float Frame = 1f / 30f;
@@ -59,11 +60,26 @@ namespace Zenletia.Player
 
 		void Start()
 		{
+			ForgetSingletons();
 			Engine.Reset();
 			Application.logMessageReceived += OnLog;
 			TLog.AddDebugLog();
 			Engine.SceneNames = Scenes.Keys.ToArray();
 			Engine.SceneLoader = MakeScene;
+		}
+
+		/// <summary>
+		/// A start of the application begins with no instance of the game's own singletons (static
+		/// fields that hold their class's instance), as a new process would.
+		/// </summary>
+		static void ForgetSingletons()
+		{
+			foreach (Type t in typeof(SharedData).Assembly.GetTypes())
+			{
+				if (t.ContainsGenericParameters) continue;
+				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+					if (f.FieldType == t && !f.IsInitOnly && !f.IsLiteral) f.SetValue(null, null);
+			}
 		}
 
 		void OnLog(string condition, string stackTrace, LogType type)

@@ -185,7 +185,7 @@ namespace Zenletia.Tests
 					firstClearEventRewards = new List<Goods> { new Goods { goodsType = GoodsType.HEART, amount = 3 }, new Goods { goodsType = GoodsType.COIN, amount = 9 } } });
 				Assert.True(Active(top + "Bottom/Retry"));
 				Assert.Equal("3", Text(host, top + "Body/StageNum/Num"));
-				Assert.Equal("1 days 1 hours left", Text(host, top + "Body/Quest/Time/Text"));
+				Assert.Equal("1d 1h left", Text(host, top + "Body/Quest/Time/Text"));
 				Assert.Equal("Beat the boss for a pet!", Text(host, top + "Body/Quest/Comment/Text"));
 				Assert.Equal("5", Text(host, top + "Body/Diamond/Amount"));
 				Assert.Equal("1", Text(host, top + "Body/Coin"));
@@ -333,8 +333,6 @@ namespace Zenletia.Tests
 		[Fact]
 		public void TheBattleGuidePagesThroughNinePagesLockedAtFirstAndTheTutorialBoardFlipsAndMatchesWithAGuideLine()
 		{
-			// The player's scene table does not name the Tutorial scene yet.
-			Host.Scenes["Tutorial"] = new[] { "UI Root" };
 			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
 			using (Host host = LoggedIn(server))
 			{
