@@ -113,9 +113,18 @@ public class UIPanel : UIRect
 }
 
 /// <summary>The top of a UI tree: the virtual screen is manualHeight units high (the root is not scaled here).</summary>
+/// <summary>Scales its object so that manualHeight units of the UI make 2 world units, as NGUI's root does.</summary>
 public class UIRoot : MonoBehaviour
 {
 	public int manualHeight = 720;
+
+	void Awake() { Update(); }
+
+	void Update()
+	{
+		float scale = 2f / manualHeight;
+		transform.localScale = new Vector3(scale, scale, scale);
+	}
 }
 
 /// <summary>
