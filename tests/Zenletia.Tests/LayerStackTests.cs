@@ -184,6 +184,13 @@ namespace Zenletia.Tests
 				SceneManager.instance.GoToScene("World");
 				host.Wait(1.1f);
 				Assert.Equal("Loading", ActiveScene);
+
+				// Elsewhere a resume only keeps the hearts counting: in Ingame after half a second.
+				host.LoadScene("Ingame");
+				host.Pause(false);
+				Assert.NotEqual("api/heart/create", host.Server.Requests.Last().Path);
+				host.Wait(0.6f);
+				Assert.Equal("api/heart/create", host.Server.Requests.Last().Path);
 			}
 		}
 

@@ -71,6 +71,10 @@ namespace Zenletia.Tests
 				Assert.Equal(host.Find(Map + "Stages/4").transform.localPosition, host.Find(Map + "Stages/Bear").transform.localPosition);
 				Assert.Equal(10004, SharedData.instance.stage);
 				Assert.False(SharedData.instance.isOpenNextStage || Active("UI Root/Disable") || Active(Map + "Stages/3/MyProfile"));
+				// Arrived, the map opens the stage's info, which asks the server for the stage.
+				Assert.True(Active("UI Root/Layers/StageInfo_Layer(Clone)"));
+				Assert.Equal("api/stage", host.Server.Requests.Last().Path);
+				Assert.DoesNotContain(host.Log, l => l.StartsWith("Exception"));
 			}
 		}
 
