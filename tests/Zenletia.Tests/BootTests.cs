@@ -28,13 +28,7 @@ namespace Zenletia.Tests
 
 				using (Host host = new Host(server.Folder))
 				{
-					host.Boot();
-					host.Wait(3);
-					host.Click("UI Root/Layers/AgreementLayer(Clone)/Agree");
-					host.Wait(1);
-					host.Click("UI Root/ManualLoginLayer/GuestLogin");
-					host.Wait(1);
-					host.Click("UI Root/Layers/PopupLayer(Clone)/OK");
+					ServerData.SignInAsGuest(host);
 					host.Wait(2);
 					Assert.Equal("New data is available. Download it now?", host.Find("UI Root/Layers/PopupLayer(Clone)/Message").GetComponent<UILabel>().text);
 					host.Click("UI Root/Layers/PopupLayer(Clone)/OK");
@@ -87,11 +81,8 @@ namespace Zenletia.Tests
 		public void LoadingScreenShowsATipRunsThePreloadAndMovesOn()
 		{
 			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
-			using (Host host = new Host(server.Folder))
+			using (Host host = server.SignedIn())
 			{
-				MainController.instance.Initialize();
-				LanguageSourceList.Instance.Refresh();
-				LocalInfo.instance.SetUser(JsonAliasMapper.ToObject<Zenletia.Model.ApiResponse>(ServerData.Login).result.user);
 				bool preloaded = false;
 				SharedData.instance.nextSceneName = "World";
 				SharedData.instance.preloadApi = done => { preloaded = true; done(); };

@@ -23,10 +23,7 @@ namespace Zenletia.Tests
 		/// <summary>A host in the state a guest login leaves.</summary>
 		static Host LoggedIn(ServerData server)
 		{
-			Host host = new Host(server.Folder);
-			MainController.instance.Initialize();
-			LanguageSourceList.Instance.Refresh();
-			LocalInfo.instance.SetUser(JsonAliasMapper.ToObject<ApiResponse>(ServerData.Login).result.user);
+			Host host = server.SignedIn();
 			GameCenterManager.Create();
 			return host;
 		}

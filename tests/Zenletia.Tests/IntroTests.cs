@@ -23,18 +23,6 @@ namespace Zenletia.Tests
 
 		static string[] Api(Host host) { return host.Server.Requests.Select(r => r.Path).Where(p => !p.StartsWith("bundles/")).ToArray(); }
 
-		/// <summary>A first launch up to the game server login: agreement, guest login, its confirmation.</summary>
-		static void SignInAsGuest(Host host)
-		{
-			host.Boot();
-			host.Wait(3);
-			host.Click("UI Root/Layers/AgreementLayer(Clone)/Agree");
-			host.Wait(1);
-			host.Click("UI Root/ManualLoginLayer/GuestLogin");
-			host.Wait(1);
-			host.Click(Popup + "OK");
-		}
-
 		/// <summary>The service check listing the bundles "NAME:FILE:SPLIT:SIZE" under bundles/.</summary>
 		static string Check(params string[] bundles)
 		{
@@ -127,7 +115,7 @@ namespace Zenletia.Tests
 				server.Write("api/service/check.json", Check("sound:sound:1:" + sound, "world:world.zip:3:" + world));
 				using (Host host = new Host(server.Folder))
 				{
-					SignInAsGuest(host);
+					ServerData.SignInAsGuest(host);
 					host.Wait(2);
 					host.Click(Popup + "OK");
 					Transform layer = GameObject.Find("UI Root").transform.Find("ResourceDownloadLayer");
@@ -160,7 +148,7 @@ namespace Zenletia.Tests
 				server.Write("api/service/check.json", Check("world:world.zip:1:4000"));
 				using (Host host = new Host(server.Folder))
 				{
-					SignInAsGuest(host);
+					ServerData.SignInAsGuest(host);
 					host.Wait(2);
 					host.Click(Popup + "OK");
 					host.Wait(5);
@@ -191,7 +179,7 @@ namespace Zenletia.Tests
 				server.Write("api/service/check.json", Check("sound:sound:1:" + Bundle(server, "sound", Sounds)));
 				using (Host host = new Host(server.Folder))
 				{
-					SignInAsGuest(host);
+					ServerData.SignInAsGuest(host);
 					host.Wait(2);
 					host.Click(Popup + "OK");
 					host.Wait(1);
@@ -247,7 +235,7 @@ namespace Zenletia.Tests
 				server.Write("api/service/check.json", Check("language:language.zip:1:" + Bundle(server, "language.zip", language)));
 				using (Host host = new Host(server.Folder))
 				{
-					SignInAsGuest(host);
+					ServerData.SignInAsGuest(host);
 					host.Wait(2);
 					Assert.Equal("Quit the game?", ScriptLocalization.Get("Text.Question.Quit"));
 					host.Click(Popup + "OK");
@@ -270,7 +258,7 @@ namespace Zenletia.Tests
 			using (ServerData server = new ServerData().Write("api/service/check.json", NoBundles).Write("api/user/login2.json", login).Write("api/world.json", ServerData.World).Write("image/notice/common/n1_en.png", "png"))
 			using (Host host = new Host(server.Folder))
 			{
-				SignInAsGuest(host);
+				ServerData.SignInAsGuest(host);
 				host.Wait(6);
 				Assert.Equal("World", ActiveScene);
 				Assert.Equal(new[] { "c1_en.png", "n1_en.png", "n2_en.png", "t1_en.png" }, host.Server.Requests.Where(r => r.Path.StartsWith("image/notice/common/")).Select(r => Path.GetFileName(r.Path)).OrderBy(n => n));
@@ -287,7 +275,7 @@ namespace Zenletia.Tests
 			using (Host host = new Host(server.Folder))
 			{
 				GameResultTemporaryStorage.SaveResultData("{\"stage\": 7, \"score\": 1200}");
-				SignInAsGuest(host);
+				ServerData.SignInAsGuest(host);
 				host.Wait(6);
 				Assert.Equal("World", ActiveScene);
 				Assert.Equal("{\"stage\": 7, \"score\": 1200}", host.Server.Requests.Single(r => r.Path == "api/game/save").Body);
@@ -303,7 +291,7 @@ namespace Zenletia.Tests
 				using (Host host = new Host(server.Folder))
 				{
 					GameResultTemporaryStorage.SaveResultData("stage 7");
-					SignInAsGuest(host);
+					ServerData.SignInAsGuest(host);
 					host.Wait(6);
 					Assert.Equal("World", ActiveScene);
 					Assert.DoesNotContain("api/game/save", Api(host));
@@ -311,7 +299,7 @@ namespace Zenletia.Tests
 				using (Host host = new Host(server.Folder))
 				{
 					GameResultTemporaryStorage.SaveResultData("{\"stage\": 7}");
-					SignInAsGuest(host);
+					ServerData.SignInAsGuest(host);
 					host.Wait(6);
 					Assert.Contains("api/game/save", Api(host));
 					Assert.True(PlayerPrefs.HasKey("RecentResult"));
@@ -325,7 +313,7 @@ namespace Zenletia.Tests
 			using (ServerData server = new ServerData().Write("api/service/check.json", NoBundles).Write("api/user/login2.json", ServerData.Login.Replace("\"recievePushMsg\": true", "\"recievePushMsg\": false")).Write("api/world.json", ServerData.World))
 			using (Host host = new Host(server.Folder))
 			{
-				SignInAsGuest(host);
+				ServerData.SignInAsGuest(host);
 				host.Wait(6);
 				Assert.Contains("Log: initialize Psuh: None", host.Log);
 				Assert.Equal("World", ActiveScene);

@@ -16,10 +16,7 @@ namespace Zenletia.Tests
 		/// <summary>The World scene of a signed-in user, as the boot leaves it.</summary>
 		static Host World(ServerData server)
 		{
-			Host host = new Host(server.Write("api/world.json", ServerData.World).Folder);
-			MainController.instance.Initialize();
-			LanguageSourceList.Instance.Refresh();
-			LocalInfo.instance.SetUser(JsonAliasMapper.ToObject<ApiResponse>(ServerData.Login).result.user);
+			Host host = server.Write("api/world.json", ServerData.World).SignedIn();
 			host.LoadScene("World");
 			host.Wait(2.5f);
 			return host;

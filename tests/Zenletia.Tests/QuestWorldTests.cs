@@ -25,16 +25,6 @@ namespace Zenletia.Tests
 				+ ", \"specialGifts\": [{\"stageNum\": 10005, \"goodsType\": 2, \"amount\": 3}], \"stageArriveRewards\": [{\"stageNum\": 10005, \"goodsType\": 1, \"amount\": 50}], " + quest + "}" + result + "}}";
 		}
 
-		/// <summary>A signed-in user, as the boot leaves it, before the scene opens.</summary>
-		static Host SignedIn(ServerData server)
-		{
-			Host host = new Host(server.Folder);
-			MainController.instance.Initialize();
-			LanguageSourceList.Instance.Refresh();
-			LocalInfo.instance.SetUser(JsonAliasMapper.ToObject<ApiResponse>(ServerData.Login).result.user);
-			return host;
-		}
-
 		static string Text(Host host, string path) { return host.Find(path).GetComponent<UILabel>().text; }
 
 		static string Sprite(Host host, string path) { return host.Find(path).GetComponent<UISprite>().spriteName; }
@@ -45,7 +35,7 @@ namespace Zenletia.Tests
 		public void QuestWorldBuildsTheEventMapFromItsBundleAndWalksTheBearToTheOpenedStage()
 		{
 			using (ServerData server = new ServerData().Write("api/quest/world.json", Quest("3, 2, 1", 90061, "\"rewardType\": 100", ", \"bossStages\": {\"10005\": \"1\"}")))
-			using (Host host = SignedIn(server))
+			using (Host host = server.SignedIn())
 			{
 				// As the save of stage 3 leaves it (ResultManager): cleared, the next stage opened.
 				SharedData.instance.stage = 10003;
@@ -82,7 +72,7 @@ namespace Zenletia.Tests
 		public void TheFirstClearOfTheQuestWorldOpensItsRandomBoxOnTap()
 		{
 			using (ServerData server = new ServerData().Write("api/quest/world.json", Quest("3, 3, 3, 3, 2", 600, "\"rewardType\": 100, \"randomGoods\": {\"goodsList\": [{\"goodsType\": 1}, {\"goodsType\": 2}]}")))
-			using (Host host = SignedIn(server))
+			using (Host host = server.SignedIn())
 			{
 				SharedData.instance.questWorldFirstCleared = true;
 				SharedData.instance.questWorldClearRewardType = RewardType.MYSTERIOUS_RANDOMBOX;
@@ -115,7 +105,7 @@ namespace Zenletia.Tests
 		{
 			string pets = ", \"petMetas\": {\"bunny\": {\"code\": 7, \"grade\": 1, \"skill\": [1]}}, \"petSkillMetas\": {\"1\": {\"skillType\": 1, \"baseFactor\": 2}}";
 			using (ServerData server = new ServerData().Write("api/quest/world.json", Quest("3", 600, "\"rewardType\": 6, \"pet\": 7", pets)))
-			using (Host host = SignedIn(server))
+			using (Host host = server.SignedIn())
 			{
 				LocalInfo.instance.User.ownPets = new List<UserPet> { new UserPet { pet = 7, level = 1 } };
 				SharedData.instance.questWorldFirstCleared = true;
@@ -146,7 +136,7 @@ namespace Zenletia.Tests
 		public void AfterAFirstBossClearTheBearWaitsForTheBossToEscape()
 		{
 			using (ServerData server = new ServerData().Write("api/quest/world.json", Quest("3, 2, 3", 3700, "\"rewardType\": 100", ", \"bossStages\": {\"10003\": \"1\"}")))
-			using (Host host = SignedIn(server))
+			using (Host host = server.SignedIn())
 			{
 				SharedData.instance.stage = SharedData.instance.lastPlayedStage = 10003;
 				SharedData.instance.bossStageFirstCleared = SharedData.instance.isOpenNextStage = true;
@@ -168,7 +158,7 @@ namespace Zenletia.Tests
 		public void AnUnreachableEventOnlyLiftsTheDimAndAClosedOneLeadsBackToTheWorld()
 		{
 			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
-			using (Host host = SignedIn(server))
+			using (Host host = server.SignedIn())
 			{
 				host.LoadScene("QuestWorld");
 				host.Wait(2);

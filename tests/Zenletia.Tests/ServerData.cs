@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using Zenletia.Model;
+using Zenletia.Player;
+using Zenletia.Support;
 
 namespace Zenletia.Tests
 {
@@ -18,6 +21,28 @@ namespace Zenletia.Tests
 			Directory.CreateDirectory(Path.GetDirectoryName(file));
 			File.WriteAllText(file, content);
 			return this;
+		}
+
+		/// <summary>A host on this folder in the state a login leaves: the boot's singletons, the language source and the user (of Login when none is given).</summary>
+		public Host SignedIn(User user = null)
+		{
+			Host host = new Host(Folder);
+			MainController.instance.Initialize();
+			LanguageSourceList.Instance.Refresh();
+			LocalInfo.instance.SetUser(user ?? JsonAliasMapper.ToObject<ApiResponse>(Login).result.user);
+			return host;
+		}
+
+		/// <summary>A first launch up to the game server login: agreement, guest login, its confirmation.</summary>
+		public static void SignInAsGuest(Host host)
+		{
+			host.Boot();
+			host.Wait(3);
+			host.Click("UI Root/Layers/AgreementLayer(Clone)/Agree");
+			host.Wait(1);
+			host.Click("UI Root/ManualLoginLayer/GuestLogin");
+			host.Wait(1);
+			host.Click("UI Root/Layers/PopupLayer(Clone)/OK");
 		}
 
 		public void Dispose()

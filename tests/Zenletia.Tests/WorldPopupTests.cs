@@ -24,10 +24,7 @@ namespace Zenletia.Tests
 		{
 			server.Write("api/world.json", J("{'result': {'user': {'mid': 'guest-1', 'displayName': 'Alexander', 'activeWorld': 1, 'maxClearedStage': 20, 'totalCoin': 500, 'ownPets': [], 'activePets': [{'pet': -1}, {'pet': -1}, {'pet': -1}, {'pet': -1}]}, "
 				+ "'petMetas': {'p_cat': {'code': 1, 'grade': 1, 'skill': [11]}, 'p_dog': {'code': 2, 'grade': 3, 'skill': [11]}}, 'petSkillMetas': {'11': {'skillType': 1, 'baseFactor': 5}}, 'rewardExistWorlds': [1]" + more + "}}"));
-			Host host = new Host(server.Folder);
-			MainController.instance.Initialize();
-			LanguageSourceList.Instance.Refresh();
-			LocalInfo.instance.SetUser(JsonAliasMapper.ToObject<ApiResponse>(ServerData.Login).result.user);
+			Host host = server.SignedIn();
 			host.LoadScene("World");
 			host.Wait(1);
 			return host;

@@ -18,10 +18,7 @@ namespace Zenletia.Tests
 		/// <summary>The World scene for a signed-in user (JSON members), after prepare; the map built.</summary>
 		static Host World(ServerData server, string user, Action prepare = null)
 		{
-			Host host = new Host(server.Folder);
-			MainController.instance.Initialize();
-			LanguageSourceList.Instance.Refresh();
-			LocalInfo.instance.SetUser(JsonAliasMapper.ToObject<ApiResponse>("{\"result\": {\"user\": {\"mid\": \"me\", \"totalCoin\": 500, " + user + "}}}").result.user);
+			Host host = server.SignedIn(JsonAliasMapper.ToObject<ApiResponse>("{\"result\": {\"user\": {\"mid\": \"me\", \"totalCoin\": 500, " + user + "}}}").result.user);
 			prepare?.Invoke();
 			host.LoadScene("World");
 			host.Wait(1);
