@@ -358,9 +358,10 @@ namespace UnityEngine
 			rotation = Quaternion.Euler(0, 0, Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg);
 		}
 
-		/// <summary>A child path "A/B", relative to this transform.</summary>
+		/// <summary>A child path "A/B", relative to this transform; "/A/B" from a scene root (active objects, as GameObject.Find).</summary>
 		public Transform Find(string path)
 		{
+			if (path.StartsWith("/")) { GameObject root = GameObject.Find(path); return root == null ? null : root.transform; }
 			Transform t = this;
 			foreach (string part in path.Split('/'))
 			{

@@ -100,8 +100,8 @@ namespace Zenletia.Tests
 				host.Wait(0.5f);
 				Assert.True(preloaded);
 				Assert.Equal("Loading", ActiveScene);
-				Assert.Equal("Match two blocks of the same kind.", host.Find("UI Root/Tip/Label").GetComponent<UILabel>().text);
-				Assert.True(host.Find("UI Root/Tip/Image/1").activeSelf);
+				Assert.Equal("Match two blocks of the same kind.", host.Find("UI Root/SceneLoading/Tip/Label").GetComponent<UILabel>().text);
+				Assert.True(host.Find("UI Root/SceneLoading/Tip/Image/1").activeSelf);
 
 				host.Wait(1);
 				Assert.Equal("World", ActiveScene);

@@ -351,6 +351,40 @@ namespace Zenletia.Tests
 		}
 
 		[Fact]
+		public void OnTheWayToIngameTheLoadingScreenShowsTheEquippedPetAndTheTreasureSlots()
+		{
+			using (ServerData server = new ServerData().Write("api/treasure/book.json", "{\"result\": {\"treasureBook\": [{\"treasureId\": \"t1\", \"effects\": [{\"level\": 2, \"skillType\": \"COIN\"}]}]}}"))
+			using (Host host = new Host(server.Folder))
+			{
+				MainController.instance.Initialize();
+				LanguageSourceList.Instance.Refresh();
+				Zenletia.Model.Result login = JsonAliasMapper.ToObject<Zenletia.Model.ApiResponse>("{\"result\": {\"user\": {\"ownPets\": [{\"pet\": 7, \"level\": 3}], \"activePets\": [{\"pet\": 7, \"active\": true}]," +
+					" \"activeTreasures\": [{\"treasureId\": \"t1\", \"level\": 2}], \"secondTreasureSlotPurchased\": true}," +
+					" \"petMetas\": {\"bunny\": {\"code\": 7, \"grade\": 2, \"skill\": [4]}}, \"petSkillMetas\": {\"4\": {\"skillType\": 4, \"baseFactor\": 5, \"levelFactor\": 0.5}}}}").result;
+				LocalInfo.instance.SetUser(login.user);
+				PetInspector.instance.Initialize(login.petMetas, login.petSkillMetas, login.petHash);
+				LoadData.instance.UpdateTreasureBook(true);
+				host.Wait(0.5f);
+				SharedData.instance.nextSceneName = "Ingame";
+
+				host.LoadScene("Loading");
+				host.Wait(0.4f);
+				const string pet = "UI Root/SceneLoading/Pet/";
+				Assert.Equal("Loading..", Text(host, pet + "Bear/text"));
+				Assert.Null(GameObject.Find("UI Root/SceneLoading/Loading"));
+				Assert.Equal(new[] { "psm_bg_gold", "pet_bd_g" }, new[] { "SpGrade", "SpBG" }.Select(s => host.Find(pet + "PetSingle/slot1/NotEmpty/" + s).GetComponent<UISprite>().spriteName));
+				Assert.Equal("Hints +6%", Text(host, pet + "PetSingle/Information/Box/Description"));
+				Assert.Equal(new[] { "More coins", "Empty", "Locked" }, new[] { 1, 2, 3 }.Select(i => Text(host, pet + "Gem/slot" + i + "/skill")));
+				Assert.True(host.Find(pet + "Gem/slot1/Treasure") && host.Find(pet + "Gem/slot2/SpNotEquiped") && host.Find(pet + "Gem/slot3/SpLocked"));
+				Assert.Null(GameObject.Find(pet + "Gem/slot2/SpLocked"));
+				host.Wait(1.9f);
+				Assert.Equal("Loading", ActiveScene);
+				host.Wait(0.3f);
+				Assert.Equal("Ingame", ActiveScene);
+			}
+		}
+
+		[Fact]
 		public void LocalTextIsReadFromResourcesDataAndAMissingFileIsLogged()
 		{
 			string assets = Path.Combine(Path.GetTempPath(), "zenletia-assets-" + Guid.NewGuid().ToString("N"));
