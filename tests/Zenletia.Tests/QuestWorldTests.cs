@@ -34,7 +34,8 @@ namespace Zenletia.Tests
 		[Fact]
 		public void QuestWorldBuildsTheEventMapFromItsBundleAndWalksTheBearToTheOpenedStage()
 		{
-			using (ServerData server = new ServerData().Write("api/quest/world.json", Quest("3, 2, 1", 90061, "\"rewardType\": 100", ", \"bossStages\": {\"10005\": \"1\"}")))
+			using (ServerData server = new ServerData().Write("api/quest/world.json", Quest("3, 2, 1", 90061, "\"rewardType\": 100", ", \"bossStages\": {\"10005\": \"1\"}"))
+				.Write("api/stage.json", "{\"result\": {\"stageStatus\": {}, \"playMap\": {\"time\": 60, \"map\": [[[1, 0]]]}, \"bonusStage\": {}}}"))
 			using (Host host = server.SignedIn())
 			{
 				// As the save of stage 3 leaves it (ResultManager): cleared, the next stage opened.
@@ -46,6 +47,7 @@ namespace Zenletia.Tests
 
 				Assert.Contains("api/quest/world", host.Server.Requests.Select(r => r.Path));
 				Assert.True(Active(Map + "Map/2") && !Active(Map + "Map/1") && Active("UI Root/CutScene/Boss/2"));
+				Assert.Equal("QuestBg_02-2_Img", host.Find(Map + "Bg2").GetComponent<UITexture>().mainTexture.name);
 				Assert.Equal(2, host.Find(Map + "Stages/2/StageGrade").GetComponentsInChildren<UISprite>().Length);
 				Assert.True(Active(Map + "Stages/3/Cleared") && Active(Map + "Stages/4/Closed") && Active(Map + "Stages/5/Closed"));
 				Assert.Equal("3", Text(host, Map + "Stages/5/SpecialGift/Amount"));
@@ -65,6 +67,14 @@ namespace Zenletia.Tests
 				Assert.True(Active("UI Root/Layers/StageInfo_Layer(Clone)"));
 				Assert.Equal("api/stage", host.Server.Requests.Last().Path);
 				Assert.DoesNotContain(host.Log, l => l.StartsWith("Exception"));
+
+				// A tap on a cleared gate opens the info of its quest stage.
+				host.Click("UI Root/Layers/StageInfo_Layer(Clone)/Child/Close");
+				host.Wait(1);
+				host.Click(Map + "Stages/2");
+				host.Wait(1);
+				Assert.Equal("2", Text(host, "UI Root/Layers/StageInfo_Layer(Clone)/Child/Top/Stage/Num"));
+				Assert.Contains("\"stageNum\":10002", host.Server.Requests.Last().Body);
 			}
 		}
 

@@ -142,7 +142,10 @@ namespace Zenletia.Tests
 				server.Write("api/bonuspack/accept.json", J("{'result': {'rewardResult': {'goodsList': [{'goodsType': 2, 'amount': 10}]}}}"));
 				host.Click(L + S + "3/AcceptButton");
 				host.Wait(1);
-				Assert.True(Shown("ItemResultLayer"));
+				Assert.Equal("icon_diamond_l Gem x10", Of("ItemResultLayer/Item/Icon", "ItemResultLayer/Item/Desc", "ItemResultLayer/Item/Amount"));
+				host.Click(L + "ItemResultLayer/OK");
+				host.Wait(1);
+				Assert.True(!Shown("ItemResultLayer") && Shown(S + "3/Clear"));
 				// Nothing is left to claim up to the cleared stage.
 				Assert.Null(GameObject.Find(Badge));
 			}
@@ -371,20 +374,14 @@ namespace Zenletia.Tests
 		}
 
 		[Fact]
-		public void GetItemPopupAndTheTreasureAndChallengeRowsShowTheirEntry()
+		public void TheTreasureAndChallengeRowsShowTheirEntry()
 		{
 			using (ServerData server = new ServerData())
 			using (Host host = World(server))
 			{
 				// Each as its owner (not in the first commit) would make it.
 				Func<string, GameObject> add = name => NGUITools.AddChild(host.Find("UI Root/Layers"), AssetBundleManager.instance.LoadFrom<GameObject>("world", name));
-				const string I = "GetItemPopup(Clone)/Item/", F = "GridItemForTreasureFragment(Clone)/", C = "GridItemForChallengeWorld(Clone)/";
-				GetItemPopup popup = add("GetItemPopup").GetComponent<GetItemPopup>();
-				popup.ShowPopup(new Goods { goodsType = GoodsType.DIAMOND, amount = 30 });
-				Assert.Equal("icon_diamond_l Gem x30", Of(I + "Icon", I + "Desc", I + "Amount"));
-				popup.ShowPopup(null);
-				Assert.False(Shown("GetItemPopup(Clone)/Item"));
-
+				const string F = "GridItemForTreasureFragment(Clone)/", C = "GridItemForChallengeWorld(Clone)/";
 				GridItemForTreasureFragment fragment = add("GridItemForTreasureFragment").GetComponent<GridItemForTreasureFragment>();
 				fragment.Init(new TreasureEffect { level = 3, val = 200, goodsType = GoodsType.COIN }, 3);
 				Assert.Equal("Lv3 x200 icon_coin_l", Of(F + "LabelLV", F + "LabelAmount", F + "SpProduct"));

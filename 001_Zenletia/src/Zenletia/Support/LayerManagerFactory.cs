@@ -140,7 +140,7 @@ namespace Zenletia.Support
 					ret = targetObject.AddComponent<LuckyBagDetailLayer>();
 					break;
 				case "ItemResultLayer":
-					ret = targetObject.AddComponent<ItemResultLayer>();
+					ret = targetObject.AddComponent<GetItemPopup>();
 					break;
 				case "ZenleTiaBonusPackLayer":
 					ret = targetObject.AddComponent<ZenleTiaBonusPackLayer>();

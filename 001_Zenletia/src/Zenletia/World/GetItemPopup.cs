@@ -7,10 +7,10 @@ using UnityEngine;
 namespace Zenletia.World
 {
     /// <summary>
-    /// Popup shown on receiving goods. A null goods hides the item panel instead of showing an
-    /// item.
+    /// Popup shown on receiving goods (the layer "ItemResultLayer", opened with the Goods). A null
+    /// goods hides the item panel instead of showing an item.
     /// </summary>
-    public class GetItemPopup : MonoBehaviour
+    public class GetItemPopup : LayerManager
     {
         Goods goods;
 
@@ -29,6 +29,13 @@ namespace Zenletia.World
             // Uses the scene manager's sorting layer so the popup renders on the current layer
             // stack.
             GetComponent<UIPanel>().sortingLayerName = SceneManager.instance.GetSortingLayerName();
+        }
+
+        public override void Initialize(params object[] param)
+        {
+            base.Initialize(param);
+            ShowPopup(param[0] as Goods);
+            Show();
         }
 
         /// <summary>
@@ -76,12 +83,9 @@ namespace Zenletia.World
         }
 
 
-        /// <summary>
-        /// Destroys the whole popup object, not just this component.
-        /// </summary>
         void Close()
         {
-            Destroy(this.gameObject);
+            SceneManager.instance.HideLayer();
         }
     }
 

@@ -110,13 +110,14 @@ namespace Zenletia.World
 
         /// <summary>
         /// A tap on the slot (the world map's button message): an open or cleared stage shows its
-        /// info, as a challenge stage's row does (GridItemForChallengeWorld.Challenge).
+        /// info, as a challenge stage's row does (GridItemForChallengeWorld.Challenge). A quest
+        /// world slot holds the gate number, its stage is 10000 + gate (QuestWorldManager).
         /// </summary>
         private void OnClickStage()
         {
             if (openType != STAGE_OPEN_TYPE.CLOSED)
             {
-                SharedData.instance.stage = stageNum;
+                SharedData.instance.stage = ZenleTiaUtils.IsQuestWorld() ? 10000 + stageNum : stageNum;
                 SceneManager.instance.ShowLayer("StageInfo_Layer", SceneManager.HidePrevLayerType.NONE);
             }
         }
