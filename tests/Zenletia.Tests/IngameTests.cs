@@ -32,10 +32,16 @@ namespace Zenletia.Tests
 
 		static bool Active(string path) { return GameObject.Find(path) != null; }
 
+		/// <summary>The Ingame scene of a stage of the given time, as the stage info leaves it.</summary>
+		static void Play(Host host, int seconds = 60)
+		{
+			MapData.instance.LoadMapData(new PlayMap { time = seconds });
+			host.LoadScene("Ingame");
+		}
+
 		static void EndPlayAndStartResult(Host host)
 		{
 			host.Send("UI Root/GameManager", "Clear");
-			host.Send("UI Root/GameManager", "Init");
 			host.Wait(3);
 		}
 
@@ -43,11 +49,12 @@ namespace Zenletia.Tests
 		public void TheResultSavesThePlayShowsItsLayersInTurnAndGoesBackToTheMap()
 		{
 			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World).Write("api/game/save.json",
-				"{\"result\": {\"gameResult\": {\"cleared\": true, \"clearGrade\": 1, \"firstClear\": true, \"rankUp\": true, \"companion\": {\"mid\": \"f1\"}," +
+				"{\"result\": {\"treasureBook\": [{\"treasureId\": \"t1\", \"grade\": 2}], \"gameResult\": {\"cleared\": true, \"clearGrade\": 1, \"firstClear\": true, \"rankUp\": true, \"companion\": {\"mid\": \"f1\", \"displayName\": \"Ann\"}," +
+				" \"friendRankings\": [{\"rank\": 1, \"gameFriend\": {}}, {\"rank\": 2, \"mine\": true, \"gameFriend\": {}}]," +
 				" \"treasurePieceResult\": {\"treasureId\": \"t1\", \"rewardPet\": -1, \"rewardGood\": {\"goodsType\": 1, \"amount\": 9}}, \"bossStageReward\": {\"reward\": 1, \"rewardAmount\": 5}}}}"))
 			using (Host host = LoggedIn(server))
 			{
-				host.LoadScene("Ingame");
+				Play(host);
 				SharedData.instance.stage = 7;
 				SharedData.instance.gameKey = "key-1";
 				GameManager game = host.Find("UI Root/GameManager").GetComponent<GameManager>();
@@ -55,11 +62,14 @@ namespace Zenletia.Tests
 				game.missionComboCount = 2;
 				EndPlayAndStartResult(host);
 
-				foreach (string close in new[] { "IngameChestPieceLayer(Clone)/Close", "IngameChestRewardLayer(Clone)/Close", "IngameChestBossBonusLayer/Close",
-					"ResultClearLayer(Clone)/Top/Bottom/Next", "ResultRankUpLayer(Clone)/Close", "ResultFriendLayer(Clone)/Close" })
+				host.Send(Layers + "IngameChestBossBonusPieceLayer(Clone)/Center/AnimationRoot", "AnimationTrigger", "ShowComplete");
+				// Each step in turn: its close, and a value it was handed.
+				foreach (string[] step in new[] { new[] { "IngameChestBossBonusPieceLayer(Clone)/Center/AnimationRoot/Close" }, new[] { "IngameChestRewardLayer(Clone)/Close", "Item/Amount", "x9" },
+					new[] { "IngameChestBossBonusLayer/Close" }, new[] { "ResultClearLayer(Clone)/Top/Bottom/Next" }, new[] { "ResultRankUpLayer(Clone)/Close", "Rank", "2nd" }, new[] { "ResultFriendLayer(Clone)/Close", "Name", "Ann" } })
 				{
 					Assert.Equal(1, host.Find("UI Root/Layers").transform.childCount);
-					host.Click(Layers + close);
+					if (step.Length > 1) Assert.Equal(step[2], Text(host, Layers + step[0].Split('/')[0] + "/" + step[1]));
+					host.Click(Layers + step[0]);
 					host.Wait(1);
 				}
 				host.Wait(5);
@@ -79,24 +89,30 @@ namespace Zenletia.Tests
 		}
 
 		[Fact]
-		public void AFailedSaveIsKeptAndLeavesAFailWaitsForTheEndOfPlayAndTestModeReadsTheCannedAnswer()
+		public void AFailedSaveIsKeptAndLeavesATimeUpAtTheStagesTimeSavesAndShowsTheFailAndTestModeReadsTheCannedAnswer()
 		{
 			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
 			using (Host host = LoggedIn(server))
 			{
-				host.LoadScene("Ingame");
+				Play(host);
 				EndPlayAndStartResult(host);
 				host.Wait(5);
 				Assert.Equal("World", ActiveScene);
 				Assert.True(PlayerPrefs.HasKey("RecentResult"));
 
+				// A stage of 100 s plays past 60 s; its time-up sends the save and, after the fail
+				// animation, shows the fail step.
 				server.Write("api/game/save.json", "{\"result\": {\"itemSuggestTerm\": 2, \"gameResult\": {\"cleared\": false}}}");
-				host.LoadScene("Ingame");
-				host.Send("UI Root/GameManager", "Init");
-				host.Wait(30);
-				Assert.Equal(0, host.Find("UI Root/Layers").transform.childCount);
-				host.Wait(33);
+				Play(host, 100);
+				host.Wait(99);
+				Assert.False(Active("UI Root/ResultAnimation"));
+				Assert.Equal(1, host.Server.Requests.Count(r => r.Path == "api/game/save")); // the failed one above
+				host.Wait(1.5f);
 				Assert.True(Active("UI Root/ResultAnimation/Fail"));
+				JsonElement save = JsonDocument.Parse(host.Server.Requests.Last(r => r.Path == "api/game/save").Body).RootElement;
+				Assert.Equal("false", save.GetProperty("cleared").GetString());
+				Assert.Equal("0", save.GetProperty("remainSeconds").GetString());
+				host.Wait(2.5f);
 				Assert.False(PlayerPrefs.HasKey("RecentResult"));
 				host.Click(Layers + "ResultFailLayer(Clone)/Close");
 				host.Wait(5);
@@ -104,7 +120,7 @@ namespace Zenletia.Tests
 
 				int requests = host.Server.Requests.Count;
 				SharedData.instance.isGameTestMode = true;
-				host.LoadScene("Ingame");
+				Play(host);
 				EndPlayAndStartResult(host);
 				host.Wait(8);
 				Assert.Equal("15,000", Text(host, Layers + "ResultClearLayer(Clone)/Top/Body/Score"));
@@ -118,10 +134,10 @@ namespace Zenletia.Tests
 			using (ServerData server = new ServerData().Write("api/game/save.json",
 				"{\"result\": {\"gameResult\": {\"cleared\": true, \"firstClear\": true, \"clearGrade\": 3, \"score\": 15000, \"petScore\": 1000, \"treasureScore\": 500," +
 				" \"clearCoin\": 120, \"petCoin\": 30, \"treasureCoin\": 10, \"costumeCoin\": 5, \"medalPoint\": 3, \"bossStageReward\": {\"rewardAmount\": 50}," +
-				" \"specialGift\": {\"goodsType\": 2, \"amount\": 5}, \"friendRankings\": [{\"rank\": 1, \"score\": 15000, \"gameFriend\": {\"displayName\": \"Ann\"}}]}}}"))
+				" \"specialGift\": {\"goodsType\": 2, \"amount\": 5}, \"friendRankings\": [{\"rank\": 1, \"score\": 15000, \"gameFriend\": {\"displayName\": \"Ann\"}}, {\"rank\": 2, \"score\": 900, \"mine\": true, \"gameFriend\": {}}]}}}"))
 			using (Host host = LoggedIn(server))
 			{
-				host.LoadScene("Ingame");
+				Play(host);
 				EndPlayAndStartResult(host);
 				const string top = Layers + "ResultClearLayer(Clone)/Top/";
 				Assert.True(Active(top + "Bottom/Next"));
@@ -135,7 +151,8 @@ namespace Zenletia.Tests
 				Assert.Equal("icon_diamond_s", host.Find(top + "Body/Diamond/Icon").GetComponent<UISprite>().spriteName);
 				Assert.Equal("3", Text(host, top + "Body/Medal/Body/Amount"));
 				Assert.True(Active(top + "Body/Medal/Body/Effect"));
-				Assert.Equal("1st", Text(host, top + "Body/Ranking/Friends/1/Rank"));
+				Assert.Equal("1st", Text(host, top + "Body/Ranking/Friends/Ranks/1/Rank"));
+				Assert.Equal("900", Text(host, top + "Body/Ranking/Friends/Ranks/2/Score"));
 				Assert.False(Active(top + "Body/Bonus"));
 
 				host.Send(top + "Body/Panda", "OnCompleteAnimation");
@@ -157,7 +174,7 @@ namespace Zenletia.Tests
 				const string top = Layers + "ResultClearLayer(Clone)/Top/";
 				Action<GameResult> show = result =>
 				{
-					host.LoadScene("Ingame");
+					Play(host);
 					host.Find("UI Root/GameManager").GetComponent<ResultManager>().result = result;
 					host.Find("UI Root/GameManager").GetComponent<GameManager>().removedBlockCount = 40;
 					host.Layer("ResultClearLayer");
@@ -197,7 +214,7 @@ namespace Zenletia.Tests
 				" \"bossTreasurePieceResult\": {\"treasureId\": \"t1\", \"boxType\": \"SILVER\", \"levelUpgrade\": true, \"level\": 3, \"nextLevel\": 4, \"nextRemainPiece\": 12, \"oldLevelMaxPiece\": 25}}}}}"))
 			using (Host host = LoggedIn(server))
 			{
-				host.LoadScene("Ingame");
+				Play(host);
 				EndPlayAndStartResult(host);
 				host.Wait(1);
 				const string reward = Layers + "IngameChestBossBonusRewardLayer(Clone)/";
@@ -264,7 +281,7 @@ namespace Zenletia.Tests
 			using (Host host = LoggedIn(server))
 			{
 				LocalInfo.instance.User.gameFreezerPurchased = true;
-				host.LoadScene("Ingame");
+				Play(host);
 				TimeManager time = host.Find("UI Root/GameManager").GetComponent<TimeManager>();
 				host.Wait(60.5f);
 				Assert.True(time.IsFreezed());
@@ -285,6 +302,30 @@ namespace Zenletia.Tests
 		}
 
 		[Fact]
+		public void TheBackKeyOrTheAppLeavingPausesThePlayUnderAPauseLayerAndTheNextBackKeyContinues()
+		{
+			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
+			using (Host host = LoggedIn(server))
+			{
+				Play(host);
+				TimeManager time = host.Find("UI Root/GameManager").GetComponent<TimeManager>();
+				foreach (Action pause in new Action[] { () => host.Key("Escape"), () => { host.Pause(true); host.Pause(false); } })
+				{
+					host.Wait(2.1f);
+					pause();
+					host.Wait(5);
+					Assert.True(time.IsPause());
+					Assert.True(Active(Layers + "PauseLayer(Clone)"));
+					host.Key("Escape");
+					host.Wait(0.5f);
+					Assert.True(time.IsPlay());
+					Assert.Equal(0, host.Find("UI Root/Layers").transform.childCount);
+				}
+				Assert.InRange(int.Parse(time.remainSeconds), 55, 56); // the 10 s of pause are not counted
+			}
+		}
+
+		[Fact]
 		public void FirecrackersFlyFromAlternatingCornersOutOfAPoolAndTheBalloonNamesTheBoostersBeforePlay()
 		{
 			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
@@ -292,7 +333,7 @@ namespace Zenletia.Tests
 			{
 				SharedData.instance.gameStart_EasyItemEquipped = true;
 				SharedData.instance.gameStart_AutoHintItemEquipped = true;
-				host.LoadScene("Ingame");
+				Play(host);
 				TimeManager time = host.Find("UI Root/GameManager").GetComponent<TimeManager>();
 				const string balloon = "UI Root/Effect/EasyModeEffect(Clone)/animationRoot/balloon/Item/";
 				Assert.True(Active(balloon + "Icon/1") && Active(balloon + "Icon/3") && !Active(balloon + "Icon/2"));
@@ -333,7 +374,7 @@ namespace Zenletia.Tests
 			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
 			using (Host host = LoggedIn(server))
 			{
-				host.LoadScene("Ingame");
+				Play(host);
 				host.Layer("BattleReadyLayer");
 				const string guide = Layers + "BattleReadyLayer/Tutorial";
 				Assert.False(Active(guide + "/Top/Close"));

@@ -8,8 +8,8 @@ namespace Zenletia.Game {
 	/// The play of one stage, on the Ingame "GameManager" object beside TimeManager and
 	/// ResultManager. It starts the play after the start-of-level effect, keeps the figures the
 	/// save sends, pauses and resumes, and when the play is cleared or failed shows the result
-	/// animation. The puzzle board itself, which also starts the result (ResultManager.Init), is
-	/// not part of this port.
+	/// animation and starts the result (ResultManager.Init). The puzzle board itself is not part
+	/// of this port.
 	/// </summary>
 	public class GameManager : MonoBehaviour {
 
@@ -55,12 +55,14 @@ namespace Zenletia.Game {
 		}
 
 		/// <summary>
-		/// Stops the timer and the board input while the play runs.
+		/// Stops the timer and the board input while the play runs, and shows the pause layer
+		/// (the back key closes it and continues).
 		/// </summary>
 		public void Pause() {
 			if (timeManager.IsPlay()) {
 				timeManager.SetPause();
 				DisableTouch();
+				SceneManager.instance.ShowLayer("PauseLayer", SceneManager.HidePrevLayerType.NONE);
 			}
 		}
 
@@ -131,11 +133,13 @@ namespace Zenletia.Game {
 		}
 
 		/// <summary>
-		/// The play is over: board input stops and the result animation plays.
+		/// The play is over: board input stops, the result animation plays and the result is saved
+		/// meanwhile.
 		/// </summary>
 		void EndPlay() {
 			DisableTouch();
 			resultAnimation.SetActive(true);
+			GetComponent<ResultManager>().Init();
 		}
 	}
 }

@@ -175,7 +175,7 @@ namespace Zenletia.Game {
 					// First call shows the piece, second call shows its reward if any; the field
 					// is then nulled so this block is skipped afterwards.
 					if (!result.treasurePieceResult.resultDisplayed) {
-						SceneManager.instance.ShowLayer("IngameChestPieceLayer", SceneManager.HidePrevLayerType.ONE, result.treasurePieceResult);
+						SceneManager.instance.ShowLayer("IngameChestBossBonusPieceLayer", SceneManager.HidePrevLayerType.ONE, result.treasurePieceResult);
 						result.treasurePieceResult.resultDisplayed = true;
 						return;
 					} else if (result.treasurePieceResult.rewardPet >= 0 || (result.treasurePieceResult.rewardGood != null && result.treasurePieceResult.rewardGood.goodsType != GoodsType.NONE)) {

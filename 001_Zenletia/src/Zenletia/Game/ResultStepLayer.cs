@@ -4,10 +4,9 @@ using Zenletia.Support;
 
 namespace Zenletia.Game {
 	/// <summary>
-	/// A step of the result sequence whose own screen is not part of this port (the prefabs
-	/// ResultFailLayer, IngameChestPieceLayer and IngameChestRewardLayer carry it, the rank-up and
-	/// friend layers derive from it): it shows at once, and its close hides it and moves
-	/// ResultManager to the next step.
+	/// A step of the result sequence (the prefab ResultFailLayer carries it, the chest reward,
+	/// rank-up and friend layers derive from it): it shows at once, and its close hides it and
+	/// moves ResultManager to the next step.
 	/// </summary>
 	public class ResultStepLayer : LayerManager {
 

@@ -21,8 +21,8 @@ namespace Zenletia.Game {
 			FAIL,
 		}
 
-		/// <summary>Time of the stage, in seconds.</summary>
-		public float limitTime = 60f;
+		/// <summary>Time of the stage, in seconds: its map's time (MapData), taken at the start.</summary>
+		public float limitTime;
 		/// <summary>The clock shown while the play is frozen.</summary>
 		public FreezedClock freezedClock;
 		/// <summary>Seconds the freeze clock counts down.</summary>
@@ -47,6 +47,10 @@ namespace Zenletia.Game {
 
 		float RemainTime {
 			get { return (float)(limitTime + extendedTime - passedTime); }
+		}
+
+		void Start() {
+			limitTime = MapData.instance.GetTime();
 		}
 
 		void Update() {
