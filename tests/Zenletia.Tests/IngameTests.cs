@@ -64,7 +64,7 @@ namespace Zenletia.Tests
 
 				host.Send(Layers + "IngameChestBossBonusPieceLayer(Clone)/Center/AnimationRoot", "AnimationTrigger", "ShowComplete");
 				// Each step in turn: its close, and a value it was handed.
-				foreach (string[] step in new[] { new[] { "IngameChestBossBonusPieceLayer(Clone)/Center/AnimationRoot/Close" }, new[] { "IngameChestRewardLayer(Clone)/Close", "Item/Amount", "x9" },
+				foreach (string[] step in new[] { new[] { "IngameChestBossBonusPieceLayer(Clone)/Center/AnimationRoot/Close" }, new[] { "IngameChestRewardLayer(Clone)/Close", "Popup/Item/Amount", "x9" },
 					new[] { "IngameChestBossBonusLayer/Close" }, new[] { "ResultClearLayer(Clone)/Top/Bottom/Next" }, new[] { "ResultRankUpLayer(Clone)/Close", "Rank", "2nd" }, new[] { "ResultFriendLayer(Clone)/Close", "Name", "Ann" } })
 				{
 					Assert.Equal(1, host.Find("UI Root/Layers").transform.childCount);

@@ -6,7 +6,7 @@ using Zenletia.World;
 namespace Zenletia.Game {
 	/// <summary>
 	/// The reward of a treasure piece (ResultManager hands the TreasurePieceResult): its pet, or
-	/// else its goods, shown by the GetItemPopup on this layer.
+	/// else its goods, shown by the GetItemPopup inside this layer.
 	/// </summary>
 	public class IngameChestRewardLayer : ResultStepLayer {
 
@@ -24,7 +24,7 @@ namespace Zenletia.Game {
 				petName.text = ScriptLocalization.Get("Text.Pet." + info.num + ".Name");
 				petIcon.mainTexture = PetInspector.instance.GetTextureLarge(info.petString);
 			}
-			GetComponent<GetItemPopup>().ShowPopup(piece.rewardPet >= 0 ? null : piece.rewardGood);
+			GetComponentInChildren<GetItemPopup>().ShowPopup(piece.rewardPet >= 0 ? null : piece.rewardGood);
 		}
 	}
 }
