@@ -1,11 +1,15 @@
 // Stand-in for the store billing (in-app purchase) plug-in: no store is reached. The store's products
 // are listed from the data file Resources/StoreProducts.json ({"productId": "price", ...}), and every
-// purchase answers unpaid; only a test's own call (AnswerPaidForTest) makes it answer paid.
+// purchase answers unpaid; only a test sets it paid (answerPaid, internal to the game and its tests: a
+// field, so no SendMessage reaches it).
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using LitJson;
 using UnityEngine;
 using Zenletia.Model;
+
+[assembly: InternalsVisibleTo("Zenletia.Tests")]
 
 namespace Zenletia.Support
 {
@@ -17,7 +21,7 @@ namespace Zenletia.Support
 		}
 
 		private Dictionary<string, string> prices = new Dictionary<string, string>();
-		private bool answerPaid;
+		internal bool answerPaid;
 
 		public int ProductCount
 		{
@@ -58,14 +62,6 @@ namespace Zenletia.Support
 			bool paid = answerPaid;
 			Debug.Log("IAP> purchase " + product.productId + (paid ? ": paid" : ": unpaid"));
 			onResult(paid, new PurchaseResultInfo { productId = product.productId });
-		}
-
-		/// <summary>
-		/// For tests only: the answer of the next purchases.
-		/// </summary>
-		public void AnswerPaidForTest(bool paid)
-		{
-			answerPaid = paid;
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the sign-in service (the SNS SDK of the app): no network. Login answers as the user of
-// the setting ZENLETIA_SNS_USER (default "stand-in-user"); an empty setting ("none") has no account,
-// so every login fails. The terms pages are only logged.
+// the setting ZENLETIA_SNS_USER (default "stand-in-user", also when the setting is empty); "none" has no
+// account, so every login fails. The terms pages are only logged.
 using System;
 using UnityEngine;
 using Zenletia.Support.SNS_;

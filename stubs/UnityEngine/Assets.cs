@@ -159,13 +159,7 @@ namespace UnityEngine
 			return AssetFile.Pick(m_Files.Keys.Where(k => string.Equals(Path.GetFileNameWithoutExtension(k), n, StringComparison.OrdinalIgnoreCase)), type);
 		}
 
-		public bool Contains(string name) { return FileOf(name, typeof(Object)) != null; }
-
-		public string[] GetAllAssetNames() { return m_Files.Keys.Select(k => k.ToLowerInvariant()).ToArray(); }
-
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
-
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 
 		public Object LoadAsset(string name, Type type)
 		{

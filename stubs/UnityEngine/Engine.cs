@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -33,7 +32,7 @@ namespace UnityEngine
 		/// <summary>Makes the root objects of a scene; set by the host, which holds the scene table.</summary>
 		public static Action<string> SceneLoader;
 
-		/// <summary>Scene names in build order, for buildIndex.</summary>
+		/// <summary>Scene names in build order, for the level that OnLevelWasLoaded is given.</summary>
 		public static string[] SceneNames = new string[0];
 
 		/// <summary>A fresh world: every object gone (no messages), time at 0, settings read again.</summary>
@@ -142,9 +141,6 @@ namespace UnityEngine
 				s_Signal.Set();
 			});
 		}
-
-		/// <summary>Hands an action from another thread to the player loop.</summary>
-		public static void Post(Action action) { Post(action, s_World); }
 
 		static void Post(Action action, int world)
 		{
@@ -534,22 +530,17 @@ namespace UnityEngine
 		{
 			public MonoBehaviour m_Owner;
 			public string m_Method;
-			public float m_At, m_Repeat;
+			public float m_At;
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			s_Invokes.Add(new Invocation { m_Owner = owner, m_Method = method, m_At = Time.time + time, m_Repeat = repeat });
+			s_Invokes.Add(new Invocation { m_Owner = owner, m_Method = method, m_At = Time.time + time });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
-			s_Invokes.RemoveAll(i => i.m_Owner == owner && (method == null || i.m_Method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_Invokes.Exists(i => i.m_Owner == owner && i.m_Method == method);
+			s_Invokes.RemoveAll(i => i.m_Owner == owner && i.m_Method == method);
 		}
 
 		static void RunInvokes()
@@ -557,8 +548,7 @@ namespace UnityEngine
 			foreach (Invocation i in s_Invokes.ToArray())
 			{
 				if (!s_Invokes.Contains(i) || i.m_At > Time.time + 1e-4f) continue;
-				if (i.m_Repeat < 0) s_Invokes.Remove(i);
-				else i.m_At += Math.Max(i.m_Repeat, Time.deltaTime);
+				s_Invokes.Remove(i);
 				if (!i.m_Owner.m_Destroyed) Message(i.m_Owner, i.m_Method);
 			}
 		}
@@ -589,7 +579,7 @@ namespace UnityEngine
 			Time.s_LevelLoadTime = Time.time;
 			SceneLoader?.Invoke(name);
 			if (op != null) { op.progress = 1f; op.isDone = true; }
-			Broadcast("OnLevelWasLoaded", false, SceneManager.GetActiveScene().buildIndex);
+			Broadcast("OnLevelWasLoaded", false, Array.IndexOf(SceneNames, s_ActiveScene));
 		}
 	}
 

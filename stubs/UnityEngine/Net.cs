@@ -6,7 +6,7 @@ using System.Web;
 
 namespace UnityEngine
 {
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
@@ -41,8 +41,6 @@ namespace UnityEngine
 		{
 			get { return bytes == null ? null : new Texture2D(0, 0) { name = url }; }
 		}
-
-		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return HttpUtility.UrlEncode(s); }
 

@@ -32,7 +32,6 @@ namespace UnityEngine
 		public static string dataPath { get; private set; }
 		public static RuntimePlatform platform { get; private set; }
 		public static SystemLanguage systemLanguage { get; private set; }
-		public static bool isPlaying { get { return true; } }
 
 		/// <summary>Set when the game asks to quit; the host ends the run.</summary>
 		public static bool quitRequested { get; private set; }
@@ -171,7 +170,6 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { Prefs.Remove(key); }
-		public static void DeleteAll() { Prefs.Clear(); }
 		public static void SetString(string key, string value) { Prefs[key] = JsonSerializer.SerializeToElement(value); }
 		public static void SetInt(string key, int value) { Prefs[key] = JsonSerializer.SerializeToElement(value); }
 		public static string GetString(string key) { return GetString(key, ""); }

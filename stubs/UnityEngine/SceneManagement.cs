@@ -1,21 +1,19 @@
 // Stand-in for the Unity engine (not Unity's code): scene loading. A load takes effect at the start of
 // the next frame: the objects not kept by DontDestroyOnLoad go, and Engine.SceneLoader (the host's
 // scene table) makes the new scene's root objects; engine scenes themselves are not written.
-using System;
 
 namespace UnityEngine.SceneManagement
 {
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
 	}
 
 	public static class SceneManager
 	{
 		public static Scene GetActiveScene()
 		{
-			return new Scene { name = Engine.s_ActiveScene, buildIndex = Array.IndexOf(Engine.SceneNames, Engine.s_ActiveScene) };
+			return new Scene { name = Engine.s_ActiveScene };
 		}
 
 		public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName, null); }

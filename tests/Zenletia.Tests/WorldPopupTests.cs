@@ -126,7 +126,7 @@ namespace Zenletia.Tests
 				buy();
 				Assert.True(Shown(P + "BuyButton"));
 				Assert.DoesNotContain(host.Server.Requests, r => r.Path == "api/shop/buy");
-				IAP.instance.AnswerPaidForTest(true);
+				IAP.instance.answerPaid = true;
 				buy();
 				Assert.True(Shown(P + "DoneButton") && Shown(S + "3/AcceptButton"));
 				Assert.Equal("Stage 25", Of(S + "4/StageNum/Text"));

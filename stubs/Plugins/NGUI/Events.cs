@@ -1,7 +1,7 @@
 // Replacement for NGUI (not its code): event delegates, taps and NGUITools, written from the game's
 // calls. There is no touch screen: the host delivers a tap with UICamera.Tap, which sends the messages
-// NGUI's camera sends (OnPress true, OnPress false, OnClick) to the tapped object; UIButton,
-// UIButtonMessage and UIEventListener turn OnClick into the call they were set up for.
+// NGUI's camera sends (OnPress true, OnPress false, OnClick) to the tapped object; UIButtonMessage
+// turns OnClick into the call it was set up for.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -132,17 +132,6 @@ public class UICamera : MonoBehaviour
 	}
 }
 
-/// <summary>On a click, runs its onClick list while enabled.</summary>
-public class UIButton : MonoBehaviour
-{
-	public List<EventDelegate> onClick = new List<EventDelegate>();
-
-	void OnClick()
-	{
-		if (enabled) EventDelegate.Execute(onClick);
-	}
-}
-
 /// <summary>
 /// Sends functionName to target (itself when target is null) on its trigger, passing the button's
 /// object; by SendMessage, so private and IEnumerator methods work. An empty functionName sends nothing.
@@ -170,27 +159,6 @@ public class UIButtonMessage : MonoBehaviour
 		if (string.IsNullOrEmpty(functionName)) return;
 		GameObject go = target != null ? target : gameObject;
 		go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-	}
-}
-
-/// <summary>Delegates for a single object's clicks and presses: UIEventListener.Get(go).onClick = ...</summary>
-public class UIEventListener : MonoBehaviour
-{
-	public delegate void VoidDelegate(GameObject go);
-	public delegate void BoolDelegate(GameObject go, bool state);
-
-	public VoidDelegate onClick;
-	public BoolDelegate onPress;
-
-	void OnClick() { onClick?.Invoke(gameObject); }
-
-	void OnPress(bool isPressed) { onPress?.Invoke(gameObject, isPressed); }
-
-	/// <summary>The listener on <paramref name="go"/>, added if there is none.</summary>
-	public static UIEventListener Get(GameObject go)
-	{
-		UIEventListener listener = go.GetComponent<UIEventListener>();
-		return listener != null ? listener : go.AddComponent<UIEventListener>();
 	}
 }
 

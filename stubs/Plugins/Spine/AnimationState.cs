@@ -1,18 +1,15 @@
 // Replacement for the Spine runtime (not its code), pre-3.5 API as the game calls it: an
-// AnimationState plays named animations on tracks over game time and raises Start when an
-// animation is set, Complete at the end of each loop (or of a non-looping animation), and End
-// when an animation is replaced or a non-looping one has ended. At End, GetCurrent(track) still
-// returns the ending entry, so a handler can ask which animation ended; an entry ends once, so a
-// handler may set the next animation on the same track. Nothing is posed: there
-// are no bones or meshes, only names and durations (see SkeletonAnimation).
+// AnimationState plays named animations on tracks over game time and raises End when an
+// animation is replaced or a non-looping one has ended (a looping one plays on). At End,
+// GetCurrent(track) still returns the ending entry, so a handler can ask which animation ended; an
+// entry ends once, so a handler may set the next animation on the same track. Nothing is posed:
+// there are no bones or meshes, only names and durations (see SkeletonAnimation).
 using System;
 using System.Collections.Generic;
 
 namespace Spine
 {
 	public delegate void StartEndDelegate(AnimationState state, int trackIndex);
-
-	public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
 
 	public class Animation
 	{
@@ -39,9 +36,7 @@ namespace Spine
 		readonly Func<string, float> m_Duration;
 		readonly List<TrackEntry> m_Tracks = new List<TrackEntry>();
 
-		public event StartEndDelegate Start;
 		public event StartEndDelegate End;
-		public event CompleteDelegate Complete;
 
 		/// <param name="duration">Seconds of an animation by name.</param>
 		internal AnimationState(Func<string, float> duration) { m_Duration = duration; }
@@ -62,7 +57,6 @@ namespace Spine
 				End?.Invoke(this, trackIndex);
 			}
 			m_Tracks[trackIndex] = entry;
-			Start?.Invoke(this, trackIndex);
 			return entry;
 		}
 
@@ -72,20 +66,11 @@ namespace Spine
 			for (int i = 0; i < m_Tracks.Count; i++)
 			{
 				TrackEntry entry = m_Tracks[i];
-				if (entry == null) continue;
-				// Times within 0.1 ms of an end count as reaching it, as frame steps do not add up exactly.
-				float last = entry.m_Time + 1e-4f, d = entry.Animation.Duration;
+				if (entry == null || entry.m_Loop) continue;
 				entry.m_Time += delta;
-				float now = entry.m_Time + 1e-4f;
-				if (entry.m_Loop)
+				// Times within 0.1 ms of an end count as reaching it, as frame steps do not add up exactly.
+				if (entry.m_Time + 1e-4f >= entry.Animation.Duration)
 				{
-					int from = d > 0 ? (int)Math.Floor(last / d) : 0, to = d > 0 ? (int)Math.Floor(now / d) : 1;
-					for (int n = from + 1; n <= to && m_Tracks[i] == entry; n++) Complete?.Invoke(this, i, n);
-				}
-				else if (now >= d)
-				{
-					Complete?.Invoke(this, i, 1);
-					if (m_Tracks[i] != entry) continue;
 					entry.m_Ended = true;
 					End?.Invoke(this, i);
 					if (m_Tracks[i] == entry) m_Tracks[i] = null;
