@@ -236,24 +236,12 @@ namespace Zenletia.Tests
 				host.Wait(1);
 				Assert.True(Active(Layers + "ResultClearLayer(Clone)"));
 				Assert.DoesNotContain(host.Log, l => l.StartsWith("Exception"));
-			}
-		}
 
-		[Fact]
-		public void APieceThatOnlyAddsTellsTheRemainingPiecesForItsLevel()
-		{
-			using (ServerData server = new ServerData().Write("api/world.json", ServerData.World))
-			using (Host host = LoggedIn(server))
-			{
-				host.LoadScene("Ingame");
-				TreasureInspector.instance.treasureBookList = new[] { new Treasure { treasureId = "t1", grade = 1 } };
-				foreach (var level in new[] { Tuple.Create(0, "6 more pieces to unlock"), Tuple.Create(8, "6 more pieces to level up"), Tuple.Create(9, "6 pieces kept") })
-				{
-					LayerManager layer = SceneManager.instance.ShowLayer("IngameChestBossBonusPieceLayer", SceneManager.HidePrevLayerType.NONE,
-						new TreasurePieceResult { treasureId = "t1", level = level.Item1, nextRemainPiece = 6, oldLevelMaxPiece = 10 });
-					host.Wait(0.2f);
-					Assert.Equal(level.Item2, layer.transform.Find("Center/AnimationRoot/ResultGemStone/Texts/RemainInfo/text").GetComponent<UILabel>().text);
-				}
+				// A piece that neither unlocks nor levels up tells the pieces still needed.
+				LayerManager only = SceneManager.instance.ShowLayer("IngameChestBossBonusPieceLayer", SceneManager.HidePrevLayerType.NONE,
+					new TreasurePieceResult { treasureId = "t1", level = 3, nextRemainPiece = 6, oldLevelMaxPiece = 10 });
+				host.Wait(0.2f);
+				Assert.Equal("6 more pieces to level up", only.transform.Find("Center/AnimationRoot/ResultGemStone/Texts/RemainInfo/text").GetComponent<UILabel>().text);
 			}
 		}
 

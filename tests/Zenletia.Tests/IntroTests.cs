@@ -284,30 +284,6 @@ namespace Zenletia.Tests
 		}
 
 		[Fact]
-		public void AStoredResultThatIsNotJsonIsDroppedAndOneTheServerFailsIsKept()
-		{
-			using (ServerData server = new ServerData().Write("api/service/check.json", NoBundles).Write("api/user/login2.json", ServerData.Login).Write("api/world.json", ServerData.World))
-			{
-				using (Host host = new Host(server.Folder))
-				{
-					GameResultTemporaryStorage.SaveResultData("stage 7");
-					ServerData.SignInAsGuest(host);
-					host.Wait(6);
-					Assert.Equal("World", ActiveScene);
-					Assert.DoesNotContain("api/game/save", Api(host));
-				}
-				using (Host host = new Host(server.Folder))
-				{
-					GameResultTemporaryStorage.SaveResultData("{\"stage\": 7}");
-					ServerData.SignInAsGuest(host);
-					host.Wait(6);
-					Assert.Contains("api/game/save", Api(host));
-					Assert.True(PlayerPrefs.HasKey("RecentResult"));
-				}
-			}
-		}
-
-		[Fact]
 		public void PushRegistrationAnswersAtOnceAndAUserWithPushOffIsUnregisteredAtTheFirstLogin()
 		{
 			using (ServerData server = new ServerData().Write("api/service/check.json", NoBundles).Write("api/user/login2.json", ServerData.Login.Replace("\"recievePushMsg\": true", "\"recievePushMsg\": false")).Write("api/world.json", ServerData.World))

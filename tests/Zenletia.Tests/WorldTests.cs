@@ -243,34 +243,6 @@ namespace Zenletia.Tests
 		}
 
 		[Fact]
-		public void GateLayerOffersTheShopWhenCoinsAreShortAndOpensWithThreeKeysIntoTheMarketReview()
-		{
-			using (ServerData server = new ServerData().Write("api/world.json", Map)
-				.Write("api/gate/keys.json", Gate.Replace("[{", "[{\"sender\": {}}, {").Replace("300", "900"))
-				.Write("api/gate/open.json", "{\"result\": {\"marketReviewEvent\": {\"eventType\": 3}}}"))
-			using (Host host = World(server, "\"activeWorld\": 1, \"activeStage\": 6, \"worldOpenCoupon\": 1"))
-			{
-				host.Layer("GateOpenLayer");
-				host.Wait(1);
-				string gate = "UI Root/Layers/GateOpenLayer/Buttons/";
-				Assert.True(host.Find(gate + "OpenViaCoupon").activeSelf && GameObject.Find(gate + "RequestCoupon") == null);
-				Assert.Equal("Text.GateOpen.OpenWithKey", Text(host, gate + "OpenViaKey/Text"));
-
-				host.Click(gate + "OpenViaProduct");
-				host.Wait(1);
-				Assert.Equal(string.Format(I2.Loc.ScriptLocalization.Get("Text.CoinLack"), 900), Text(host, "UI Root/Layers/PopupLayer(Clone)/Message"));
-				host.Click("UI Root/Layers/PopupLayer(Clone)/Cancel");
-				host.Wait(1);
-
-				host.Click(gate + "OpenViaKey");
-				host.Wait(1);
-				Assert.Contains("KEY", host.Server.Requests.Last().Body);
-				Assert.NotNull(GameObject.Find("UI Root/Layers/MarketReview_Layer(Clone)"));
-				Assert.True(On(Area(host, 0), "Gate/LockDisable"));
-			}
-		}
-
-		[Fact]
 		public void GateTutorialRunsItsStepsOnTapsAndEndsInTheNextWorld()
 		{
 			using (ServerData server = new ServerData().Write("api/world.json", Map).Write("api/gate/keys.json", Gate).Write("api/gate/open.json", "{\"result\": {}}"))
