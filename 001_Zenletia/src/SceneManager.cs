@@ -199,7 +199,7 @@ public class SceneManager : MonoBehaviour
 
                     // In Ingame the back key toggles: the first press pauses, and a press while
                     // backButtonPressed is set closes the top layer and resumes. The flag is
-                    // assumed to be set by the pause UI, since it is not set on this path.
+                    // set by the pause UI (PauseLayer), since it is not set on this path.
                     if ((this.transform.Find("GameManager").GetComponent<TimeManager>().IsPlay() || this.transform.Find("GameManager").GetComponent<TimeManager>().IsPause()))
                     {
                         if (!this.backButtonPressed)
