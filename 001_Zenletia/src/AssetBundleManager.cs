@@ -138,7 +138,6 @@ public class AssetBundleManager : SingletonGameobject<AssetBundleManager>
 		string url = new Uri(baseUri, info.fileName).ToString();
 		bool zipped = info.fileName.EndsWith(".zip", StringComparison.OrdinalIgnoreCase);
 
-		UnloadBundles(new List<string> { info.bundleName });
 		string target = Path.Combine(DownloadFolder, info.bundleName);
 		if (Directory.Exists(target))
 		{

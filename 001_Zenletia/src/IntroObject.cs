@@ -483,6 +483,7 @@ public class IntroObject : MonoBehaviour
                             bundleNames.Add(i.bundleName);
                         });
                         AssetBundleManager.instance.UnloadBundles(bundleNames);
+                        this.LoadI18NResource();
                         GameObjectPool.instance.Preload(()=> 
                         {                           
                         });

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using I2.Loc;
 using Spine.Unity;
 using UnityEngine;
 using Xunit;
@@ -39,7 +38,7 @@ namespace Zenletia.Tests
 				foreach (KeyValuePair<string, string> asset in assets)
 					using (StreamWriter w = new StreamWriter(zip.CreateEntry(asset.Key).Open()))
 						w.Write(asset.Value);
-			return file.EndsWith(".zip") ? assets.Values.Sum(v => (long)v.Length) : new FileInfo(path).Length;
+			return file.EndsWith(".zip") ? assets.Values.Sum(v => (long)System.Text.Encoding.UTF8.GetByteCount(v)) : new FileInfo(path).Length;
 		}
 
 		static Dictionary<string, string> Shipped(string bundle)
@@ -226,27 +225,30 @@ namespace Zenletia.Tests
 		}
 
 		[Fact]
-		public void ADownloadedLanguageBundleDropsItsSourceUntilTheNextSceneLoadsItAgain()
+		public void ADownloadedLanguageBundleKeepsTheIntrosTextsInWordsAndItsTermsApplyOnceTheDownloadsEnd()
 		{
 			using (ServerData server = new ServerData().Write("api/user/login2.json", ServerData.Login).Write("api/world.json", ServerData.World))
 			{
 				Dictionary<string, string> language = Shipped("language");
-				language["I2Languages.csv"] = language["I2Languages.csv"].Replace("Quit the game?", "Quit now?");
-				server.Write("api/service/check.json", Check("language:language.zip:1:" + Bundle(server, "language.zip", language)));
+				language["I2Languages.csv"] = language["I2Languages.csv"].Replace("Long ago the", "Once upon a time the");
+				server.Write("api/service/check.json", Check("language:language.zip:1:" + Bundle(server, "language.zip", language), "world:world.zip:1:" + Bundle(server, "world.zip", Shipped("world"))));
 				using (Host host = new Host(server.Folder))
 				{
 					ServerData.SignInAsGuest(host);
 					host.Wait(2);
-					Assert.Equal("Quit the game?", ScriptLocalization.Get("Text.Question.Quit"));
 					host.Click(Popup + "OK");
-					host.Wait(1);
-					Assert.Null(GameObject.Find("LanguageSourceList/I2Languages"));
-					Assert.Equal("Text.Question.Quit", ScriptLocalization.Get("Text.Question.Quit"));
-
-					host.Click("UI Root/MoviePlayer");
-					host.Wait(1.3f);
-					Assert.Equal("Loading", ActiveScene);
-					Assert.Equal("Quit now?", ScriptLocalization.Get("Text.Question.Quit"));
+					Transform layer = GameObject.Find("UI Root").transform.Find("ResourceDownloadLayer");
+					UILabel label = layer.Find("DownloadingText").GetComponent<UILabel>();
+					List<string> seen = new List<string>();
+					for (int i = 0; i < 60; i++)
+					{
+						host.Wait(Host.Frame);
+						if (layer.gameObject.activeSelf && (seen.Count == 0 || seen.Last() != label.text)) seen.Add(label.text);
+					}
+					Assert.Equal(new[] { "Downloading the language data.", "Downloading the world map." }, seen);
+					host.Send("UI Root/IntroText", "PlayIntroText");
+					host.Wait(4);
+					Assert.StartsWith("Once upon a time the blocks", Text(host, "UI Root/IntroText/Text"));
 				}
 			}
 		}
