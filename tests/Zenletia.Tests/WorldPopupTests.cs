@@ -149,7 +149,7 @@ namespace Zenletia.Tests
 		}
 
 		[Fact]
-		public void OnTimeEventShowsThePendingRewardAndClearsItOnClose()
+		public void OnTimeEventShowsThePendingRewardsInTurnAndWithNoneLeftClosesWhileOpening()
 		{
 			using (ServerData server = new ServerData())
 			using (Host host = World(server, ", 'ontimeEvent': {'goodsType': 2, 'amount': 5}, 'ontimeEvent2': {'goodsType': 1, 'amount': 100}"))
@@ -161,6 +161,14 @@ namespace Zenletia.Tests
 				Assert.False(Shown("OnTimeEventLayer(Clone)"));
 				Assert.Null(SharedData.instance.ontimeEvent);
 				Assert.Equal(100, SharedData.instance.ontimeEvent2.amount);
+				Open(host, "OnTimeEventLayer");
+				host.Click(L + "OnTimeEventLayer(Clone)/OK");
+				host.Wait(1);
+				Open(host, "OnTimeEventLayer");
+				Assert.False(Shown("OnTimeEventLayer(Clone)"));
+				host.Key("Escape");
+				host.Wait(1);
+				Assert.Equal("Quit the game?", Of("PopupLayer(Clone)/Message"));
 			}
 		}
 

@@ -17,10 +17,12 @@ namespace Zenletia.World
         }
 
         /// <summary>
-        /// Hides the top layer, which is this popup.
+        /// Hides the top layer, which is this popup, also while it is still opening (as the gift
+        /// shop closes itself on an empty store).
         /// </summary>
         protected virtual void Close()
         {
+            SceneManager.instance.onPlayAnim = false;
             SceneManager.instance.HideLayer(null);
         }
     }
