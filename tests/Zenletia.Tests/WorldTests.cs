@@ -176,6 +176,25 @@ namespace Zenletia.Tests
 				host.Click(items + "Easy");
 				Assert.Null(GameObject.Find(items + "Easy/on"));
 				Assert.NotNull(GameObject.Find("UI Root/Layers/ItemBuy_Layer(Clone)"));
+				// The bare buy layer shows, so the back key closes it and the Ready screen opens it again.
+				host.Wait(1);
+				host.Key("Escape");
+				host.Wait(1);
+				Assert.Null(GameObject.Find("UI Root/Layers/ItemBuy_Layer(Clone)"));
+				host.Click(items + "Easy");
+				Assert.NotNull(GameObject.Find("UI Root/Layers/ItemBuy_Layer(Clone)"));
+			}
+		}
+
+		[Fact]
+		public void TheLastWorldsButtonOpensItsScreen()
+		{
+			using (ServerData server = new ServerData().Write("api/world.json", Map))
+			using (Host host = World(server, "\"activeWorld\": 3, \"activeStage\": 12"))
+			{
+				host.Click("UI Root/WorldMap/Map/WorldItem(Clone)/LastWorld/LastStage/Button");
+				host.Wait(1);
+				Assert.NotNull(GameObject.Find("UI Root/Layers/LastWorldLayer(Clone)"));
 			}
 		}
 

@@ -6,7 +6,7 @@ namespace Zenletia.World
     /// The challenge stage list, whose rows are GridItemForChallengeWorld. Nothing beyond the layer
     /// base is called yet.
     /// </summary>
-    public class ChallengeWorldLayer : LayerManager
+    public class ChallengeWorldLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// How a costume is upgraded. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class CostumeHowToUpgradeLayer : LayerManager
+    public class CostumeHowToUpgradeLayer : BareLayer
     {
     }
 }

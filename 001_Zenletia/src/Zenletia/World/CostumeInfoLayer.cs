@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The details of a costume. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class CostumeInfoLayer : LayerManager
+    public class CostumeInfoLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The costume login bonus. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class CostumeLoginBonusLayer : LayerManager
+    public class CostumeLoginBonusLayer : BareLayer
     {
     }
 }

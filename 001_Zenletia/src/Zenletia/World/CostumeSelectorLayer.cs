@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The costume choice. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class CostumeSelectorLayer : LayerManager
+    public class CostumeSelectorLayer : BareLayer
     {
     }
 }

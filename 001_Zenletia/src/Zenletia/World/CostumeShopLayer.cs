@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The costume shop. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class CostumeShopLayer : LayerManager
+    public class CostumeShopLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The costume spin. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class CostumeSpinLayer : LayerManager
+    public class CostumeSpinLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The result of a costume spin. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class CostumeSpinResultLayer : LayerManager
+    public class CostumeSpinResultLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The daily mission list. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class DailyMissionLayer : LayerManager
+    public class DailyMissionLayer : BareLayer
     {
     }
 }

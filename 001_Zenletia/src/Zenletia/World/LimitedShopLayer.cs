@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The limited-time shop. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class LimitedShopLayer : LayerManager
+    public class LimitedShopLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The friend invite list. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class LineFriendLayer : LayerManager
+    public class LineFriendLayer : BareLayer
     {
     }
 }

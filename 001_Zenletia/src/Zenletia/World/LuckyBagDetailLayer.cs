@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The contents of a lucky bag. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class LuckyBagDetailLayer : LayerManager
+    public class LuckyBagDetailLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The result of a lucky bag. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class LuckyBagResultLayer : LayerManager
+    public class LuckyBagResultLayer : BareLayer
     {
     }
 }

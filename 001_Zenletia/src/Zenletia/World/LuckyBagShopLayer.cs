@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The lucky bag shop. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class LuckyBagShopLayer : LayerManager
+    public class LuckyBagShopLayer : BareLayer
     {
     }
 }

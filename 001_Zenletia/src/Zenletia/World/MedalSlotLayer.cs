@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The medal slot. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class MedalSlotLayer : LayerManager
+    public class MedalSlotLayer : BareLayer
     {
     }
 }

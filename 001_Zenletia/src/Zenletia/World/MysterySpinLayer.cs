@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The mystery spin. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class MysterySpinLayer : LayerManager
+    public class MysterySpinLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The result of a mystery spin. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class MysterySpinResultLayer : LayerManager
+    public class MysterySpinResultLayer : BareLayer
     {
     }
 }

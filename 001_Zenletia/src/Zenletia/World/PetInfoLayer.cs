@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The details of a pet. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class PetInfoLayer : LayerManager
+    public class PetInfoLayer : BareLayer
     {
     }
 }

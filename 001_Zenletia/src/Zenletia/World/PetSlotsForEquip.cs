@@ -6,7 +6,7 @@ namespace Zenletia.World
     /// The pet slots for a battle (the prefab "PetEquipForBattleLayer"). Nothing beyond the layer
     /// base is called yet.
     /// </summary>
-    public class PetSlotsForEquip : LayerManager
+    public class PetSlotsForEquip : BareLayer
     {
     }
 }

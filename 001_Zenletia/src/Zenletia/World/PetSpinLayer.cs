@@ -6,7 +6,7 @@ namespace Zenletia.World
     /// The pet spin (opened with a product id and whether it came from the stage ready popup).
     /// Nothing beyond the layer base is called yet.
     /// </summary>
-    public class PetSpinLayer : LayerManager
+    public class PetSpinLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The mailbox. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class PostLayer : LayerManager
+    public class PostLayer : BareLayer
     {
     }
 }

@@ -6,7 +6,7 @@ namespace Zenletia.World
     /// The coin and diamond shop (opened with a Model.ProductGroup). Nothing beyond the layer base
     /// is called yet.
     /// </summary>
-    public class ShopLayer : LayerManager
+    public class ShopLayer : BareLayer
     {
     }
 }

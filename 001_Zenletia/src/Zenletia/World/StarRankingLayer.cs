@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The star ranking. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class StarRankingLayer : LayerManager
+    public class StarRankingLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The details of a system mail. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class SystemPostInfoLayer : LayerManager
+    public class SystemPostInfoLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The owned treasures. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class TreasureInventoryLayer : LayerManager
+    public class TreasureInventoryLayer : BareLayer
     {
     }
 }

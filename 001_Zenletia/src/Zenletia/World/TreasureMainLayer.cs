@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The treasure book. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class TreasureMainLayer : LayerManager
+    public class TreasureMainLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The result of a treasure action. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class TreasureResultLayer : LayerManager
+    public class TreasureResultLayer : BareLayer
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Zenletia.World
     /// <summary>
     /// The treasure scroll. Nothing beyond the layer base is called yet.
     /// </summary>
-    public class TreasureScrollLayer : LayerManager
+    public class TreasureScrollLayer : BareLayer
     {
     }
 }

@@ -255,5 +255,13 @@ namespace Zenletia.World
             WorldItem worldItem = FindWorldItemWithGate(world);
             StartCoroutine(worldItem.OpenGate());
         }
+
+        /// <summary>
+        /// The last world's button (LastStage/Button of the area's LastWorld) opens its screen.
+        /// </summary>
+        private void OnClickLastWorld()
+        {
+            SceneManager.instance.ShowLayer("LastWorldLayer", SceneManager.HidePrevLayerType.NONE);
+        }
     }
 }

@@ -6,7 +6,7 @@ namespace Zenletia.World
     /// A friend's profile on the world map (opened with the friend's mid). Nothing beyond the layer
     /// base is called yet.
     /// </summary>
-    public class WorldMapProfileLayer : LayerManager
+    public class WorldMapProfileLayer : BareLayer
     {
     }
 }
