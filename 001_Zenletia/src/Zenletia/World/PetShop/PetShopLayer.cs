@@ -6,7 +6,7 @@ namespace Zenletia.World.PetShop
 	/// The pet shop that the pet shop's pages (Layer) belong to. Nothing beyond the layer base is
 	/// called yet.
 	/// </summary>
-	public class PetShopLayer : LayerManager
+	public class PetShopLayer : BareLayer
 	{
 	}
 }
