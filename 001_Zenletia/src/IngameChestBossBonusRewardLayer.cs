@@ -107,7 +107,7 @@ public class IngameChestBossBonusRewardLayer : LayerManager
         resultItemSprite.spriteName = ZenleTiaUtils.GetItemAssetInfo(rewardType).largeIcon;
         resultItemSprite.MakePixelPerfect();
         // The item's name term comes from the numeric GoodsType value, for example
-        // "Text.Item.5.Name".
+        // "Text.Item.2.Name".
         resultItemName.text = string.Format(ScriptLocalization.Get("Text.RandomBox.Result.Description"), ScriptLocalization.Get("Text.RandomBox.Got"), ScriptLocalization.Get("Text.Item." + (int)rewardType + ".Name"),rewardAmount);
         itemObject.SetActive(true);
         TweenScale tween = itemObject.GetComponent<TweenScale>();

@@ -3,7 +3,7 @@ using Zenletia.Model;
 
 /// <summary>
 /// The treasure book (set from the server's treasureBook) and what is shown of a treasure: its
-/// texts are the terms "Text.Treasure.ID.Name", ".FullName", ".FragmentName" and ".Skill"; its
+/// texts are the terms "Text.Treasure.<treasureId>.Name", ".FullName", ".FragmentName" and ".Skill"; its
 /// pictures are in the "treasure" bundle.
 /// </summary>
 public class TreasureInspector

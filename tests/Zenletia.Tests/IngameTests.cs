@@ -183,7 +183,7 @@ namespace Zenletia.Tests
 				Assert.True(Active(top + "Bottom/Retry"));
 				Assert.Equal("3", Text(host, top + "Body/StageNum/Num"));
 				Assert.Equal("1d 1h left", Text(host, top + "Body/Quest/Time/Text"));
-				Assert.Equal("Beat the boss for a pet!", Text(host, top + "Body/Quest/Comment/Text"));
+				Assert.Equal("Beat the boss to win a pet!", Text(host, top + "Body/Quest/Comment/Text"));
 				Assert.Equal("5", Text(host, top + "Body/Diamond/Amount"));
 				Assert.Equal("1", Text(host, top + "Body/Coin"));
 			}
@@ -219,7 +219,7 @@ namespace Zenletia.Tests
 				Assert.Equal("25/25", host.Find(piece + "AnimationRoot").transform.parent.Find("GemPanel/Progressbar/label").GetComponent<UILabel>().text);
 				host.Click(piece + "AnimationRoot/Close");
 				host.Wait(1.5f);
-				Assert.Equal("Text.Ingame.Treasure.UPGRADE.Title", host.Find(piece + "GemPanel/Text").GetComponent<I2.Loc.Localize>().Term);
+				Assert.Equal("Treasure level up!", Text(host, piece + "GemPanel/Text"));
 				Assert.Equal("Lv.2", Text(host, piece + "GemPanel/Progressbar/unlocked/level_new/label"));
 				host.Send(piece + "GemPanel", "AnimationTrigger", "CreateRotationGemStone");
 				host.Wait(4);
@@ -339,14 +339,14 @@ namespace Zenletia.Tests
 				Assert.False(Active(guide + "/Top/Close"));
 				Assert.Equal(1, PlayerPrefs.GetInt("Battle.Tutorial"));
 				for (int page = 2; page <= 9; page++) host.Click(guide + "/Bottom/Next");
-				Assert.Equal("Text.Tutorial.Battle.9", Text(host, guide + "/Contents/Message"));
-				Assert.Equal("Text.Button.Ok", Text(host, guide + "/Bottom/Next/Text"));
+				Assert.Equal("The top ranks get rewards each season. Good luck!", Text(host, guide + "/Contents/Message"));
+				Assert.Equal("OK", Text(host, guide + "/Bottom/Next/Text"));
 				Assert.False(Active(guide + "/Bottom/Back"));
 				host.Click(guide + "/Bottom/Next");
 				Assert.False(Active(guide));
 				host.Click(Layers + "BattleReadyLayer/Help");
 				Assert.True(Active(guide + "/Top/Close"));
-				Assert.Equal("Text.Tutorial.Battle.1", Text(host, guide + "/Contents/Message"));
+				Assert.Equal("Welcome to Battle! Play against other players.", Text(host, guide + "/Contents/Message"));
 
 				host.LoadScene("Tutorial");
 				host.Wait(0.5f);

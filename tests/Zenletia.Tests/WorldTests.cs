@@ -225,7 +225,7 @@ namespace Zenletia.Tests
 				host.Wait(1);
 				string gate = "UI Root/Layers/GateOpenLayer/Buttons/";
 				Assert.True(host.Find(gate + "OpenViaKey/ProfileImg2").activeSelf && GameObject.Find(gate + "OpenViaKey/ProfileImg3") == null);
-				Assert.Equal("Text.GateOpen.RequestKeysToFriends", Text(host, gate + "OpenViaKey/Text"));
+				Assert.Equal("Ask friends for keys", Text(host, gate + "OpenViaKey/Text"));
 				Assert.True(host.Find(gate + "RequestCoupon").activeSelf && GameObject.Find(gate + "OpenViaCoupon") == null);
 				Assert.Equal("300", Text(host, gate + "OpenViaProduct/Area/LabelCost"));
 				Assert.Equal("icon_coin_r", host.Find(gate + "OpenViaProduct/Area/Icon").GetComponent<UISprite>().spriteName);
@@ -254,7 +254,7 @@ namespace Zenletia.Tests
 				host.Wait(1);
 				string gate = "UI Root/Layers/GateOpenLayer/Buttons/";
 				Assert.True(host.Find(gate + "OpenViaCoupon").activeSelf && GameObject.Find(gate + "RequestCoupon") == null);
-				Assert.Equal("Text.GateOpen.OpenWithKey", Text(host, gate + "OpenViaKey/Text"));
+				Assert.Equal("Open with keys", Text(host, gate + "OpenViaKey/Text"));
 
 				host.Click(gate + "OpenViaProduct");
 				host.Wait(1);
@@ -281,13 +281,13 @@ namespace Zenletia.Tests
 				string tutorial = "UI Root/Layers/GateOpenLayer/Tutorial/";
 				host.Send("UI Root/Layers/GateOpenLayer", "ShowTutorial");
 				host.Wait(4.5f);
-				Assert.Equal("Text.Tutorial.Gate.1", Text(host, tutorial + "Desc/Text"));
+				Assert.Equal("Oh! A gate blocks the way to the next world.", Text(host, tutorial + "Desc/Text"));
 				foreach (float wait in new[] { 1, 1, 2, 1, 1, 1, 2 })
 				{
 					host.Click(tutorial + "Touch");
 					host.Wait(wait);
 				}
-				Assert.Equal("Text.Tutorial.Gate.8", Text(host, tutorial + "Desc/Text"));
+				Assert.Equal("This first time, I will open it for you!", Text(host, tutorial + "Desc/Text"));
 				host.Click(tutorial + "Touch");
 				host.Wait(7);
 				Assert.True(host.Find(tutorial + "Open3").activeSelf && host.Find(tutorial + "Step/8").activeSelf);
