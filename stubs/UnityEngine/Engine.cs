@@ -78,6 +78,8 @@ namespace UnityEngine
 				Step(frame);
 				double ahead = (Time.time - start) / MaxSpeed - real.Elapsed.TotalSeconds;
 				if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
+				// A frame that waited on a thread is not made up for by faster frames after it.
+				else { start = Time.time; real.Restart(); }
 			}
 			while (Time.time < end);
 		}
