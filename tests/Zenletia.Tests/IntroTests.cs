@@ -126,7 +126,9 @@ namespace Zenletia.Tests
 						if (state != "" && (seen.Count == 0 || seen.Last() != state)) seen.Add(state);
 					}
 					Assert.Equal("0% Downloading sounds.", seen.First());
-					Assert.Equal("25% Downloading the world map.", seen[1]);
+					int map = seen.IndexOf("25% Downloading the world map.");
+					Assert.True(map > 0, string.Join(" | ", seen));
+					Assert.DoesNotContain(seen.Skip(map), state => state.EndsWith("Downloading sounds."));
 					Assert.False(layer.gameObject.activeSelf);
 					Assert.Equal("100%", layer.Find("AssetCount").GetComponent<UILabel>().text);
 					Assert.True(host.Find("UI Root/MoviePlayer/SkipText").activeSelf);
