@@ -1,7 +1,7 @@
 // Stand-in for the game's server and its patch server/CDN: a loopback HTTP server (127.0.0.1, a free
 // port) that answers a request for path P with the file P, or P.json, of a folder, and 404 when there
-// is none. It computes nothing: the folder is the run's input. The requests it got are kept, so a test
-// can see what the game sent.
+// is none, closing the connection after each answer. It computes nothing: the folder is the run's
+// input. The requests it got are kept, so a test can see what the game sent.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -67,6 +67,7 @@ namespace GameServer
 			if (!File.Exists(file)) file += ".json";
 			using (HttpListenerResponse response = context.Response)
 			{
+				response.KeepAlive = false;
 				if (!file.StartsWith(Folder + Path.DirectorySeparatorChar) || !File.Exists(file))
 				{
 					response.StatusCode = 404;
