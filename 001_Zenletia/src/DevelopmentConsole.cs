@@ -75,6 +75,7 @@ public class DevelopmentConsole : SingletonGameobject<DevelopmentConsole> {
 							gameManager.DisableTouch();
 						}
 					} else {
+						SceneManager.instance.EnableTouchScreen();
 						if (gameManager) {
 							gameManager.EnableTouch();
 						}

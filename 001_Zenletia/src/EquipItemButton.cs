@@ -192,9 +192,9 @@ public class EquipItemButton : MonoBehaviour
     {
         // 残り回数0で有効にしようとした場合、フリー期間中でなければ購入画面へ遷移
         bool enabled = !on || ((readyItem != null) && (readyItem.openStage <= SingletonGameobject<LocalInfo>.instance.User.activeStage));
-        if (!enabled)
+        if (!enabled || !on)
         {
-            return false;
+            return enabled;
         }
         List<Product> products = productMap.ContainsKey(readyItem.itemTypeKey)? productMap[readyItem.itemTypeKey] : null;
         // With no products for this item there is no shop to show, so the switch is simply

@@ -57,7 +57,10 @@ public static class GameResultTemporaryStorage {
                     DeleteResultData();
                     DoCallback(callback);
                 },
-                null,
+                (error) => {
+                    // A failed send keeps the stored result and still lets the caller continue.
+                    DoCallback(callback);
+                },
                 null
             );
         }

@@ -447,13 +447,11 @@ public class IngameChestBossBonusPieceLayer : LayerManager
                 }
             }
 
+            // The spin slows by 0.7 s of duration per second and stops at 1 s per turn.
+            rotationSpeed = Mathf.Max(rotationSpeed - Time.deltaTime * 0.7f,1f);
             foreach (var g in billboardObjects)
             {
                 TweenRotation360 t = ((Component)g.transform.parent).GetComponent<TweenRotation360>();
-                // The spin slows by 0.7 s of duration per second and stops at 1 s per turn.
-                // rotationSpeed is shared, so the decay is applied once for each fragment every
-                // frame.
-                rotationSpeed = Mathf.Max(rotationSpeed - Time.deltaTime * 0.7f,1f);
                 t.duration = rotationSpeed;
             }
 

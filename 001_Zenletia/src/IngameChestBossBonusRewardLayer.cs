@@ -30,8 +30,7 @@ public class IngameChestBossBonusRewardLayer : LayerManager
 
         BossBonusResultDisplayStep rewardStep = BossBonusResultDisplayStep.END;
 
-        // Close() runs on a missing or wrong argument, but execution continues. The null check
-        // further down is what actually stops it.
+        // A missing or wrong argument closes the layer and ends Initialize there.
         if (param.Length > 0 && param[0] is BossStageReward && param[0] != null && TreasureInspector.instance.treasureBookList != null)
         {
             bossStageReward = (BossStageReward)param[0];
@@ -39,6 +38,7 @@ public class IngameChestBossBonusRewardLayer : LayerManager
         else
         {
             Close();
+            return;
         }
 
         if (param.Length > 1 && param[1] is BossBonusResultDisplayStep && param[1] != null)
@@ -48,6 +48,7 @@ public class IngameChestBossBonusRewardLayer : LayerManager
         else
         {
             Close();
+            return;
         }
 
         // The layer closes when the chosen reward slot is empty (NONE), so no blank item is shown.
@@ -78,8 +79,8 @@ public class IngameChestBossBonusRewardLayer : LayerManager
         {
             SceneManager.instance.DisableTouchScreen(SceneManager.DISABLE_TOUCH_SCREEN_LAYER_INDEX.LAYER);
         }
-        // Waits until Initialize has run. If Initialize closed the layer, bossStageReward stays
-        // null and this keeps waiting.
+        // Waits until Initialize has run. If Initialize closed the layer, initialized stays false
+        // and this keeps waiting.
         while (!initialized || bossStageReward == null)
         {
             yield return null;

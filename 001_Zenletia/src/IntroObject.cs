@@ -517,16 +517,19 @@ public class IntroObject : MonoBehaviour
     {
         // Each full notice needs one image and each banner two. For example, 2 full and 3 banners
         // give 2 + 6 = 8 pending requests.
-        this.leftNoticeDownloadCount += SharedData.instance.fullNotices.Count + SharedData.instance.bannerNotices.Count * 2;
+        // A list the login answer left out counts as empty.
+        int fullNoticeCount = SharedData.instance.fullNotices == null ? 0 : SharedData.instance.fullNotices.Count;
+        int bannerNoticeCount = SharedData.instance.bannerNotices == null ? 0 : SharedData.instance.bannerNotices.Count;
+        this.leftNoticeDownloadCount += fullNoticeCount + bannerNoticeCount * 2;
 
         if (leftNoticeDownloadCount > 0)
         {
-            for (var i = 0; i < SharedData.instance.fullNotices.Count; i++)
+            for (var i = 0; i < fullNoticeCount; i++)
             {
                 this.LoadWebImage(SharedData.instance.fullNotices[i]);
             }
 
-            for (var i = 0; i < SharedData.instance.bannerNotices.Count; i++)
+            for (var i = 0; i < bannerNoticeCount; i++)
             {
                 this.LoadWebImage(SharedData.instance.bannerNotices[i].titleTextureName);
                 this.LoadWebImage(SharedData.instance.bannerNotices[i].contentTextureName);

@@ -5,13 +5,12 @@ public class LocalTextReader
 {
     public static string GetString(string fileName)
     {
-        // Loads from Resources/Data/<fileName>. A missing asset is logged, and the access to
-        // asset.text then throws.
+        // Loads from Resources/Data/<fileName>. A missing asset is logged and gives null.
         TextAsset asset = Resources.Load<TextAsset>("Data/" + fileName);
 
         if (null == asset)
             Logger.Debug("not found error 404", ("Data/" + fileName));
 
-        return asset.text;
+        return null == asset ? null : asset.text;
     }
 }

@@ -267,13 +267,12 @@ public class PetInspector{
 	/// 펫 텍스쳐를 반환한다. (VS)
 	/// </summary>
 	public Texture GetTextureVS(string petName, bool grayScale){
-		// The grayscale copy is built on every call, even when a cached copy is then returned. It
-		// is only stored when the key is missing or its cached entry is null.
+		// The grayscale copy is built only when the key is missing or its cached entry is null.
 		Texture texture = GetTextureVS(petName);
 		if(grayScale){
 			string grayscaleKey = string.Format("{0}_vs_grayscale", petName);
 			
-			Texture t = _createGrayscale(texture as Texture2D);
+			Texture t = _textures.ContainsKey(grayscaleKey) && null != _textures[grayscaleKey] ? _textures[grayscaleKey] : _createGrayscale(texture as Texture2D);
 			if(!_textures.ContainsKey(grayscaleKey)){
 				_textures.Add(grayscaleKey, t);
 			}
@@ -630,7 +629,7 @@ public class PetInspector{
 		PetSkill findSkill = null;
 		// There is no break, so when several skills share a type, the last match wins.
 		for(int i = 0; i < skills.Length; ++i){
-			if(petSkillType == skills[i].skillType){
+			if(skills[i] != null && petSkillType == skills[i].skillType){
 				findSkill = skills[i];
 			}else{
 				continue;
@@ -908,16 +907,16 @@ public class PetInspector{
 		}
 
 		PetSkillMeta psm;
-		// Grade is only set inside this loop, so a pet with no regular skills keeps its default
-		// grade and may fall out of every summon pool.
+		pet.grade = petMeta.grade;
 		for(int i = 0; i < pet.petSkills.Length; ++i)
 		{
-			// Unlike the match-skill loop below, this has no null check, so a missing skill meta
-			// would make _adoptSkill throw.
+			// As in the match-skill loop below, a missing skill meta leaves a null entry.
 			psm = _getPetSkillMeta(petSkillMetas, petMeta.skill[i].ToString());
+			if(psm == null){
+				continue;
+			}
 			pet.petSkills[i] = _adoptSkill(psm);
 			pet.petSkills[i].name = petMeta.skill[i].ToString();
-			pet.grade = petMeta.grade;
 		}
 		
 		for(int i = 0; i < pet.matchSkills.Length; ++i){

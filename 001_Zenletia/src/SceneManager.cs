@@ -144,9 +144,14 @@ public class SceneManager : MonoBehaviour
                 this.GetActiveUnitySceneName() == "Ingame" ||
                 this.GetActiveUnitySceneName() == "Battle")
         {
-            this.PushScreenLockPrevent();
+            // One lock is held through a run of these scenes and released in the first scene
+            // outside them.
+            if (SharedData.instance.screenLockPreventCount == 0)
+            {
+                this.PushScreenLockPrevent();
+            }
         }
-        else
+        else if (SharedData.instance.screenLockPreventCount > 0)
         {
             this.PopScreenLockPrevent();
         }

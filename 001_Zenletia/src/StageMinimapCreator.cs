@@ -88,9 +88,9 @@ public class StageMinimapCreator {
 		// 地面から配置
 		for (int z = 0; z < MapData.instance.NUM_DEPTH; z++) {
 			for (int x = 0; x < MapData.instance.NUM_ROW; x++) {
-				// Row 0 is placed at the top of the image because texture y grows upward. The +4
-				// and the -5 in CopyTexture together shift each block down by 1 pixel.
-				int posY = ((MapData.instance.NUM_ROW - x - 1) * blockHeight) + floorPadding * z + 4;
+				// Row 0 is placed at the top of the image because texture y grows upward. The +5
+				// is cancelled by the y - 5 in CopyTexture, so the last row starts at pixel 0.
+				int posY = ((MapData.instance.NUM_ROW - x - 1) * blockHeight) + floorPadding * z + 5;
 				for (int y = 0; y < MapData.instance.NUM_COL; y++) {
 					int blockData = world_map[z,x,y];
 					MINIMAP_BLOCK_TYPE blockType = GetBlockType(blockData);

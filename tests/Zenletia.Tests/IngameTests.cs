@@ -85,6 +85,14 @@ namespace Zenletia.Tests
 				Assert.True(SharedData.instance.isPlayNextStage);
 				Assert.Equal("t1", SharedData.instance.lastObtainedTreasureID);
 				Assert.DoesNotContain(host.Log, l => l.StartsWith("Exception"));
+
+				// A quest stage goes back to the quest world, whatever world came before it.
+				Play(host);
+				SharedData.instance.stage = 10003;
+				ResultManager results = host.Find("UI Root/GameManager").GetComponent<ResultManager>();
+				results.result = new GameResult();
+				results.NextStep();
+				Assert.Equal("QuestWorld", SharedData.instance.nextSceneName);
 			}
 		}
 

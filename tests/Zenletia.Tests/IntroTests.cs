@@ -146,14 +146,14 @@ namespace Zenletia.Tests
 			using (ServerData server = new ServerData().Write("api/user/login2.json", ServerData.Login))
 			{
 				long sound = Bundle(server, "sound", Sounds);
-				server.Write("api/service/check.json", Check("world:world.zip:1:4000"));
+				server.Write("api/service/check.json", Check("world:world:1:0"));
 				using (Host host = new Host(server.Folder))
 				{
 					ServerData.SignInAsGuest(host);
 					host.Wait(2);
 					host.Click(Popup + "OK");
 					host.Wait(5);
-					Assert.Equal("Ver.1.0.0\nworld\n0 byte/4000 byte\n\nDownloaded resource is incomplete.\nPlease retry.", Text(host, Popup + "Message"));
+					Assert.Equal("Ver.1.0.0\nworld\n0 byte/0 byte\n\nDownloaded resource is incomplete.\nPlease retry.", Text(host, Popup + "Message"));
 
 					server.Write("api/service/check.json", Check("sound:sound:1:" + (sound + 1)));
 					host.Click(Popup + "OK");
@@ -270,20 +270,40 @@ namespace Zenletia.Tests
 				Assert.True(images.HasImage("http://cdn.example/image/notice/common/n1_en.png"));
 				Assert.False(images.HasImage("http://cdn.example/image/notice/common/n2_en.png"));
 			}
+			// A login answer without the notice lists goes straight on.
+			using (ServerData server = new ServerData().Write("api/service/check.json", NoBundles).Write("api/user/login2.json", ServerData.Login.Replace(", \"bannerNotice\": [], \"fullNotice\": []", "")).Write("api/world.json", ServerData.World))
+			using (Host host = new Host(server.Folder))
+			{
+				ServerData.SignInAsGuest(host);
+				host.Wait(6);
+				Assert.Equal("World", ActiveScene);
+			}
 		}
 
 		[Fact]
 		public void AStoredResultIsSentAgainAtLoginAndDeletedAfterTheAnswer()
 		{
-			using (ServerData server = new ServerData().Write("api/service/check.json", NoBundles).Write("api/user/login2.json", ServerData.Login).Write("api/world.json", ServerData.World).Write("api/game/save.json", "{\"result\": {}}"))
-			using (Host host = new Host(server.Folder))
+			using (ServerData server = new ServerData().Write("api/service/check.json", NoBundles).Write("api/user/login2.json", ServerData.Login).Write("api/world.json", ServerData.World))
 			{
-				GameResultTemporaryStorage.SaveResultData("{\"stage\": 7, \"score\": 1200}");
-				ServerData.SignInAsGuest(host);
-				host.Wait(6);
-				Assert.Equal("World", ActiveScene);
-				Assert.Equal("{\"stage\": 7, \"score\": 1200}", host.Server.Requests.Single(r => r.Path == "api/game/save").Body);
-				Assert.False(PlayerPrefs.HasKey("RecentResult"));
+				// The server does not take it: the boot goes on and the result is kept.
+				using (Host host = new Host(server.Folder))
+				{
+					GameResultTemporaryStorage.SaveResultData("{\"stage\": 7, \"score\": 1200}");
+					ServerData.SignInAsGuest(host);
+					host.Wait(6);
+					Assert.Equal("World", ActiveScene);
+					Assert.True(PlayerPrefs.HasKey("RecentResult"));
+				}
+				server.Write("api/game/save.json", "{\"result\": {}}");
+				using (Host host = new Host(server.Folder))
+				{
+					GameResultTemporaryStorage.SaveResultData("{\"stage\": 7, \"score\": 1200}");
+					ServerData.SignInAsGuest(host);
+					host.Wait(6);
+					Assert.Equal("World", ActiveScene);
+					Assert.Equal("{\"stage\": 7, \"score\": 1200}", host.Server.Requests.Single(r => r.Path == "api/game/save").Body);
+					Assert.False(PlayerPrefs.HasKey("RecentResult"));
+				}
 			}
 		}
 
@@ -326,9 +346,10 @@ namespace Zenletia.Tests
 			{
 				MainController.instance.Initialize();
 				LanguageSourceList.Instance.Refresh();
+				// Skill 9 has no meta; the pet keeps its other skill.
 				Zenletia.Model.Result login = JsonAliasMapper.ToObject<Zenletia.Model.ApiResponse>("{\"result\": {\"user\": {\"ownPets\": [{\"pet\": 7, \"level\": 3}], \"activePets\": [{\"pet\": 7, \"active\": true}]," +
 					" \"activeTreasures\": [{\"treasureId\": \"t1\", \"level\": 2}], \"secondTreasureSlotPurchased\": true}," +
-					" \"petMetas\": {\"bunny\": {\"code\": 7, \"grade\": 2, \"skill\": [4]}}, \"petSkillMetas\": {\"4\": {\"skillType\": 4, \"baseFactor\": 5, \"levelFactor\": 0.5}}}}").result;
+					" \"petMetas\": {\"bunny\": {\"code\": 7, \"grade\": 2, \"skill\": [9, 4]}}, \"petSkillMetas\": {\"4\": {\"skillType\": 4, \"baseFactor\": 5, \"levelFactor\": 0.5}}}}").result;
 				LocalInfo.instance.SetUser(login.user);
 				PetInspector.instance.Initialize(login.petMetas, login.petSkillMetas, login.petHash);
 				LoadData.instance.UpdateTreasureBook(true);
@@ -367,7 +388,7 @@ namespace Zenletia.Tests
 				{
 					DebugUtil.init(null);
 					Assert.Equal("Play fair.", LocalTextReader.GetString("Terms"));
-					Assert.Throws<NullReferenceException>(() => LocalTextReader.GetString("Rules"));
+					Assert.Null(LocalTextReader.GetString("Rules"));
 					Assert.Contains(host.Log, l => l.Contains("not found error 404 Data/Rules"));
 				}
 			}

@@ -212,6 +212,12 @@ namespace Zenletia.Tests
 				host.LoadScene("Intro");
 				host.Wait(31);
 				Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+
+				// Intro and Loading hold one lock, which the World releases.
+				host.LoadScene("Loading");
+				host.LoadScene("World");
+				host.Wait(31);
+				Assert.Equal(SleepTimeout.SystemSetting, Screen.sleepTimeout);
 			}
 		}
 	}

@@ -144,6 +144,16 @@ namespace Zenletia.Tests
 				Assert.Equal(new[] { 1, 0.5f, 0, 0.5f }, new[] { half.r, half.g, half.b, (float)Math.Round(half.a, 3) });
 				showing(76);
 				Assert.InRange(material.GetColor("_TintColor").a, 0, 0.05f);
+
+				// With no duration the first frame sets the target.
+				GameObject flash = new GameObject("Flash");
+				flash.SetActive(false);
+				Material tint = flash.AddComponent<MeshRenderer>().material;
+				tint.SetColor("_TintColor", new Color(1, 1, 1, 1));
+				flash.AddComponent<ShaderColor>().to = new Color(0, 0, 0, 0.25f);
+				flash.SetActive(true);
+				Engine.Step(0.02f);
+				Assert.Equal(0.25f, tint.GetColor("_TintColor").a);
 				Assert.DoesNotContain(host.Log, l => l.StartsWith("Exception"));
 			}
 		}

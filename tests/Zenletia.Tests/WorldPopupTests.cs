@@ -49,11 +49,15 @@ namespace Zenletia.Tests
 		[Fact]
 		public void GiftShopRowsAreTheStoreProductsAndABuySendsAGiftThroughTheFriendPicker()
 		{
-			using (ServerData server = new ServerData().Write("api/shop/gift.json", Gifts(10)))
+			using (ServerData server = new ServerData())
 			using (Host host = World(server))
 			{
 				const string G = "GiftShopLayer/Body/GiftList/";
 				LocalInfo.instance.SetLoginInfo(true, null, "guest-1", null);
+				// With no gift list from the server the shop closes.
+				Open(host, "GiftShopLayer");
+				Assert.False(Shown("GiftShopLayer"));
+				server.Write("api/shop/gift.json", Gifts(10));
 				Open(host, "GiftShopLayer");
 				Func<string> rows = () => string.Join(" ", host.Find(L + "GiftShopLayer/Body/GiftList").transform.Cast<Transform>().Select(r => r.GetComponent<GiftShopItem>().amountLabel.text + r.GetComponent<GiftShopItem>().priceLabel.text));
 				Assert.Equal("10$0.99 60$4.99", rows());
@@ -88,6 +92,7 @@ namespace Zenletia.Tests
 					host.Wait(11);
 					Assert.False(Shown("GiftShopLayer"));
 					Assert.Equal("The store cannot be reached. Try again later.", Of("PopupLayer(Clone)/Message"));
+					Assert.DoesNotContain(host.Server.Requests, r => r.Path == "api/shop/gift");
 				}
 			}
 			finally
@@ -378,6 +383,11 @@ namespace Zenletia.Tests
 				host.Click(L + "BattleRankingRewardPopup(Clone)/OK");
 				host.Wait(1);
 				Assert.False(Shown("BattleRankingRewardPopup(Clone)") || Shown("BattleRankingRewardLayer"));
+
+				// A user with no last season.
+				SharedData.instance.lastMatchRanking = null;
+				Open(host, "BattleRankingRewardLayer");
+				Assert.Equal("No Score", Of(B + "Banner/Rank"));
 			}
 		}
 

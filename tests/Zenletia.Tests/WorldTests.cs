@@ -172,6 +172,11 @@ namespace Zenletia.Tests
 				Assert.StartsWith("01:3", Text(host, items + "Plus3Sec/off/FreeRemain"));
 				host.Click(items + "Plus3Sec");
 				Assert.True(host.Find(items + "Plus3Sec/on").activeSelf);
+				// Once the free pass has run out it still turns off.
+				host.Wait(102);
+				host.Click(items + "Plus3Sec");
+				Assert.Null(GameObject.Find(items + "Plus3Sec/on"));
+				Assert.Null(GameObject.Find("UI Root/Layers/ItemBuy_Layer(Clone)"));
 
 				host.Click(items + "Easy");
 				Assert.Null(GameObject.Find(items + "Easy/on"));
@@ -273,11 +278,14 @@ namespace Zenletia.Tests
 				host.Send("UI Root/Layers/GateOpenLayer", "ShowTutorial");
 				host.Wait(4.5f);
 				Assert.Equal("Oh! A gate blocks the way to the next world.", Text(host, tutorial + "Desc/Text"));
-				foreach (float wait in new[] { 1, 1, 2, 1, 1, 1, 2 })
+				foreach (float wait in new[] { 1, 1, 2, 1, 1, 1, 0.5f })
 				{
 					host.Click(tutorial + "Touch");
 					host.Wait(wait);
 				}
+				// No tap while the master walks back.
+				Assert.Null(GameObject.Find(tutorial + "Touch"));
+				host.Wait(1.5f);
 				Assert.Equal("This first time, I will open it for you!", Text(host, tutorial + "Desc/Text"));
 				host.Click(tutorial + "Touch");
 				host.Wait(7);

@@ -108,7 +108,7 @@ namespace Valvador.Http
                     http.Call("setReadTimeout", Timeout + 1000);
                 }
 
-                http.Call("setDefaultUseCaches", UseCaches);
+                http.Call("setUseCaches", UseCaches);
 
                 lock (requestHeaders)
                 {
@@ -152,14 +152,19 @@ namespace Valvador.Http
                 Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
                 int responseHeaderIndex = 0;
 
-                // Header keys are read by index until a null key; index 0 is skipped on
-                // connections where the status line has no key, so the loop stops there at once.
+                // Header keys are read by index until a null key; a null key at index 0 is the
+                // status line and is skipped.
                 while (true)
                 {
                     string key = http.Call<string>("getHeaderFieldKey", responseHeaderIndex);
 
                     if (key == null)
                     {
+                        if (responseHeaderIndex == 0)
+                        {
+                            ++responseHeaderIndex;
+                            continue;
+                        }
                         break;
                     }
 

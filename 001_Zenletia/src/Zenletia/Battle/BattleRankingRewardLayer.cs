@@ -49,10 +49,12 @@ namespace Zenletia.Battle
 
         protected override void Show()
         {
-			// Grade is zero-padded to two digits, so grade 3 gives sprite "vs_lv_03_s". This line
-			// dereferences lastMatchRanking before the null check below.
-			userLevelIcon.spriteName = string.Format("vs_lv_{0}_s", ((int)SharedData.instance.lastMatchRanking.matchGrade).ToString("D2"));
-			userLevelText.text = string.Format("Lv.{0}", SharedData.instance.lastMatchRanking.level);
+			// Grade is zero-padded to two digits, so grade 3 gives sprite "vs_lv_03_s". With no
+			// last result the level keeps the view's own.
+			if(SharedData.instance.lastMatchRanking != null){
+				userLevelIcon.spriteName = string.Format("vs_lv_{0}_s", ((int)SharedData.instance.lastMatchRanking.matchGrade).ToString("D2"));
+				userLevelText.text = string.Format("Lv.{0}", SharedData.instance.lastMatchRanking.level);
+			}
 			ProfilePhotoManager.instance.LoadPhoto(SingletonGameobject<LocalInfo>.instance.User.pictureUrl, userProfile);
 			string displayName = SingletonGameobject<LocalInfo>.instance.User.displayName;
 			// If SetDisplayName throws ArgumentException, the name is round-tripped UTF-32 to

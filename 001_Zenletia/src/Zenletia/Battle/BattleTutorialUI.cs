@@ -102,6 +102,7 @@ namespace Zenletia.Battle
 			// Page 1 has no Back button, so Next is centered there.
 			if (tutorialIndex == 1) {
 				GO_BackBtn.SetActive(false);
+				UL_NextBtn.text = ScriptLocalization.Get("Text.Button.Next");
 				GO_NextBtn.transform.localPosition = new Vector3(0, 120, 0);
 			} else {
 				GO_BackBtn.SetActive(true);

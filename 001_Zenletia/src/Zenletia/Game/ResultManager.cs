@@ -240,12 +240,9 @@ namespace Zenletia.Game {
 					SharedData.instance.isRetry = false;
 					SceneManager.instance.ShowLayer("StageInfo_Layer", SceneManager.HidePrevLayerType.ONE);
 				} else {
-					// Two GoToScene calls can be made in one pass when the quest world check is
-					// true but the previous scene name differs.
 					if (ZenleTiaUtils.IsQuestWorld()) {
 						SceneManager.instance.GoToScene("QuestWorld");
-					}
-					if (SharedData.instance.beforeWorldSceneName == "QuestWorld") {
+					} else if (SharedData.instance.beforeWorldSceneName == "QuestWorld") {
 						SceneManager.instance.GoToScene("QuestWorld");
 					} else {
 						SceneManager.instance.GoToScene("World");

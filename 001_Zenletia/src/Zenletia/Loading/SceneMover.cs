@@ -339,6 +339,10 @@ namespace Zenletia.Loading
 
                     foreach (PetSkill petSkill in petInfo.petSkills)
                     {
+                        if (petSkill == null)
+                        {
+                            continue;
+                        }
 
                         // A HINT skill replaces the block icons with a description and ends the
                         // scan, so skills listed after it are not counted.

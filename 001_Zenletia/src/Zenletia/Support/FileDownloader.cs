@@ -63,7 +63,7 @@ namespace Zenletia.Support
 			public JHStream jhStream;
 		}
 		
-		private static RequestState currentRequestState;
+		private RequestState currentRequestState;
 
 
 
@@ -318,8 +318,7 @@ namespace Zenletia.Support
 		{
 			if (rs != null)
 			{
-				// Only one request state is tracked, and the callbacks read it, so a second
-				// download started while one runs takes over these callbacks.
+				// Each downloader tracks its own request state, which its callbacks read.
 				currentRequestState = rs;
 				
 				if (OnDownloadStart != null)
@@ -389,6 +388,13 @@ namespace Zenletia.Support
 				// further streaming into a closed stream.
 				request.Abort();
 
+				// No answer, an error status or a body cut short fails whatever the size says.
+				HTTPResponse response = request.Response;
+				if (currentRequestState.internalException == null && (response == null || response.StatusCode < 200 || response.StatusCode >= 300 || !response.IsStreamingFinished))
+				{
+					currentRequestState.internalException = new FileDownloadException(response == null ? "No response" : "HTTP " + response.StatusCode);
+				}
+
 				if (currentRequestState.internalException != null)
 				{
 					if (OnDownloadError != null)
@@ -452,8 +458,8 @@ namespace Zenletia.Support
 		}
 
 		/// <summary>
-		/// Pausing the app closes the stream, so the download ends and is then judged by the size
-		/// check.
+		/// Pausing the app closes the stream, so the download ends and fails unless its body was
+		/// complete.
 		/// </summary>
 		private void OnApplicationPause(bool pause)
 		{

@@ -44,7 +44,7 @@ namespace Zenletia.Support
         float width = 720;
         float height = 1280;
 
-        public void OnDestory()
+        public void OnDestroy()
         {
             OnActivatedFromBack = null;
         }

@@ -23,15 +23,15 @@ namespace Zenletia.Support
         private void Update()
         {
             time += Time.deltaTime * factor;
-            // Once time passes 1 no further writes happen, so the last frame at or below 1 sets
-            // the final alpha.
-            if (time <= 1.0f)
+            // The frame that carries time past 1 writes once more with time held at 1, so the
+            // tint ends at the target alpha; later frames write nothing.
+            if (time - Time.deltaTime * factor <= 1.0f)
             {
                 r = from.r;
                 g = from.g;
                 b = from.b;
                 // Only alpha eases toward the target; the target's RGB is ignored.
-                a = Mathf.Lerp(from.a, to.a, animationCurve.Evaluate(time));
+                a = Mathf.Lerp(from.a, to.a, animationCurve.Evaluate(Mathf.Clamp01(time)));
 
                 GetComponent<Renderer>().material.SetColor("_TintColor", new Color(r, g, b, a));
             }

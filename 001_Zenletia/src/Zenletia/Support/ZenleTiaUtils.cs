@@ -57,7 +57,7 @@ namespace Zenletia.Support
                         return;
                     }
 
-                    if(res.StatusCode > 400)
+                    if(res.StatusCode >= 400)
                     {
                         callback(null);
                         return;
@@ -411,7 +411,7 @@ namespace Zenletia.Support
             if (itemJson != null)
             {
                 SharedData.instance.itemAssetInfos = LitJson.JsonMapper.ToObject<Dictionary<string, ItemAssetInfo>>(itemJson.text);
-                return SharedData.instance.itemAssetInfos[key];
+                return SharedData.instance.itemAssetInfos.ContainsKey(key) ? SharedData.instance.itemAssetInfos[key] : null;
             }
 
             return null;

@@ -154,6 +154,7 @@ namespace Zenletia.World
                     break;
                 case 7:
                     desc.SetActive(false);
+                    touch.SetActive(false);
                     step.transform.FindChild("6").gameObject.SetActive(false);
                     // Reversing both tweens sends the master back from masterPosition[2] to [1]
                     // and restores its scale.
@@ -165,6 +166,7 @@ namespace Zenletia.World
                     desc.SetActive(true);
                     text.text = tutorialText[stepIndex];
                     desc.transform.localPosition = descPosition[0];
+                    touch.SetActive(true);
                     break;
                 case 8:
                     touch.SetActive(false);

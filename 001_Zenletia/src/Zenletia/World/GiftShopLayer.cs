@@ -82,8 +82,8 @@ namespace Zenletia.World
 
             SceneManager.instance.HideLoading();
 
-            // On an empty store the layer is hidden and an error popup shown. Execution still
-            // continues to the shop request below.
+            // On an empty store the layer is hidden and an error popup shown, and nothing more is
+            // asked.
             if (SingletonGameobject<IAP>.instance.ProductCount == 0)
             {
                 SceneManager.instance.onPlayAnim = false;
@@ -92,12 +92,12 @@ namespace Zenletia.World
                     string message = ScriptLocalization.Get("Text.ApiError.Unreachable");
                     SceneManager.instance.ShowPopup(PopupLayer.PopupType.GENERAL, SceneManager.HidePrevLayerType.NONE, message, UIWidget.Pivot.Center, null, null);
                 });
+                yield break;
             }
 
             Hashtable ht = new Hashtable();
             ht.Add("petHash", PetInspector.instance.petHash);
-            // _products stays null if the request fails, because the error callback only logs. The
-            // wait loop below then never ends.
+            // A failed request closes the layer, which ends the wait loop below with it.
             ApiRequest.Shop("gift", ht).Call(result =>
             {
                 _products = result.products;
@@ -106,6 +106,8 @@ namespace Zenletia.World
             errorType =>
             {
                 Zenletia.Support.Logger.Debug(errorType.ToString());
+                SceneManager.instance.onPlayAnim = false;
+                Close();
             });
 
             while (_products == null)

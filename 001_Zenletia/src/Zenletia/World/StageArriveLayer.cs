@@ -62,7 +62,7 @@ namespace Zenletia.World
             amount = SharedData.instance.stageArriveReward.amount;
             SoundManager.instance.StopBGM();
             SoundManager.instance.PlayBGM("bgm_ingame_bonus");
-            // Until the reward appears, back acts as a boss tap.
+            // Until the boss is tapped, back acts as a boss tap.
             backBtn = OnTouchAction;
             isNextAction = true;
             SetNPCSprite();
@@ -112,8 +112,9 @@ namespace Zenletia.World
 
         private void OnTouchAction()
         {
-            // Turned off first so a second tap cannot start the coroutines twice.
+            // Turned off first so a second tap or back cannot start the coroutines twice.
             bossCollider.enabled = false;
+            backBtn = () => { };
             SoundManager.instance.PlaySound("");
             StartCoroutine(BossHit());
             // Runs alongside BossHit; the reveal at 0.8 s comes after the hit sequence ends at

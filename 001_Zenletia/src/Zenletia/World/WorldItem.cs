@@ -94,6 +94,8 @@ namespace Zenletia.World {
     public void Reset() {
       SingletonGameobject<GameObjectPool>.instance.DestroyPoolObject( lastWorldBg );
       SingletonGameobject<GameObjectPool>.instance.DestroyPoolObject( lastWorld );
+      lastWorldBg = null;
+      lastWorld = null;
       bgTexture1.mainTexture = null;
       bgTexture2.mainTexture = null;
       for( int i = 0; i < stageGates.Length; i++ ) {
@@ -296,6 +298,7 @@ namespace Zenletia.World {
       // Clouds cover only areas with a higher number than the player's current area.
       if( LocalInfo.instance.User.activeWorld < worldInfo.num ) {
         cloudObj.SetActive( true );
+        var random = new System.Random();
         for( int i = 0; i < clouds.Length; i++ ) {
           // Index 2 is skipped, so that cloud keeps whatever state it already had.
           if( i == 2 ) { continue; }//--空出來給圖片位置的 
@@ -308,7 +311,7 @@ namespace Zenletia.World {
 
           // Each cloud drifts 200 units to either side of its spot for a random duration of 8 to
           // 14 seconds, since the upper bound of Next is excluded.
-          tweenPosition.duration = new System.Random().Next( 8, 15 );
+          tweenPosition.duration = random.Next( 8, 15 );
           tweenPosition.from = new Vector3( cloud.localPosition.x - 200, cloud.localPosition.y, 0 );
           tweenPosition.to = new Vector3( cloud.localPosition.x + 200, cloud.localPosition.y, 0 );
           tweenPosition.PlayForward();

@@ -97,8 +97,8 @@ namespace Zenletia.World
 			}
 			SceneManager.instance.HideLoading ();
 
-			// With no products the layer is hidden and an unreachable-server popup is shown, but
-			// execution still continues to the pack request below.
+			// With no products the layer is hidden and an unreachable-server popup is shown, and
+			// nothing more is asked.
 			if (IAP.instance.ProductCount == 0) {
 				SceneManager.instance.onPlayAnim = false;
 				SceneManager.instance.HideLayer (() => {
@@ -106,6 +106,7 @@ namespace Zenletia.World
 					
 					SceneManager.instance.ShowPopup(PopupLayer.PopupType.GENERAL, SceneManager.HidePrevLayerType.NONE, message, UIWidget.Pivot.Center);
 				});
+				yield break;
 			}
 			
 			//    tan_tan_bonus_pack取得
@@ -216,6 +217,7 @@ namespace Zenletia.World
 				// After a purchase every slot is redrawn as purchased so cleared stages become
 				// claimable.
 				_buyButton.SetActive(false);
+				_buyDesc.gameObject.SetActive(false);
 				_doneButton.SetActive(true);
 				
 				if (_levelItemEvent.levelItemDetails != null && _levelItemEvent.levelItemDetails.Count > 0) {
