@@ -146,14 +146,14 @@ namespace Zenletia.Tests
 			using (ServerData server = new ServerData().Write("api/user/login2.json", ServerData.Login))
 			{
 				long sound = Bundle(server, "sound", Sounds);
-				server.Write("api/service/check.json", Check("world:world:1:0"));
+				server.Write("api/service/check.json", Check("world:world.zip:1:4000"));
 				using (Host host = new Host(server.Folder))
 				{
 					ServerData.SignInAsGuest(host);
 					host.Wait(2);
 					host.Click(Popup + "OK");
 					host.Wait(5);
-					Assert.Equal("Ver.1.0.0\nworld\n0 byte/0 byte\n\nDownloaded resource is incomplete.\nPlease retry.", Text(host, Popup + "Message"));
+					Assert.Equal("Ver.1.0.0\nworld\n0 byte/4000 byte\n\nDownloaded resource is incomplete.\nPlease retry.", Text(host, Popup + "Message"));
 
 					server.Write("api/service/check.json", Check("sound:sound:1:" + (sound + 1)));
 					host.Click(Popup + "OK");
@@ -168,6 +168,18 @@ namespace Zenletia.Tests
 					host.Wait(2);
 					Assert.Equal("Ver.1.0.0\nsound\n" + sound + " byte/" + (sound + 1) + " byte\n\nDownloaded resource is incomplete.\nPlease retry.", Text(host, Popup + "Message"));
 					Assert.False(PlayerPrefs.HasKey("AssetBundleHash.sound"));
+
+					// A missing bundle of no given size fails too.
+					server.Write("api/service/check.json", Check("sound:gone:1:0"));
+					host.Click(Popup + "OK");
+					host.Wait(4);
+					host.Click("UI Root/ManualLoginLayer/GuestLogin");
+					host.Wait(1);
+					host.Click(Popup + "OK");
+					host.Wait(2);
+					host.Click(Popup + "OK");
+					host.Wait(5);
+					Assert.Equal("Ver.1.0.0\nsound\n0 byte/0 byte\n\nDownloaded resource is incomplete.\nPlease retry.", Text(host, Popup + "Message"));
 				}
 			}
 		}
