@@ -155,31 +155,26 @@ namespace Zenletia.Tests
 					host.Wait(5);
 					Assert.Equal("Ver.1.0.0\nworld\n0 byte/4000 byte\n\nDownloaded resource is incomplete.\nPlease retry.", Text(host, Popup + "Message"));
 
-					server.Write("api/service/check.json", Check("sound:sound:1:" + (sound + 1)));
-					host.Click(Popup + "OK");
-					host.Wait(4);
-					Assert.Equal("Intro", ActiveScene);
-					Assert.True(SharedData.instance.skipIntroAnimation);
-					host.Click("UI Root/ManualLoginLayer/GuestLogin");
-					host.Wait(1);
-					host.Click(Popup + "OK");
-					host.Wait(2);
-					host.Click(Popup + "OK");
-					host.Wait(2);
-					Assert.Equal("Ver.1.0.0\nsound\n" + sound + " byte/" + (sound + 1) + " byte\n\nDownloaded resource is incomplete.\nPlease retry.", Text(host, Popup + "Message"));
+					// The error's OK starts the intro again; a guest login downloads the bundles of the new check.
+					Func<string, float, string> retry = (check, wait) =>
+					{
+						server.Write("api/service/check.json", check);
+						host.Click(Popup + "OK");
+						host.Wait(4);
+						Assert.Equal("Intro", ActiveScene);
+						Assert.True(SharedData.instance.skipIntroAnimation);
+						host.Click("UI Root/ManualLoginLayer/GuestLogin");
+						host.Wait(1);
+						host.Click(Popup + "OK");
+						host.Wait(2);
+						host.Click(Popup + "OK");
+						host.Wait(wait);
+						return Text(host, Popup + "Message");
+					};
+					Assert.Equal("Ver.1.0.0\nsound\n" + sound + " byte/" + (sound + 1) + " byte\n\nDownloaded resource is incomplete.\nPlease retry.", retry(Check("sound:sound:1:" + (sound + 1)), 2));
 					Assert.False(PlayerPrefs.HasKey("AssetBundleHash.sound"));
-
 					// A missing bundle of no given size fails too.
-					server.Write("api/service/check.json", Check("sound:gone:1:0"));
-					host.Click(Popup + "OK");
-					host.Wait(4);
-					host.Click("UI Root/ManualLoginLayer/GuestLogin");
-					host.Wait(1);
-					host.Click(Popup + "OK");
-					host.Wait(2);
-					host.Click(Popup + "OK");
-					host.Wait(5);
-					Assert.Equal("Ver.1.0.0\nsound\n0 byte/0 byte\n\nDownloaded resource is incomplete.\nPlease retry.", Text(host, Popup + "Message"));
+					Assert.Equal("Ver.1.0.0\nsound\n0 byte/0 byte\n\nDownloaded resource is incomplete.\nPlease retry.", retry(Check("sound:gone:1:0"), 5));
 				}
 			}
 		}
@@ -297,25 +292,26 @@ namespace Zenletia.Tests
 		{
 			using (ServerData server = new ServerData().Write("api/service/check.json", NoBundles).Write("api/user/login2.json", ServerData.Login).Write("api/world.json", ServerData.World))
 			{
+				// A first launch with a stored result reaches the World; then the checks on its host.
+				Action<Action<Host>> launch = then =>
+				{
+					using (Host host = new Host(server.Folder))
+					{
+						GameResultTemporaryStorage.SaveResultData("{\"stage\": 7, \"score\": 1200}");
+						ServerData.SignInAsGuest(host);
+						host.Wait(6);
+						Assert.Equal("World", ActiveScene);
+						then(host);
+					}
+				};
 				// The server does not take it: the boot goes on and the result is kept.
-				using (Host host = new Host(server.Folder))
-				{
-					GameResultTemporaryStorage.SaveResultData("{\"stage\": 7, \"score\": 1200}");
-					ServerData.SignInAsGuest(host);
-					host.Wait(6);
-					Assert.Equal("World", ActiveScene);
-					Assert.True(PlayerPrefs.HasKey("RecentResult"));
-				}
+				launch(host => Assert.True(PlayerPrefs.HasKey("RecentResult")));
 				server.Write("api/game/save.json", "{\"result\": {}}");
-				using (Host host = new Host(server.Folder))
+				launch(host =>
 				{
-					GameResultTemporaryStorage.SaveResultData("{\"stage\": 7, \"score\": 1200}");
-					ServerData.SignInAsGuest(host);
-					host.Wait(6);
-					Assert.Equal("World", ActiveScene);
 					Assert.Equal("{\"stage\": 7, \"score\": 1200}", host.Server.Requests.Single(r => r.Path == "api/game/save").Body);
 					Assert.False(PlayerPrefs.HasKey("RecentResult"));
-				}
+				});
 			}
 		}
 
