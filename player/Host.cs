@@ -18,7 +18,7 @@ namespace Zenletia.Player
 	public class Host : IDisposable
 	{
 		/// <summary>
-		/// The scene table: each scene's root views, in 001_Zenletia/Assets/Scenes/SCENE/ROOT.prefab.
+		/// The scene table: each scene's root views, in Zenletia/Assets/Scenes/SCENE/ROOT.prefab.
 		/// </summary>
 		public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
 		{
