@@ -169,7 +169,7 @@ namespace Zenletia.World
             }
 
             string gatePriceMsg = string.Empty;
-            string imagePath = string.Empty;
+            string imagePath;
             if (product.purchaseMethod == PurchaseMethod.COIN)
             {
                 gatePriceMsg = I2.Loc.ScriptLocalization.Get("Text.GateOpen.OpenWithCoin");
@@ -305,7 +305,7 @@ namespace Zenletia.World
         {
             gateOpenType = GateOpenType.PRODUCT;
 
-            string openMessage = string.Empty;
+            string openMessage;
             if (product.purchaseMethod == PurchaseMethod.COIN)
             {
                 openMessage = string.Format(I2.Loc.ScriptLocalization.Get("Text.GateOpen.Coin.Confirm"), product.salePrice);

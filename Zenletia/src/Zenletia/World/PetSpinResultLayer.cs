@@ -553,7 +553,7 @@ namespace Zenletia.World
                     }
                     else
                     {
-                        string text = "";
+                        string text;
 
                         if (LocalInfo.instance.User.normalPetSpinCoupon == 0)
                         {
@@ -635,7 +635,7 @@ namespace Zenletia.World
                     }
                     else
                     {
-                        string text = "";
+                        string text;
 
                         if (LocalInfo.instance.User.premiumPetSpinCoupon == 0)
                         {

@@ -143,7 +143,7 @@ namespace Zenletia.World
         /// </summary>
         public void ShowFriendPorfile(Dictionary<string, List<GameFriend>> friendLocationDic, bool hide)
         {
-            List<GameFriend> friends = null;
+            List<GameFriend> friends;
             if (!hide && friendLocationDic != null && friendLocationDic.TryGetValue(stageNum.ToString(), out friends) && friends.Count > 0)
             {
                 friendProfile = ShowMarker(friendProfile, WorldItem.STAGE_PREFAB_TYPE.FRIEND_PROFILE);
