@@ -1172,8 +1172,7 @@ namespace Zenletia.World
         /// </summary>
         private string GetRewardIconName(GoodsType goodsType, IconSize iconSize)
         {
-            GoodsType type = goodsType;
-            switch (type)
+            switch (goodsType)
             {
                 case GoodsType.COIN:
                     return ((iconSize != IconSize.Small) ? "coin_l" : "coin_s");
@@ -1219,8 +1218,7 @@ namespace Zenletia.World
         private Vector3 GetRewardIconScale(GoodsType goodsType, int listType)
         {
             Vector3 ret = new Vector3(1f, 1f, 1f);
-            GoodsType type = goodsType;
-            switch (type)
+            switch (goodsType)
             {
                 case GoodsType.COIN:
                 case GoodsType.DIAMOND:
