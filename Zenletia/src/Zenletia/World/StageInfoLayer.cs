@@ -396,7 +396,7 @@ namespace Zenletia.World
                         int minute = (SharedData.instance.questWorldRemainSeconds % (60 * 60) / 60);
                         this.bottomQuest.transform.FindChild("Time/Text").GetComponent<UILabel>().text = string.Format(I2.Loc.ScriptLocalization.Get("Text.QuestWorld.LeftTime2"), hour, minute);
                     }
-                    if (6 == Quest.QuestWorldManager.instance.questWorld.rewardType)
+                    if ((int)Model.RewardType.PET == Quest.QuestWorldManager.instance.questWorld.rewardType)
                     {
                         this.bottomQuest.transform.FindChild("Comment/Text").GetComponent<UILabel>().text = I2.Loc.ScriptLocalization.Get("Text.QuestWorld.BossComment3");
                     }
