@@ -136,13 +136,13 @@ namespace Zenletia.World {
       if ( this.gatheredStar != null && gatheredStarProgressbar != null ) {
 
         // Area 1 has 60 stars in total and every other area has 45.
-        int stage = 45;
+        int totalStars = 45;
         if ( this.worldNavigateInfo.worldNum == 1 ) {
-          stage = 60;
+          totalStars = 60;
         }
-        gatheredStar.text = string.Format( "[FFF900]{0}[-] / {1}", this.worldNavigateInfo.gatheredStars, stage );
+        gatheredStar.text = string.Format( "[FFF900]{0}[-] / {1}", this.worldNavigateInfo.gatheredStars, totalStars );
 
-        float progressValue = (float)this.worldNavigateInfo.gatheredStars/(float)stage;
+        float progressValue = (float)this.worldNavigateInfo.gatheredStars/(float)totalStars;
 
         if ( progressValue == 0 ) {
           gatheredStarProgressbar.gameObject.SetActive( false );
