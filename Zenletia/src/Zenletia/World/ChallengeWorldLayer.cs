@@ -4,7 +4,7 @@ namespace Zenletia.World
 {
     /// <summary>
     /// The challenge stage list, whose rows are GridItemForChallengeWorld. Nothing beyond the layer
-    /// base is called yet.
+    /// base is called.
     /// </summary>
     public class ChallengeWorldLayer : BareLayer
     {

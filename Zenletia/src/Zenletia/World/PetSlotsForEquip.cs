@@ -4,7 +4,7 @@ namespace Zenletia.World
 {
     /// <summary>
     /// The pet slots for a battle (the prefab "PetEquipForBattleLayer"). Nothing beyond the layer
-    /// base is called yet.
+    /// base is called.
     /// </summary>
     public class PetSlotsForEquip : BareLayer
     {

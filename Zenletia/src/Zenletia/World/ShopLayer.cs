@@ -4,7 +4,7 @@ namespace Zenletia.World
 {
     /// <summary>
     /// The coin and diamond shop (opened with a Model.ProductGroup). Nothing beyond the layer base
-    /// is called yet.
+    /// is called.
     /// </summary>
     public class ShopLayer : BareLayer
     {

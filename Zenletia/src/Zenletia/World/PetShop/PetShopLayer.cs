@@ -4,7 +4,7 @@ namespace Zenletia.World.PetShop
 {
 	/// <summary>
 	/// The pet shop that the pet shop's pages (Layer) belong to. Nothing beyond the layer base is
-	/// called yet.
+	/// called.
 	/// </summary>
 	public class PetShopLayer : BareLayer
 	{
