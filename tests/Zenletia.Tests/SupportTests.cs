@@ -16,11 +16,11 @@ namespace Zenletia.Tests
 			byte[] cipher = RC4Crypt.EnDeCrypt("Key", Encoding.ASCII.GetBytes("Plaintext"));
 			Assert.Equal("BBF316E8D940AF0AD3", string.Concat(cipher.Select(b => b.ToString("X2"))));
 			Assert.Equal("secret text", RC4Crypt.DecryptRC4("k3y", RC4Crypt.EncryptRC4("k3y", "secret text")));
-			Assert.Equal("a b&c", RC4Crypt.B(WWW.EscapeURL(RC4Crypt.A("a b&c", "xor")), "xor", true));
-			Assert.Equal("a+b%26c", RC4Crypt.B(RC4Crypt.A("a b&c", "xor", true), "xor"));
+			Assert.Equal("a b&c", RC4Crypt.XorDecodeFromBase64(WWW.EscapeURL(RC4Crypt.XorEncodeToBase64("a b&c", "xor")), "xor", true));
+			Assert.Equal("a+b%26c", RC4Crypt.XorDecodeFromBase64(RC4Crypt.XorEncodeToBase64("a b&c", "xor", true), "xor"));
 			Assert.Equal(0xCBF43926u, RC4Crypt.ComputeCRC32(Encoding.ASCII.GetBytes("123456789")));
-			Assert.Equal("900150983CD24FB0D6963F7D28E17F72", RC4Crypt.EE("ab", "c", HASH_ALGORITHM.MD5));
-			Assert.Equal("BA7816BF8F01CFEA414140DE5DAE2223B00361A396177A9CB410FF61F20015AD", RC4Crypt.E(Encoding.ASCII.GetBytes("a"), Encoding.ASCII.GetBytes("bc")));
+			Assert.Equal("900150983CD24FB0D6963F7D28E17F72", RC4Crypt.HashKeyAndText("ab", "c", HASH_ALGORITHM.MD5));
+			Assert.Equal("BA7816BF8F01CFEA414140DE5DAE2223B00361A396177A9CB410FF61F20015AD", RC4Crypt.HashKeyAndBytes(Encoding.ASCII.GetBytes("a"), Encoding.ASCII.GetBytes("bc")));
 		}
 
 		[Fact]

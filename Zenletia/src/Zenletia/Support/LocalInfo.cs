@@ -157,7 +157,7 @@ namespace Zenletia.Support
             DateTime dTime = DateTime.Now;
 
             string _uuid = SystemInfo.deviceUniqueIdentifier;
-            _uuid = RC4Crypt.EE(_uuid, dTime.ToString(), HASH_ALGORITHM.MD5).ToLower();
+            _uuid = RC4Crypt.HashKeyAndText(_uuid, dTime.ToString(), HASH_ALGORITHM.MD5).ToLower();
             if (_uuid.Length > 32)
             {
                 _uuid = _uuid.Substring(0, 33);

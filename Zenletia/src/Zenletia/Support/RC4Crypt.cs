@@ -205,17 +205,17 @@ namespace Zenletia.Support
 		/// <summary>
 		/// key
 		/// </summary>
-		/// <param name="a">平文</param>
-		/// <param name="b">key</param>
-		/// <param name="c">ってurlエンコードをするか</param>
-		public static string A(string a, string b, bool c = false)
+		/// <param name="text">平文</param>
+		/// <param name="key">key</param>
+		/// <param name="escapeUrl">ってurlエンコードをするか</param>
+		public static string XorEncodeToBase64(string text, string key, bool escapeUrl = false)
 		{
-			var bytes = Encoding.UTF8.GetBytes(c == true ? UnityEngine.WWW.EscapeURL(a) : a);
+			var bytes = Encoding.UTF8.GetBytes(escapeUrl == true ? UnityEngine.WWW.EscapeURL(text) : text);
 			var result = new Byte[bytes.Length];
 
 			for (var i = 0; i < bytes.Length; i++)
 			{
-				result[i] = (byte)(bytes[i] ^ b[i % b.Length]);
+				result[i] = (byte)(bytes[i] ^ key[i % key.Length]);
 			}
 			var enc = System.Convert.ToBase64String(result);
 			return enc;
@@ -225,28 +225,28 @@ namespace Zenletia.Support
 		/// <summary>
 		/// key
 		/// </summary>
-		/// <param name="a">暗号文</param>
-		/// <param name="b">key</param>
-		/// <param name="c">ってurlデコードをするか</param>
-		public static string B(string a, string b, bool c = false)
+		/// <param name="encoded">暗号文</param>
+		/// <param name="key">key</param>
+		/// <param name="unescapeUrl">ってurlデコードをするか</param>
+		public static string XorDecodeFromBase64(string encoded, string key, bool unescapeUrl = false)
 		{
-			var bytes = Convert.FromBase64String(c == true ? UnityEngine.WWW.UnEscapeURL(a) : a);
+			var bytes = Convert.FromBase64String(unescapeUrl == true ? UnityEngine.WWW.UnEscapeURL(encoded) : encoded);
 			var result = new Byte[bytes.Length];
 
 			for (var i = 0; i < bytes.Length; i++)
 			{
-				result[i] = (byte)(bytes[i] ^ b[i % b.Length]);
+				result[i] = (byte)(bytes[i] ^ key[i % key.Length]);
 			}
 			var dec = Encoding.UTF8.GetString(result);
 			return dec;
 		}
 
-		public static byte[] C(string a, HASH_ALGORITHM h = HASH_ALGORITHM.SHA256)
+		public static byte[] FileHashHexBytes(string filePath, HASH_ALGORITHM algorithm = HASH_ALGORITHM.SHA256)
 		{
-			if (File.Exists(a))
+			if (File.Exists(filePath))
 			{
-				var stream = File.OpenRead(a);
-				HashAlgorithm hashAlgorithm = CreateHashAlgorithm(h);
+				var stream = File.OpenRead(filePath);
+				HashAlgorithm hashAlgorithm = CreateHashAlgorithm(algorithm);
 
 				try
 				{
@@ -265,12 +265,12 @@ namespace Zenletia.Support
 				return null;
 			}
 		}
-		public static string CC(string a, HASH_ALGORITHM h = HASH_ALGORITHM.SHA256)
+		public static string FileHashHex(string filePath, HASH_ALGORITHM algorithm = HASH_ALGORITHM.SHA256)
 		{
-			if (File.Exists(a))
+			if (File.Exists(filePath))
 			{
-				var stream = File.OpenRead(a);
-				HashAlgorithm hashAlgorithm = CreateHashAlgorithm(h);
+				var stream = File.OpenRead(filePath);
+				HashAlgorithm hashAlgorithm = CreateHashAlgorithm(algorithm);
 
 				try
 				{
@@ -290,7 +290,7 @@ namespace Zenletia.Support
 			}
 		}
 
-		public static byte[] D(List<byte[]> byteList)
+		public static byte[] ConcatBytes(List<byte[]> byteList)
 		{
 			int length = 0;
 			for (int i = 0; i < byteList.Count; i++)
@@ -309,29 +309,29 @@ namespace Zenletia.Support
 			return ret;
 		}
 
-		public static string E(byte[] k, byte[] ba, HASH_ALGORITHM h = HASH_ALGORITHM.SHA256)
+		public static string HashKeyAndBytes(byte[] key, byte[] bytes, HASH_ALGORITHM algorithm = HASH_ALGORITHM.SHA256)
 		{
-			byte[] buf = new byte[k.Length + ba.Length];
-			Buffer.BlockCopy(k, 0, buf, 0, k.Length);
-			Buffer.BlockCopy(ba, 0, buf, k.Length, ba.Length);
-			HashAlgorithm hashAlgorithm = CreateHashAlgorithm(h);
+			byte[] buf = new byte[key.Length + bytes.Length];
+			Buffer.BlockCopy(key, 0, buf, 0, key.Length);
+			Buffer.BlockCopy(bytes, 0, buf, key.Length, bytes.Length);
+			HashAlgorithm hashAlgorithm = CreateHashAlgorithm(algorithm);
 			byte[] checkSum = hashAlgorithm.ComputeHash(buf);
 			return BitConverter.ToString(checkSum).Replace("-", string.Empty);
 		}
 
-		public static string EE(string k, string st, HASH_ALGORITHM h = HASH_ALGORITHM.SHA256)
+		public static string HashKeyAndText(string key, string text, HASH_ALGORITHM algorithm = HASH_ALGORITHM.SHA256)
 		{
-			HashAlgorithm hashAlgorithm = CreateHashAlgorithm(h);
+			HashAlgorithm hashAlgorithm = CreateHashAlgorithm(algorithm);
 
-			string buf = k + st;
+			string buf = key + text;
 			byte[] checkSum = hashAlgorithm.ComputeHash(Encoding.UTF8.GetBytes(buf));
 
 			return BitConverter.ToString(checkSum).Replace("-", string.Empty);
 		}
 
-		public static string F(byte[] ba)
+		public static string Utf8ToString(byte[] bytes)
 		{
-			return Encoding.UTF8.GetString(ba);
+			return Encoding.UTF8.GetString(bytes);
 		}
 		private static HashAlgorithm CreateHashAlgorithm(HASH_ALGORITHM algorithm = HASH_ALGORITHM.SHA256)
 		{
