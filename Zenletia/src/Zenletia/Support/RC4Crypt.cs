@@ -40,7 +40,7 @@ namespace Zenletia.Support
 
 			int a = 0;
 			int b = 0;
-			int tmp2 = 0;
+			int tmp2;
 
 			byte[] cipher = new byte[prm_text.Length];
 
@@ -63,14 +63,12 @@ namespace Zenletia.Support
 		
 		public static string EncryptRC4(string prm_key, string prm_text)
 		{
-			string encryped_text = System.Convert.ToBase64String(EnDeCrypt(prm_key, Encoding.UTF8.GetBytes(prm_text)));
-			return encryped_text;
+			return System.Convert.ToBase64String(EnDeCrypt(prm_key, Encoding.UTF8.GetBytes(prm_text)));
 		}
 
 		public static string DecryptRC4(string prm_key, string prm_text)
 		{
-			string encryped_text = Encoding.UTF8.GetString(EnDeCrypt(prm_key, System.Convert.FromBase64String(prm_text)));
-			return encryped_text;
+			return Encoding.UTF8.GetString(EnDeCrypt(prm_key, System.Convert.FromBase64String(prm_text)));
 		}
 
 		private sealed class CRC32 : HashAlgorithm
@@ -217,8 +215,7 @@ namespace Zenletia.Support
 			{
 				result[i] = (byte)(bytes[i] ^ key[i % key.Length]);
 			}
-			var enc = System.Convert.ToBase64String(result);
-			return enc;
+			return System.Convert.ToBase64String(result);
 		}
 
 
@@ -237,8 +234,7 @@ namespace Zenletia.Support
 			{
 				result[i] = (byte)(bytes[i] ^ key[i % key.Length]);
 			}
-			var dec = Encoding.UTF8.GetString(result);
-			return dec;
+			return Encoding.UTF8.GetString(result);
 		}
 
 		public static byte[] FileHashHexBytes(string filePath, HASH_ALGORITHM algorithm = HASH_ALGORITHM.SHA256)
