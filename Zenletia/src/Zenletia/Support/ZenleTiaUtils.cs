@@ -260,7 +260,7 @@ namespace Zenletia.Support
 
         public static string GetBossSpineName()
         {
-            string spineName = null;
+            string spineName;
             switch (GetBossWorldType())
             {
                 case "B":
@@ -283,7 +283,7 @@ namespace Zenletia.Support
         /// </summary>
         public static string[] GetBossImageName(string which)
         {
-            string[] resultList = null;
+            string[] resultList;
 
             string[][] names_clear =
                 {
@@ -300,7 +300,7 @@ namespace Zenletia.Support
                     new string[] { "boss_tutu_img", "boss_attack_tutu_stun_basic" },
                 };
 
-            int targetIndex = 0;
+            int targetIndex;
             switch (GetBossWorldType())
             {
                 case "B":
@@ -360,7 +360,7 @@ namespace Zenletia.Support
         /// </summary>
         public static string Substring(string str, int startIndex, int length)
         {
-            string result = string.Empty;
+            string result;
             try
             {
                 result = str.Substring(startIndex, length);
@@ -598,7 +598,7 @@ namespace Zenletia.Support
 
         public static int GetIngameCurrentStage()
         {
-            int currentStage = 0;
+            int currentStage;
 
             // Quest is checked before bonus, so a quest stage never takes the bonus offset. For
             // example, stage 10005 gives 5.
@@ -713,7 +713,7 @@ namespace Zenletia.Support
         /// </summary>
         public static string GetLevelSpriteName(int level, bool isBig)
         {
-            int convertedLevel = 1;
+            int convertedLevel;
             
             // convert level
             if (1 <= level && level <= 4)
@@ -1312,7 +1312,7 @@ namespace Zenletia.Support
             }
 
             string layerNumString = layerName.Remove(0, LayerPrefix.Length);
-            int layerNumber = 0;
+            int layerNumber;
             int.TryParse(layerNumString, out layerNumber);
             return layerNumber;
         }
