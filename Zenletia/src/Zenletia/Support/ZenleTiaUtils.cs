@@ -783,9 +783,7 @@ namespace Zenletia.Support
 
             // The epoch is built without a kind, so ToLocalTime treats it as UTC. The result is in
             // local time; a stamp of 0 is the UTC epoch shown in the device's zone.
-            dtDateTime = dtDateTime.AddMilliseconds(javaTimeStamp).ToLocalTime();
-
-            return dtDateTime;
+            return dtDateTime.AddMilliseconds(javaTimeStamp).ToLocalTime();
         }
 
         public static long DateTimeToJavaTimestamp(DateTime datetime)
@@ -954,8 +952,7 @@ namespace Zenletia.Support
             int value = int.Parse(color.Replace("#", ""), System.Globalization.NumberStyles.HexNumber);
             // Only the lowest 24 bits are used and alpha stays 1. "#FF8000" gives r=1, g≈0.502,
             // b=0.
-            Color c = new Color(((value >> 16) & 0xFF) / 255f, ((value >> 8) & 0xFF) / 255f, (value & 0xFF) / 255f);
-            return c;
+            return new Color(((value >> 16) & 0xFF) / 255f, ((value >> 8) & 0xFF) / 255f, (value & 0xFF) / 255f);
         }
 
         /// <summary>
