@@ -913,7 +913,7 @@ namespace Zenletia.Support
             }
             else
             {
-                if ((int)GetCollaboEventAvailable() == (int)CollaboEventAvailable.NONE)
+                if (GetCollaboEventAvailable() == CollaboEventAvailable.NONE)
                 {
                     PlayerPrefs.SetInt("CollaboEvent", (int)CollaboEventAvailable.FIRST);
                 }
