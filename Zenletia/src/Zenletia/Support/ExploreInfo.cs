@@ -303,12 +303,11 @@ namespace Zenletia.Support
 			// bronze always returns false.
 			if( exploreSlotType > ExploreSlotType.BRONZE )
 			{
-				var types = System.Enum.GetValues(typeof(ExploreSlotType));
-				foreach(var t in types)
+				foreach(var t in System.Enum.GetValues(typeof(ExploreSlotType)))
 				{
 					var type = (ExploreSlotType)t;
 
-					if( (int)type == 0 ) continue;
+					if( type == ExploreSlotType.BRONZE ) continue;
 
 					if( type == exploreSlotType )
 					{
