@@ -224,7 +224,7 @@ namespace Zenletia.Support
 					// Progress is reported only when the server gave a length.
 					if (upper > 0)
 					{
-						float progress = Mathf.Clamp01((float)(current) / (float)upper);
+						float progress = Mathf.Clamp01((float)(current) / upper);
 						if (OnDownloadProgressChanged != null)
 						{
 							OnDownloadProgressChanged(rs.Url, progress);
@@ -372,7 +372,7 @@ namespace Zenletia.Support
 					// Progress is reported only when it reaches a new tenth, so at most about ten
 					// callbacks fire; e.g. 3,500 of 10,000 bytes gives rate 3.5, reported once
 					// until it passes 3.5.
-					float progress = Mathf.Clamp01(rs.byteExpected > 0 ? (float)(rs.byteDownloaded) / (float)(rs.byteExpected) : 0);
+					float progress = Mathf.Clamp01(rs.byteExpected > 0 ? (float)(rs.byteDownloaded) / rs.byteExpected : 0);
 					float rate = progress * 10f;
 					if( prev < rate ) 
 					{
