@@ -756,8 +756,7 @@ namespace Zenletia.Support
 			
 			do
 			{
-				int bytesRead;
-				bytesRead = input.Read(buffer, 0, buffer.Length);
+				int bytesRead = input.Read(buffer, 0, buffer.Length);
 
 				// This counter is shared with the coroutine for progress; in UNZIP mode it counts
 				// unpacked bytes.
