@@ -255,8 +255,6 @@ namespace Zenletia.Support
         /// </summary>
         void ActiveWorldAndStageLimit(ref User user)
         {
-            int onLimitWorldCnt = user.activeWorld;
-
             if (user.activeWorld > 89)
             {
                 user.activeWorld = 89;
