@@ -168,10 +168,9 @@ namespace Valvador.Http
                         break;
                     }
 
-                    string value = http.Call<string>("getHeaderField", key);
                     // A repeated header name keeps one value from getHeaderField, which returns
                     // the last one.
-                    responseHeaders[key] = value;
+                    responseHeaders[key] = http.Call<string>("getHeaderField", key);
                     ++responseHeaderIndex;
                 }
 
