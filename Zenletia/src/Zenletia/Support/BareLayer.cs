@@ -1,8 +1,8 @@
 namespace Zenletia.Support
 {
     /// <summary>
-    /// A layer whose screen the first commit only names: it shows when opened, so the back key
-    /// closes it and the layer below works again. Its own contents are not held.
+    /// A layer with no contents of its own: it shows when opened, so the back key closes it and
+    /// the layer below works again.
     /// </summary>
     public class BareLayer : LayerManager
     {
