@@ -499,7 +499,7 @@ namespace Zenletia.Support
 
 			private bool isClosed = true;
 
-			private object l = new object();
+			private object queueLock = new object();
 
 
 			public JHStream(RequestState rs)
@@ -514,7 +514,7 @@ namespace Zenletia.Support
 			public void WriteStream(byte[] buffer, int pos, int length)
 			{
 
-				lock(l)
+				lock(queueLock)
 				{
 					// The chunk is copied because the buffer passed in is not assumed to stay
 					// unchanged after the callback returns.
@@ -550,7 +550,7 @@ namespace Zenletia.Support
 					{
 						byte[] newBuffer = null;
 
-						lock(l)
+						lock(queueLock)
 						{
 							newBuffer = queue.Dequeue();
 						}
