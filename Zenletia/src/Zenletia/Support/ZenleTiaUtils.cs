@@ -1398,15 +1398,15 @@ namespace Zenletia.Support
             }
             else
             {
-                Renderer targetPanel2 = obj.GetComponent<Renderer>();
-                if (targetPanel2 == null)
+                Renderer targetRenderer = obj.GetComponent<Renderer>();
+                if (targetRenderer == null)
                 {
-                    targetPanel2 = obj.GetComponentInChildren<Renderer>();
+                    targetRenderer = obj.GetComponentInChildren<Renderer>();
                 }
 
-                if (targetPanel2 != null)
+                if (targetRenderer != null)
                 {
-                    return targetPanel2.sortingLayerName;
+                    return targetRenderer.sortingLayerName;
                 }
             }
 
@@ -1431,10 +1431,10 @@ namespace Zenletia.Support
                 return;
             }
 
-            Renderer targetPanel2 = obj.GetComponent<Renderer>();
-            if (targetPanel2 != null)
+            Renderer targetRenderer = obj.GetComponent<Renderer>();
+            if (targetRenderer != null)
             {
-                targetPanel2.sortingLayerName = sortingLayerName;
+                targetRenderer.sortingLayerName = sortingLayerName;
                 return;
             }
         }
