@@ -224,7 +224,7 @@ namespace Zenletia.Support
 					// Progress is reported only when the server gave a length.
 					if (upper > 0)
 					{
-						float progress = Mathf.Clamp01((float)(current) / (float)upper);
+						float progress = Mathf.Clamp01((float)(current) / upper);
 						if (OnDownloadProgressChanged != null)
 						{
 							OnDownloadProgressChanged(rs.Url, progress);
@@ -372,7 +372,7 @@ namespace Zenletia.Support
 					// Progress is reported only when it reaches a new tenth, so at most about ten
 					// callbacks fire; e.g. 3,500 of 10,000 bytes gives rate 3.5, reported once
 					// until it passes 3.5.
-					float progress = Mathf.Clamp01(rs.byteExpected > 0 ? (float)(rs.byteDownloaded) / (float)(rs.byteExpected) : 0);
+					float progress = Mathf.Clamp01(rs.byteExpected > 0 ? (float)(rs.byteDownloaded) / rs.byteExpected : 0);
 					float rate = progress * 10f;
 					if( prev < rate ) 
 					{
@@ -499,7 +499,7 @@ namespace Zenletia.Support
 
 			private bool isClosed = true;
 
-			private object l = new object();
+			private object queueLock = new object();
 
 
 			public JHStream(RequestState rs)
@@ -514,7 +514,7 @@ namespace Zenletia.Support
 			public void WriteStream(byte[] buffer, int pos, int length)
 			{
 
-				lock(l)
+				lock(queueLock)
 				{
 					// The chunk is copied because the buffer passed in is not assumed to stay
 					// unchanged after the callback returns.
@@ -550,7 +550,7 @@ namespace Zenletia.Support
 					{
 						byte[] newBuffer = null;
 
-						lock(l)
+						lock(queueLock)
 						{
 							newBuffer = queue.Dequeue();
 						}
@@ -756,8 +756,7 @@ namespace Zenletia.Support
 			
 			do
 			{
-				int bytesRead;
-				bytesRead = input.Read(buffer, 0, buffer.Length);
+				int bytesRead = input.Read(buffer, 0, buffer.Length);
 
 				// This counter is shared with the coroutine for progress; in UNZIP mode it counts
 				// unpacked bytes.

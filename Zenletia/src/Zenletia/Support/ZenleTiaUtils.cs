@@ -260,7 +260,7 @@ namespace Zenletia.Support
 
         public static string GetBossSpineName()
         {
-            string spineName = null;
+            string spineName;
             switch (GetBossWorldType())
             {
                 case "B":
@@ -283,7 +283,7 @@ namespace Zenletia.Support
         /// </summary>
         public static string[] GetBossImageName(string which)
         {
-            string[] resultList = null;
+            string[] resultList;
 
             string[][] names_clear =
                 {
@@ -300,7 +300,7 @@ namespace Zenletia.Support
                     new string[] { "boss_tutu_img", "boss_attack_tutu_stun_basic" },
                 };
 
-            int targetIndex = 0;
+            int targetIndex;
             switch (GetBossWorldType())
             {
                 case "B":
@@ -360,7 +360,7 @@ namespace Zenletia.Support
         /// </summary>
         public static string Substring(string str, int startIndex, int length)
         {
-            string result = string.Empty;
+            string result;
             try
             {
                 result = str.Substring(startIndex, length);
@@ -598,7 +598,7 @@ namespace Zenletia.Support
 
         public static int GetIngameCurrentStage()
         {
-            int currentStage = 0;
+            int currentStage;
 
             // Quest is checked before bonus, so a quest stage never takes the bonus offset. For
             // example, stage 10005 gives 5.
@@ -713,7 +713,7 @@ namespace Zenletia.Support
         /// </summary>
         public static string GetLevelSpriteName(int level, bool isBig)
         {
-            int convertedLevel = 1;
+            int convertedLevel;
             
             // convert level
             if (1 <= level && level <= 4)
@@ -783,9 +783,7 @@ namespace Zenletia.Support
 
             // The epoch is built without a kind, so ToLocalTime treats it as UTC. The result is in
             // local time; a stamp of 0 is the UTC epoch shown in the device's zone.
-            dtDateTime = dtDateTime.AddMilliseconds(javaTimeStamp).ToLocalTime();
-
-            return dtDateTime;
+            return dtDateTime.AddMilliseconds(javaTimeStamp).ToLocalTime();
         }
 
         public static long DateTimeToJavaTimestamp(DateTime datetime)
@@ -915,7 +913,7 @@ namespace Zenletia.Support
             }
             else
             {
-                if ((int)GetCollaboEventAvailable() == (int)CollaboEventAvailable.NONE)
+                if (GetCollaboEventAvailable() == CollaboEventAvailable.NONE)
                 {
                     PlayerPrefs.SetInt("CollaboEvent", (int)CollaboEventAvailable.FIRST);
                 }
@@ -954,8 +952,7 @@ namespace Zenletia.Support
             int value = int.Parse(color.Replace("#", ""), System.Globalization.NumberStyles.HexNumber);
             // Only the lowest 24 bits are used and alpha stays 1. "#FF8000" gives r=1, g≈0.502,
             // b=0.
-            Color c = new Color(((value >> 16) & 0xFF) / 255f, ((value >> 8) & 0xFF) / 255f, (value & 0xFF) / 255f);
-            return c;
+            return new Color(((value >> 16) & 0xFF) / 255f, ((value >> 8) & 0xFF) / 255f, (value & 0xFF) / 255f);
         }
 
         /// <summary>
@@ -1312,7 +1309,7 @@ namespace Zenletia.Support
             }
 
             string layerNumString = layerName.Remove(0, LayerPrefix.Length);
-            int layerNumber = 0;
+            int layerNumber;
             int.TryParse(layerNumString, out layerNumber);
             return layerNumber;
         }
@@ -1401,15 +1398,15 @@ namespace Zenletia.Support
             }
             else
             {
-                Renderer targetPanel2 = obj.GetComponent<Renderer>();
-                if (targetPanel2 == null)
+                Renderer targetRenderer = obj.GetComponent<Renderer>();
+                if (targetRenderer == null)
                 {
-                    targetPanel2 = obj.GetComponentInChildren<Renderer>();
+                    targetRenderer = obj.GetComponentInChildren<Renderer>();
                 }
 
-                if (targetPanel2 != null)
+                if (targetRenderer != null)
                 {
-                    return targetPanel2.sortingLayerName;
+                    return targetRenderer.sortingLayerName;
                 }
             }
 
@@ -1434,10 +1431,10 @@ namespace Zenletia.Support
                 return;
             }
 
-            Renderer targetPanel2 = obj.GetComponent<Renderer>();
-            if (targetPanel2 != null)
+            Renderer targetRenderer = obj.GetComponent<Renderer>();
+            if (targetRenderer != null)
             {
-                targetPanel2.sortingLayerName = sortingLayerName;
+                targetRenderer.sortingLayerName = sortingLayerName;
                 return;
             }
         }
