@@ -451,7 +451,7 @@ public class IngameChestBossBonusPieceLayer : LayerManager
             rotationSpeed = Mathf.Max(rotationSpeed - Time.deltaTime * 0.7f,1f);
             foreach (var g in billboardObjects)
             {
-                TweenRotation360 t = ((Component)g.transform.parent).GetComponent<TweenRotation360>();
+                TweenRotation360 t = g.transform.parent.GetComponent<TweenRotation360>();
                 t.duration = rotationSpeed;
             }
 

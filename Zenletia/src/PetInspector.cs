@@ -282,9 +282,9 @@ public class PetInspector{
 				_textures.Add(grayscaleKey, t);
 			}
 			
-			return _textures[grayscaleKey] as Texture;
+			return _textures[grayscaleKey];
 		}else{
-			return texture as Texture;
+			return texture;
 		}
 	}
 	

@@ -104,7 +104,7 @@ public class SceneManager : MonoBehaviour
 
 				float position = (0.5f - (288f / deviceResolution));
 
-				float xPos = ((((float)deviceResolution - (921600 / this.GetComponent<UIRoot>().manualHeight)) / 2f) / (float)deviceResolution);
+				float xPos = (((deviceResolution - (921600 / this.GetComponent<UIRoot>().manualHeight)) / 2f) / deviceResolution);
 					
 				position -= xPos;
 
