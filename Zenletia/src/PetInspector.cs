@@ -596,9 +596,7 @@ public class PetInspector{
 		PetSkill skill = skills[nSkillIndex];
 		// point = base + levelFactor × (level − 1). For example, base 5, factor 0.5 and level 3
 		// give 6.
-		double point = Convert.ToDouble(skill.baseFactor) + Convert.ToDouble(skill.levelFactor) * (userPet.level - 1);
-		
-		return point;
+		return Convert.ToDouble(skill.baseFactor) + Convert.ToDouble(skill.levelFactor) * (userPet.level - 1);
 	}
 
 	public double GetPetSkillPoint(int nPetCode, PET_SKILL_TYPE petSkillType, bool isBattleMode){
@@ -640,9 +638,7 @@ public class PetInspector{
 			return 0;
 		}
 		
-		double point = Convert.ToDouble(findSkill.baseFactor) + Convert.ToDouble(findSkill.levelFactor) * (userPet.level - 1);
-		
-		return point;
+		return Convert.ToDouble(findSkill.baseFactor) + Convert.ToDouble(findSkill.levelFactor) * (userPet.level - 1);
 	}
 
 	public PetSkill[] GetPetSkills(int nPetCode, bool isBattleMode)

@@ -133,8 +133,7 @@ public class SceneManager : MonoBehaviour
 
     private void Start()
     {
-        UIAnchor[] allAnchor = this.transform.GetComponentsInChildren<UIAnchor>();
-        foreach (UIAnchor anchor in allAnchor)
+        foreach (UIAnchor anchor in this.transform.GetComponentsInChildren<UIAnchor>())
         {
             anchor.ScreenSizeChanged();
         }
@@ -719,9 +718,7 @@ public class SceneManager : MonoBehaviour
     {
         if (GetActiveUnitySceneName() == "World" || GetActiveUnitySceneName() == "QuestWorld")
         {
-            GameObject[] worldParticles = GameObject.FindGameObjectsWithTag("WorldParticle");
-
-            foreach (GameObject obj in worldParticles)
+            foreach (GameObject obj in GameObject.FindGameObjectsWithTag("WorldParticle"))
             {
                 ParticleSystem par = obj.GetComponent<ParticleSystem>();
 
