@@ -42,8 +42,7 @@ public static class GameResultTemporaryStorage {
             if (string.IsNullOrEmpty(jsonData)) {
                 throw new Exception("No Json Data");
             }
-            Hashtable table = null;
-            table = LitJson.JsonMapper.ToObject<Hashtable>(jsonData);
+            Hashtable table = LitJson.JsonMapper.ToObject<Hashtable>(jsonData);
             // The parsed table only proves the text is JSON; the raw string is what gets sent.
             if (table == null) {
                 throw new Exception("No Param Data");

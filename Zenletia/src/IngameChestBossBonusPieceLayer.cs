@@ -149,7 +149,7 @@ public class IngameChestBossBonusPieceLayer : LayerManager
         // gem. In those two cases the gem panel shows the result instead.
         if (!treasurePieceResult.openTreasureBox && !treasurePieceResult.levelUpgrade)
         {
-            var strTitle = "";
+            string strTitle;
 			// Level 0 means the gem is still locked. Levels 1 to 8 can still level up, and
 			// anything above 8 uses the max-level text. In every case the text receives
 			// nextRemainPiece.

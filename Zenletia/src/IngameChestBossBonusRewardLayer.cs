@@ -28,7 +28,7 @@ public class IngameChestBossBonusRewardLayer : LayerManager
 	public override void Initialize(params object[] param) {
 		base.Initialize (param);
 
-        BossBonusResultDisplayStep rewardStep = BossBonusResultDisplayStep.END;
+        BossBonusResultDisplayStep rewardStep;
 
         // A missing or wrong argument closes the layer and ends Initialize there.
         if (param.Length > 0 && param[0] is BossStageReward && param[0] != null && TreasureInspector.instance.treasureBookList != null)

@@ -998,13 +998,13 @@ public class PetInspector{
 	}
 
 	private PetSkillMeta _getPetSkillMeta(Dictionary<string, PetSkillMeta> petSkillMetas, string skillNum){
-		PetSkillMeta ret = null;
+		PetSkillMeta ret;
 		petSkillMetas.TryGetValue(skillNum, out ret);
 		return ret;
 	}
 	
 	private PetMeta _getPetMeta(Dictionary<string, PetMeta> petMetas, string petName){
-		PetMeta ret = null;
+		PetMeta ret;
 		petMetas.TryGetValue(petName, out ret);
 		return ret;
 	}

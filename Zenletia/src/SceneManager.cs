@@ -569,7 +569,7 @@ public class SceneManager : MonoBehaviour
         }
         else
         {
-            GameObject layerObj = null;
+            GameObject layerObj;
             foreach (string sname in this.scenes)
             {
                 layerObj = AssetBundleManager.instance.LoadFrom<GameObject>(sname, name, true);
