@@ -526,7 +526,7 @@ public class SceneManager : MonoBehaviour
         return layerActivated;
     }
 
-    private void RemoveNullHistory(Zenletia.Support.LayerManager layer)
+    private void RemoveFromHistory(Zenletia.Support.LayerManager layer)
     {
         int removeNum = -1;
         for (int i = 0; i < this.layerManagerHistories.Count; ++i)
@@ -543,9 +543,8 @@ public class SceneManager : MonoBehaviour
 
     private void SetCurrentLayer(Zenletia.Support.LayerManager layer, object[] param)
     {
-        // Moves an already-listed layer to the top instead of adding a duplicate. The name is
-        // misleading: it removes the given layer, not null entries.
-        RemoveNullHistory(layer);
+        // Moves an already-listed layer to the top instead of adding a duplicate.
+        RemoveFromHistory(layer);
         this.layerManagerHistories.Add(layer);
 
         this.ShowDim(layer);
