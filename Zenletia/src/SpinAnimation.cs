@@ -176,7 +176,7 @@ public class SpinAnimation : MonoBehaviour
         // Spine meshes are not ordered by NGUI depth, so the renderer takes the panel's sorting
         // layer and draws just above it.
         mesh.sortingLayerName = this._rootPanel.sortingLayerName;
-        mesh.sortingOrder = this._rootPanel.sortingOrder + 1;
+        mesh.sortingOrder = this._rootPanel.sortingOrder + (int)SPINE_DEPTH.GACHA_BODY;
         // Scale 100 and the -640 offset put the skeleton in the panel's pixel space; the finish
         // light uses the same values so the two line up.
         this._gachaBody.transform.localPosition = new Vector3(0, -640f, 0);
@@ -223,7 +223,7 @@ public class SpinAnimation : MonoBehaviour
         this._gachaFinishLight = NGUITools.AddChild(this._spinSpineArea, spineOrigin).GetComponent<SkeletonAnimation>();
         MeshRenderer mesh = this._gachaFinishLight.GetComponent<MeshRenderer>();
         mesh.sortingLayerName = this._rootPanel.sortingLayerName;
-        mesh.sortingOrder = this._rootPanel.sortingOrder + 2;
+        mesh.sortingOrder = this._rootPanel.sortingOrder + (int)SPINE_DEPTH.GACHA_FINISH_LIGHT;
         this._gachaFinishLight.transform.localPosition = new Vector3(0, -640f, 0);
         this._gachaFinishLight.transform.localScale = new Vector3(100f, 100, 1);
         this._gachaFinishLight.state.End += GachaFinishLightAnimationFinished;
