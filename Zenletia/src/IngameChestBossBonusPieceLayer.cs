@@ -149,7 +149,7 @@ public class IngameChestBossBonusPieceLayer : LayerManager
         // gem. In those two cases the gem panel shows the result instead.
         if (!treasurePieceResult.openTreasureBox && !treasurePieceResult.levelUpgrade)
         {
-            var strTitle = "";
+            string strTitle;
 			// Level 0 means the gem is still locked. Levels 1 to 8 can still level up, and
 			// anything above 8 uses the max-level text. In every case the text receives
 			// nextRemainPiece.
@@ -451,7 +451,7 @@ public class IngameChestBossBonusPieceLayer : LayerManager
             rotationSpeed = Mathf.Max(rotationSpeed - Time.deltaTime * 0.7f,1f);
             foreach (var g in billboardObjects)
             {
-                TweenRotation360 t = ((Component)g.transform.parent).GetComponent<TweenRotation360>();
+                TweenRotation360 t = g.transform.parent.GetComponent<TweenRotation360>();
                 t.duration = rotationSpeed;
             }
 

@@ -104,7 +104,7 @@ public class SceneManager : MonoBehaviour
 
 				float position = (0.5f - (288f / deviceResolution));
 
-				float xPos = ((((float)deviceResolution - (921600 / this.GetComponent<UIRoot>().manualHeight)) / 2f) / (float)deviceResolution);
+				float xPos = (((deviceResolution - (921600 / this.GetComponent<UIRoot>().manualHeight)) / 2f) / deviceResolution);
 					
 				position -= xPos;
 
@@ -133,8 +133,7 @@ public class SceneManager : MonoBehaviour
 
     private void Start()
     {
-        UIAnchor[] allAnchor = this.transform.GetComponentsInChildren<UIAnchor>();
-        foreach (UIAnchor anchor in allAnchor)
+        foreach (UIAnchor anchor in this.transform.GetComponentsInChildren<UIAnchor>())
         {
             anchor.ScreenSizeChanged();
         }
@@ -527,7 +526,7 @@ public class SceneManager : MonoBehaviour
         return layerActivated;
     }
 
-    private void RemoveNullHistory(Zenletia.Support.LayerManager layer)
+    private void RemoveFromHistory(Zenletia.Support.LayerManager layer)
     {
         int removeNum = -1;
         for (int i = 0; i < this.layerManagerHistories.Count; ++i)
@@ -544,9 +543,8 @@ public class SceneManager : MonoBehaviour
 
     private void SetCurrentLayer(Zenletia.Support.LayerManager layer, object[] param)
     {
-        // Moves an already-listed layer to the top instead of adding a duplicate. The name is
-        // misleading: it removes the given layer, not null entries.
-        RemoveNullHistory(layer);
+        // Moves an already-listed layer to the top instead of adding a duplicate.
+        RemoveFromHistory(layer);
         this.layerManagerHistories.Add(layer);
 
         this.ShowDim(layer);
@@ -570,7 +568,7 @@ public class SceneManager : MonoBehaviour
         }
         else
         {
-            GameObject layerObj = null;
+            GameObject layerObj;
             foreach (string sname in this.scenes)
             {
                 layerObj = AssetBundleManager.instance.LoadFrom<GameObject>(sname, name, true);
@@ -719,9 +717,7 @@ public class SceneManager : MonoBehaviour
     {
         if (GetActiveUnitySceneName() == "World" || GetActiveUnitySceneName() == "QuestWorld")
         {
-            GameObject[] worldParticles = GameObject.FindGameObjectsWithTag("WorldParticle");
-
-            foreach (GameObject obj in worldParticles)
+            foreach (GameObject obj in GameObject.FindGameObjectsWithTag("WorldParticle"))
             {
                 ParticleSystem par = obj.GetComponent<ParticleSystem>();
 
