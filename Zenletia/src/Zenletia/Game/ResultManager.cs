@@ -25,8 +25,8 @@ namespace Zenletia.Game {
 			SharedData.instance.goToCurrnentStage = 1;
 
 			if (SharedData.instance.isGameTestMode) {
-				string dreamlo = ApiRequestTest.GetApiTest("/api/game/save").text;
-				ApiResponse response = JsonAliasMapper.ToObject<ApiResponse>(dreamlo);
+				string json = ApiRequestTest.GetApiTest("/api/game/save").text;
+				ApiResponse response = JsonAliasMapper.ToObject<ApiResponse>(json);
 				result = response.result.gameResult;
 
 				if (result.cleared) {
