@@ -52,7 +52,7 @@ namespace Zenletia.Battle
 			// Grade is zero-padded to two digits, so grade 3 gives sprite "vs_lv_03_s". With no
 			// last result the level keeps the view's own.
 			if(SharedData.instance.lastMatchRanking != null){
-				userLevelIcon.spriteName = string.Format("vs_lv_{0}_s", ((int)SharedData.instance.lastMatchRanking.matchGrade).ToString("D2"));
+				userLevelIcon.spriteName = string.Format("vs_lv_{0}_s", SharedData.instance.lastMatchRanking.matchGrade.ToString("D2"));
 				userLevelText.text = string.Format("Lv.{0}", SharedData.instance.lastMatchRanking.level);
 			}
 			ProfilePhotoManager.instance.LoadPhoto(SingletonGameobject<LocalInfo>.instance.User.pictureUrl, userProfile);

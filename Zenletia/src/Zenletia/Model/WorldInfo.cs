@@ -173,7 +173,7 @@ namespace Zenletia.Model
         /// </summary>
         public Vector3 GetPosition()
         {
-            return new Vector3((float)x, (float)y, (float)0);
+            return new Vector3((float)x, (float)y, 0);
         }
     }
 

@@ -379,14 +379,14 @@ namespace Zenletia.Quest {
       // Counts down to 0 inclusive and then stops. Over a day it shows days and hours, otherwise
       // hours and minutes. Example: 90061 s gives 1 day 1 hour; 3700 s gives 1 hour 1 minute.
       while ( questWorld.remainSeconds > -1 ) {
-        int day = (int)(questWorld.remainSeconds / 86400);
+        int day = questWorld.remainSeconds / 86400;
         if ( day > 0 ) {
-          int hour = (int)((questWorld.remainSeconds % 86400) / 3600);
+          int hour = (questWorld.remainSeconds % 86400) / 3600;
           leftTime.text = String.Format( ScriptLocalization.Get("Text.QuestWorld.LeftTime1"), day, hour);
 
         } else {
-          int hour = (int)(questWorld.remainSeconds / 3600);
-          int min = (int)((questWorld.remainSeconds % 3600) / 60);
+          int hour = questWorld.remainSeconds / 3600;
+          int min = (questWorld.remainSeconds % 3600) / 60;
           leftTime.text = String.Format( ScriptLocalization.Get("Text.QuestWorld.LeftTime2"), hour, min);
         }
 
@@ -585,7 +585,7 @@ namespace Zenletia.Quest {
 
       // Value 6 is treated as the pet reward: the sprite is swapped for a texture at full scale.
       // Other rewards use an atlas sprite shown at 0.6 scale.
-      if ( (int)questWorld.rewardType == 6 ) {
+      if ( questWorld.rewardType == 6 ) {
         Pet pet = PetInspector.instance.GetPetInfo(questWorld.pet);
 
         reward.GetComponent<UITexture>().enabled = true;
@@ -604,7 +604,7 @@ namespace Zenletia.Quest {
       // end of the frame, so the component is still reachable at this line.
       reward.GetComponent<UISprite>().MakePixelPerfect();
 
-      if ( (int)questWorld.rewardType != 6 ) {
+      if ( questWorld.rewardType != 6 ) {
         reward.transform.localScale = new Vector3(0.6f, 0.6f, 1);
       }
 
