@@ -146,7 +146,7 @@ namespace Zenletia.Notice
             {
                 GameObject prefab = AssetBundleManager.instance.LoadFrom<GameObject>("notice", "EventNoticeBannerItem");
                 GameObject child;
-                int i = 0;
+                int i;
                 WebImageDownloader webImageDownloader = SingletonGameobject<MainController>.instance.webImageDownloader;
                 for (i = 0; i < bannerNotices.Count; i++)
                 {

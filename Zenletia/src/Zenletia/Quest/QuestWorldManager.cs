@@ -248,19 +248,17 @@ namespace Zenletia.Quest {
         stageGate.Init(stageType, trueStageNum);
 
         // 스페셜 선물
-        StageSpecialGift gift = null;
         // Server stage numbers carry a 10000 offset. Example: gate index 2 matches 10003, which is
         // rebased to 3 in place, so this lookup only matches on the first build of this
         // questWorld.
-        gift = questWorld.specialGifts.Find(r => r.stageNum == 10000+i+1);
+        StageSpecialGift gift = questWorld.specialGifts.Find(r => r.stageNum == 10000+i+1);
         if ( gift != null ) {
           gift.stageNum -= 10000;
           AttachStageSpecialGift(stageGate, gift);
         }
 
         // 스테이지 도착 보상
-        StageReward reward = null;
-        reward = questWorld.stageArriveRewards.Find(r => r.stageNum == 10000+i+1);
+        StageReward reward = questWorld.stageArriveRewards.Find(r => r.stageNum == 10000+i+1);
         if ( reward != null ) {
           reward.stageNum -= 10000;
           AttachStageArriveReward(stageGate, reward);

@@ -36,7 +36,7 @@ namespace Zenletia.Quest
 
 			var alreadyOwned = CheckAlreadyOwned();
 
-			UILabel scaleUpLabel = null;
+			UILabel scaleUpLabel;
 			if(alreadyOwned) {
 				newPetLabel.gameObject.SetActive(false);
 				powerUpLabel.gameObject.SetActive(true);
