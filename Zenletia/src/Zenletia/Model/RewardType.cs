@@ -6,7 +6,7 @@ namespace Zenletia.Model
     /// </summary>
     public enum RewardType
     {
-        // QuestWorldManager:588,607 and StageInfoLayer:395 test rewardType == 6 for the pet.
+        // QuestWorld.rewardType holds the pet as 6 (QuestWorldManager, StageInfoLayer).
         PET = 6,
         PREMIUM_PET_SPIN_COUPON = 21,
         MYSTERIOUS_RANDOMBOX = 100,

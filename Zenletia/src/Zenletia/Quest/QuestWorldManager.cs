@@ -581,9 +581,9 @@ namespace Zenletia.Quest {
         break;
       }
 
-      // Value 6 is treated as the pet reward: the sprite is swapped for a texture at full scale.
+      // For the pet reward the sprite is swapped for a texture at full scale.
       // Other rewards use an atlas sprite shown at 0.6 scale.
-      if ( questWorld.rewardType == 6 ) {
+      if ( questWorld.rewardType == (int)RewardType.PET ) {
         Pet pet = PetInspector.instance.GetPetInfo(questWorld.pet);
 
         reward.GetComponent<UITexture>().enabled = true;
@@ -602,7 +602,7 @@ namespace Zenletia.Quest {
       // end of the frame, so the component is still reachable at this line.
       reward.GetComponent<UISprite>().MakePixelPerfect();
 
-      if ( questWorld.rewardType != 6 ) {
+      if ( questWorld.rewardType != (int)RewardType.PET ) {
         reward.transform.localScale = new Vector3(0.6f, 0.6f, 1);
       }
 
