@@ -61,7 +61,7 @@ namespace Zenletia.Battle
 			// UTF-8 and tried once more. A second failure is not caught.
 			try{
 				SetDisplayName(displayName);
-			}catch(System.ArgumentException e){
+			}catch(System.ArgumentException){
 				byte[] convIn = System.Text.Encoding.UTF32.GetBytes(displayName);
 				byte[] convOut = System.Text.Encoding.Convert (System.Text.Encoding.UTF32, System.Text.Encoding.UTF8, convIn);
 				displayName = System.Text.Encoding.UTF8.GetString (convOut);
