@@ -2,8 +2,7 @@ using UnityEngine;
 
 namespace Zenletia.Game {
 	/// <summary>
-	/// One block of the puzzle board. The board is not part of this port; here a block is only a
-	/// target that effects fly to.
+	/// One block of the puzzle board; here a block is only a target that effects fly to.
 	/// </summary>
 	public class Block : MonoBehaviour {
 	}

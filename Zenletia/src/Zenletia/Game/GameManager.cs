@@ -8,8 +8,7 @@ namespace Zenletia.Game {
 	/// The play of one stage, on the Ingame "GameManager" object beside TimeManager and
 	/// ResultManager. It starts the play after the start-of-level effect, keeps the figures the
 	/// save sends, pauses and resumes, and when the play is cleared or failed shows the result
-	/// animation and starts the result (ResultManager.Init). The puzzle board itself is not part
-	/// of this port.
+	/// animation and starts the result (ResultManager.Init).
 	/// </summary>
 	public class GameManager : MonoBehaviour {
 
@@ -108,26 +107,25 @@ namespace Zenletia.Game {
 		}
 
 		/// <summary>
-		/// A free hint (developer console); hints are shown on the board, which this port lacks.
+		/// A free hint (developer console); there is no board to show it on, so it does nothing.
 		/// </summary>
 		public void UseFreeHint() {
 		}
 
 		/// <summary>
-		/// A free shuffle (developer console); it shuffles the board, which this port lacks.
+		/// A free shuffle (developer console); there is no board to shuffle, so it does nothing.
 		/// </summary>
 		public void UseFreeShuffle(bool withEffect) {
 		}
 
 		/// <summary>
-		/// A free hammer (developer console); it breaks a block of the board, which this port lacks.
+		/// A free hammer (developer console); there is no board block to break, so it does nothing.
 		/// </summary>
 		public void UseFreeHammer() {
 		}
 
 		/// <summary>
-		/// Drops the player's block selection; the selection lives on the board, which this port
-		/// lacks.
+		/// Drops the player's block selection; there is no board selection, so it does nothing.
 		/// </summary>
 		public void ClearSelectedBlockStack() {
 		}

@@ -1,7 +1,6 @@
 namespace Zenletia.Game {
 	/// <summary>
-	/// The magic missile item, which breaks blocks of the board. The board is not part of this
-	/// port, so a shot has nothing to hit.
+	/// The magic missile item, which breaks blocks of the board. Here a shot has nothing to hit.
 	/// </summary>
 	public class MagicMissileController : SingletonGameobject<MagicMissileController> {
 

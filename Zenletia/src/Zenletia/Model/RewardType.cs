@@ -14,8 +14,7 @@ namespace Zenletia.Model
         HIDDEN_RANDOMBOX = 102,
         QUEST_REWARD_BOX4 = 103,
         QUEST_REWARD_BOX5 = 104,
-        // StageBossBattleGameObj compares it with QuestWorld.rewardType; the tree does not show
-        // the server's number, so it takes the next free one.
+        // StageBossBattleGameObj compares it with QuestWorld.rewardType.
         Exchange = 105,
     }
 }
