@@ -5,7 +5,7 @@ namespace Zenletia.Model
     /// </summary>
     public enum BossBonusResultDisplayStep
     {
-        // A fresh BossStageReward starts at NONE (ResultManager:194).
+        // A fresh BossStageReward starts at NONE (ResultManager.NextStep).
         NONE = 0,
         REWARD2,
         PIECE,

@@ -14,7 +14,7 @@ namespace Zenletia.Model
         HEART = 3,
         SPADE = 4,
         PET = 6,
-        // ResultClearLayer:82 lists 6, 7, 8, 9, 21, 39 and 64 as the coupon types.
+        // ResultClearLayer lists 6, 7, 8, 9, 21, 39 and 64 as the coupon types.
         TIME_EXTENDER_10_COUPON = 7,
         TIME_EXTENDER_20_COUPON = 8,
         NORMAL_PET_SPIN_COUPON = 9,

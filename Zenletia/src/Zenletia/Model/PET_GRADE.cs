@@ -6,13 +6,13 @@ namespace Zenletia.Model
     /// </summary>
     public enum PET_GRADE
     {
-        // 0, unnamed, is the grade of a pet with no skills (PetInspector:911-920); it lies outside
+        // 0, unnamed, is the grade of a pet with no skills (PetInspector); it lies outside
         // every pool.
         PLATINUM = 1,
         GOLD = 2,
         SILVER = 3,
         BRONZE = 4,
-        // Outside PLATINUM..BRONZE, so in no range pool (PetInspector:125-135).
+        // Outside PLATINUM..BRONZE, so in no range pool (PetInspector).
         UNIQUE = 5,
         LEGEND = 6,
     }

@@ -18,7 +18,7 @@ namespace Zenletia.Model
         COLLABO_HINT_CREATE,
         SKULL_BLOCK_UP,
         TREASURE_BLOCK_UP,
-        // PetInspector.IsPvpSkill (564) counts every value above PVP_EXP_ENCOUNT as PvP.
+        // PetInspector.IsPvpSkill counts every value above PVP_EXP_ENCOUNT as PvP.
         PVP_EXP_ENCOUNT,
         PVP_COMBO_UP,
         PVP_CREATE_LIKE_MATCH,

@@ -22,7 +22,7 @@ namespace Zenletia.Model
 
         public int discountRate { get; set; }
 
-        // EquipItemButton:301 reads UNDEFINED as "no bundle item"; an omitted value must not be one.
+        // EquipItemButton reads UNDEFINED as "no bundle item"; an omitted value must not be one.
         public GoodsType bundleGoodsType { get; set; } = GoodsType.UNDEFINED;
     }
 }

@@ -11,10 +11,10 @@ namespace Zenletia.Model
 
         public double val { get; set; }
 
-        // GridItemForTreasureFragment:96 reads UNDEFINED as "no goods".
+        // GridItemForTreasureFragment reads UNDEFINED as "no goods".
         public GoodsType goodsType { get; set; } = GoodsType.UNDEFINED;
 
-        // GridItemForTreasureFragment:103 reads -1 as "no pet".
+        // GridItemForTreasureFragment reads -1 as "no pet".
         public int pet { get; set; } = -1;
     }
 }

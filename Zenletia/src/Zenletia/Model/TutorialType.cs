@@ -2,13 +2,13 @@ namespace Zenletia.Model
 {
     /// <summary>
     /// Tutorial kinds. The names are stored in PlayerPrefs "ShowedTutorials"; the numbers key
-    /// SharedData.tutorials and the server's tutorial ids (IntroObject:370-391).
+    /// SharedData.tutorials and the server's tutorial ids (IntroObject).
     /// </summary>
     public enum TutorialType
     {
         REPLAY,
         NORMAL,
-        // IntroObject:385 reads the server ids from (int)HINT up to 18.
+        // IntroObject reads the server ids from (int)HINT up to 18.
         HINT,
         SHUFFLE,
         HAMMER,

@@ -5,7 +5,7 @@ namespace Zenletia.Model
     /// </summary>
     public enum WorldClearRewardStatus
     {
-        // 0, unnamed, is "not reached": the else branches of StarCollectionRewardLayer:568,672,759.
+        // 0, unnamed, is "not reached": the else branches of StarCollectionRewardLayer.
         REWARD_EXISTS = 1,
         REWARDED = 2,
     }
