@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// Ban details of the signed-in user (Result.banUserInfo); no member is read yet.
+    /// Ban details of the signed-in user (Result.banUserInfo); no member is read.
     /// </summary>
     public class BannedUser
     {

@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// Returning-player request data (Result); no member is read yet.
+    /// Returning-player request data (Result); no member is read.
     /// </summary>
     public class ComebackRequest
     {

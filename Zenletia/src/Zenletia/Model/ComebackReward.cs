@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// Returning-player rewards (Result); no member is read yet.
+    /// Returning-player rewards (Result); no member is read.
     /// </summary>
     public class ComebackReward
     {

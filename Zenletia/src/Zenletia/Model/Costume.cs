@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// One costume of the costume catalogue (Result.costumeMeta); no member is read yet.
+    /// One costume of the costume catalogue (Result.costumeMeta); no member is read.
     /// </summary>
     public class Costume
     {

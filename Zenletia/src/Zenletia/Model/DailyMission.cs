@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// One daily mission (Result); no member is read yet.
+    /// One daily mission (Result); no member is read.
     /// </summary>
     public class DailyMission
     {

@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// Wake-up state of a dormant friend (GameFriend, Result); no member is read yet.
+    /// Wake-up state of a dormant friend (GameFriend, Result); no member is read.
     /// </summary>
     public class DormantWakeUpInfo
     {

@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// Rewards of a finished expedition (Result); no member is read yet.
+    /// Rewards of a finished expedition (Result); no member is read.
     /// </summary>
     public class ExploreRewardResult
     {

@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// Contents of a lucky bag (Result.luckyBagMap); no member is read yet.
+    /// Contents of a lucky bag (Result.luckyBagMap); no member is read.
     /// </summary>
     public class LuckyBagReward
     {

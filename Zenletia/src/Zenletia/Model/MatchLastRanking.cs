@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// One entry of the last match's top ranking (Result, SharedData); no member is read yet.
+    /// One entry of the last match's top ranking (Result, SharedData); no member is read.
     /// </summary>
     public class MatchLastRanking
     {

@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// Result of a match (Result); no member is read yet.
+    /// Result of a match (Result); no member is read.
     /// </summary>
     public class MatchResult
     {

@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// Reply to starting a match (Result); no member is read yet.
+    /// Reply to starting a match (Result); no member is read.
     /// </summary>
     public class MatchStartResult
     {

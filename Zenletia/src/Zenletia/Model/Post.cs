@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// One mailbox post (Result); no member is read yet.
+    /// One mailbox post (Result); no member is read.
     /// </summary>
     public class Post
     {

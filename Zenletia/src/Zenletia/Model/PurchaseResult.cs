@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// Outcome of one purchase (Result, CoinManager.BuyProduct's callback); no member is read yet.
+    /// Outcome of one purchase (Result, CoinManager.BuyProduct's callback); no member is read.
     /// </summary>
     public class PurchaseResult
     {

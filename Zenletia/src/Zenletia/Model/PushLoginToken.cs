@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// Push-login token (Result); no member is read yet.
+    /// Push-login token (Result); no member is read.
     /// </summary>
     public class PushLoginToken
     {

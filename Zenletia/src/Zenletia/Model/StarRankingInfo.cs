@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// Star ranking page answered by ISNSFriend.RequestStarRanking; no member is read yet.
+    /// Star ranking page answered by ISNSFriend.RequestStarRanking; no member is read.
     /// </summary>
     public class StarRankingInfo
     {

@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// The costume a friend wears (GameFriend.costume); no member is read yet.
+    /// The costume a friend wears (GameFriend.costume); no member is read.
     /// </summary>
     public class UserCostume
     {

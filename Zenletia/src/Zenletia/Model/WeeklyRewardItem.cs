@@ -1,7 +1,7 @@
 namespace Zenletia.Model
 {
     /// <summary>
-    /// One weekly match reward (Result.matchRewards); no member is read yet.
+    /// One weekly match reward (Result.matchRewards); no member is read.
     /// </summary>
     public class WeeklyRewardItem
     {

@@ -1,7 +1,7 @@
 namespace Zenletia.Game.BattleFriend
 {
 	/// <summary>
-	/// Debuff kinds, filled by name from JSON strings (JsonAliasMapper); no member is named yet.
+	/// Debuff kinds, filled by name from JSON strings (JsonAliasMapper); no member is named.
 	/// </summary>
 	public enum DebuffType
 	{
