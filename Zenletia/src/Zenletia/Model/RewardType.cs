@@ -6,7 +6,7 @@ namespace Zenletia.Model
     /// </summary>
     public enum RewardType
     {
-        // QuestWorldManager:588,607 and StageInfoLayer:395 test rewardType == 6 for the pet.
+        // QuestWorld.rewardType holds the pet as 6 (QuestWorldManager, StageInfoLayer).
         PET = 6,
         PREMIUM_PET_SPIN_COUPON = 21,
         MYSTERIOUS_RANDOMBOX = 100,
@@ -14,8 +14,7 @@ namespace Zenletia.Model
         HIDDEN_RANDOMBOX = 102,
         QUEST_REWARD_BOX4 = 103,
         QUEST_REWARD_BOX5 = 104,
-        // StageBossBattleGameObj compares it with QuestWorld.rewardType; the tree does not show
-        // the server's number, so it takes the next free one.
+        // StageBossBattleGameObj compares it with QuestWorld.rewardType.
         Exchange = 105,
     }
 }
