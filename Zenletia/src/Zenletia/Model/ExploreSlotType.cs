@@ -6,7 +6,7 @@ namespace Zenletia.Model
     /// </summary>
     public enum ExploreSlotType
     {
-        // ExploreInfo skips (int)type == 0, the slot that is always open.
+        // ExploreInfo.CanSlotOpen skips BRONZE, the slot that is always open.
         BRONZE = 0,
         // ExploreInfo turns (int)type + 1 into the slot grade 1..3.
         SILVER = 1,
