@@ -4,7 +4,7 @@ namespace Zenletia.Common
 {
     /// <summary>
     /// Base of the dialogue windows that SceneManager.ShowDialogue hands back from a layer. No
-    /// member of it is used yet.
+    /// member of it is used.
     /// </summary>
     public abstract class DialogueWindowBase : MonoBehaviour
     {
