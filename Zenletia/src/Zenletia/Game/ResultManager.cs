@@ -57,7 +57,7 @@ namespace Zenletia.Game {
 			string remainSeconds = timeManager.remainSeconds;
 			int clearSpadeBlockCount =  gameManager.clearSpadeBlockCount;
 			int clearHeartBlockCount = gameManager.clearHeartBlockCount;
-			// Milliseconds since the Unix epoch in UTC, e.g. 1,000 ticks per millisecond means
+			// Milliseconds since the Unix epoch in UTC, e.g. 10,000 ticks per millisecond means
 			// 10,000,000 ticks make 1000 ms.
 			long ticks = DateTime.UtcNow.Ticks - new DateTime(1970, 1, 1).Ticks;
 			long endTime = (ticks / TimeSpan.TicksPerMillisecond);

@@ -492,7 +492,7 @@ namespace Zenletia.Loading
                 emptySprite.SetActive(false);
                 lockSprite.SetActive(false);
 
-                string skillText = string.Empty; ;
+                string skillText = string.Empty;
                 TreasureEffect effect = TreasureInspector.instance.GetTreasureEffect(userTreasure.treasureId, userTreasure.level);
 
                 switch (effect.skillType)
